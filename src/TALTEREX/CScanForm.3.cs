@@ -1,0 +1,21 @@
+namespace TALTEREX
+{
+    using System.Windows.Forms;
+    using SOLRITRA;
+    using CMS;
+
+    using CMAP_LE;
+    using SOLRITRA.Lib.Site;
+
+    public partial class CScanForm: BaseChildForm
+    {
+        /// <summary>
+        /// Delegate types that let other threads pass these form updates to the UI thread.
+        /// </summary>
+        public delegate void FillComboBoxLayerSelectorDelegate();
+        public delegate void PauseScanDelegate();
+        public delegate void ResetScrollPositionDelegate();
+        public delegate void SetTextDelegate(string text);
+        public delegate void StopScanDelegate(bool displayStopInformation);
+    }
+}

@@ -1,0 +1,9 @@
+namespace TALTEREX {
+    /// <summary>
+    /// Declares no members, so it carries no state or behaviour.
+    /// </summary>
+    public class ExternalPrograms {
+
+        
+    }
+}
