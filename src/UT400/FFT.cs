@@ -107,10 +107,9 @@ namespace UT400
             test = Math.Log(2, Math.E);
             for (i2 = 1; i2 <= m3; i2++)
             {
-                // 2^(stage-1) and 2^(m3-stage) are computed through exp(x·ln2) and truncated.
-                // Rounding error could make these one too small.
-                ii = (int)Math.Truncate((Math.Exp((i2 - 1) * (test))));
-                jj = (int)Math.Truncate((Math.Exp((m3 - i2) * (test))));
+                // 2^(stage-1) and 2^(m3-stage) are computed through exp(x·ln2) and rounded.
+                ii = (int)Math.Round((Math.Exp((i2 - 1) * (test))));
+                jj = (int)Math.Round((Math.Exp((m3 - i2) * (test))));
                 for (k = 1; k <= jj; k++)
                 {
                     try
