@@ -4,7 +4,7 @@ using Microsoft.DirectX.Direct3D;
 using System.Windows.Forms;
 using Microsoft.DirectX;
 using TALTEREX;
-using TALTEREX.CommonDevices;
+using static TALTEREX.CommonDevices;
 
 namespace SOLRITRA 
 {
@@ -702,7 +702,7 @@ namespace SOLRITRA
                 }
             }
             #region Datum line 
-            DatumMesh = Mesh.Cylinder(d3dDevice, 4, 4, Common.MeasurmentColourMax, 10, 1);
+            DatumMesh = Mesh.Cylinder(d3dDevice, 4, 4, (float)Common.MeasurmentColourMax, 10, 1);
             DatumMesh.ComputeNormals();
             #endregion
 
@@ -1449,7 +1449,7 @@ namespace SOLRITRA
                 }
 
 
-                AmplitudeScale = (float)TALTEREX.Common.MeasurmentColourMax / 100.0f / TALTEREX.Common.MeasurmentColourMax;
+                AmplitudeScale = (float)(TALTEREX.Common.MeasurmentColourMax / 100.0f / TALTEREX.Common.MeasurmentColourMax);
                 // Two vertices, bottom and top, for each of height + 1 rows. Only rows 0 to height
                 // − 1 are filled.
                 Edge_verts[(int)Edge] = new CustomVertex.PositionColored[((height_of_scan + 1) * 2)];
@@ -1631,7 +1631,7 @@ namespace SOLRITRA
                     break;
             }
 
-            AmplitudeScale = (float)TALTEREX.Common.MeasurmentColourMax/100.0f/TALTEREX.Common.MeasurmentColourMax;
+            AmplitudeScale = (float)(TALTEREX.Common.MeasurmentColourMax/100.0f/TALTEREX.Common.MeasurmentColourMax);
             // Two vertices for each of width + 1 columns.
             Edge_verts[(int)Edge] = new CustomVertex.PositionColored[((width_of_scan + 1) * 2)];
 
@@ -1862,7 +1862,7 @@ namespace SOLRITRA
                     break;
             }
 
-            AmplitudeScale = (float)TALTEREX.Common.MeasurmentColourMax / 100.0f / TALTEREX.Common.MeasurmentColourMax;
+            AmplitudeScale = (float)(TALTEREX.Common.MeasurmentColourMax / 100.0f / TALTEREX.Common.MeasurmentColourMax);
             Edge_verts[(int)Edge] = new CustomVertex.PositionColored[((width_of_scan + 1) * 2)];
 
             vertexCount = 0;
@@ -2033,7 +2033,7 @@ namespace SOLRITRA
                 }
 
 
-                AmplitudeScale = (float)TALTEREX.Common.MeasurmentColourMax / 100.0f / TALTEREX.Common.MeasurmentColourMax;
+                AmplitudeScale = (float)(TALTEREX.Common.MeasurmentColourMax / 100.0f / TALTEREX.Common.MeasurmentColourMax);
                 Edge_verts[(int)Edge] = new CustomVertex.PositionColored[((height_of_scan+1) * 2)];
 
                 vertexCount = 0;
@@ -2789,16 +2789,16 @@ namespace SOLRITRA
             vertsSurroundingGridLines = new CustomVertex.PositionColored[8];
 
             vertsSurroundingGridLines[0].Position = new Vector3((float)AreaBackground.X, AreaBackground.Y, 0);
-            vertsSurroundingGridLines[1].Position = new Vector3((float)AreaBackground.X, AreaBackground.Y, Common.MeasurmentColourMax);
+            vertsSurroundingGridLines[1].Position = new Vector3((float)AreaBackground.X, AreaBackground.Y, (float)Common.MeasurmentColourMax);
 
             vertsSurroundingGridLines[2].Position = new Vector3((float)AreaBackground.X, AreaBackground.Y + (float)AreaBackground.Height, 0);
-            vertsSurroundingGridLines[3].Position = new Vector3((float)AreaBackground.X, AreaBackground.Y + (float)AreaBackground.Height, Common.MeasurmentColourMax);
+            vertsSurroundingGridLines[3].Position = new Vector3((float)AreaBackground.X, AreaBackground.Y + (float)AreaBackground.Height, (float)Common.MeasurmentColourMax);
 
             vertsSurroundingGridLines[4].Position = new Vector3((float)(AreaBackground.X + AreaBackground.Width), AreaBackground.Y + (float)AreaBackground.Height, 0);
-            vertsSurroundingGridLines[5].Position = new Vector3((float)(AreaBackground.X + AreaBackground.Width), AreaBackground.Y + (float)AreaBackground.Height, Common.MeasurmentColourMax);
+            vertsSurroundingGridLines[5].Position = new Vector3((float)(AreaBackground.X + AreaBackground.Width), AreaBackground.Y + (float)AreaBackground.Height, (float)Common.MeasurmentColourMax);
 
             vertsSurroundingGridLines[6].Position = new Vector3((float)(AreaBackground.X + AreaBackground.Width), AreaBackground.Y, 0);
-            vertsSurroundingGridLines[7].Position = new Vector3((float)(AreaBackground.X + AreaBackground.Width), AreaBackground.Y, Common.MeasurmentColourMax);
+            vertsSurroundingGridLines[7].Position = new Vector3((float)(AreaBackground.X + AreaBackground.Width), AreaBackground.Y, (float)Common.MeasurmentColourMax);
 
             for (int SV_loop = 0; SV_loop < vertsSurroundingGridLines.Length; SV_loop++)
             {

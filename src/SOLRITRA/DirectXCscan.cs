@@ -4,6 +4,7 @@ using TALTEREX;
 using System;
 using System.Collections.Generic;
 using System.Drawing;
+using Font = System.Drawing.Font;
 using System.Drawing.Drawing2D;
 using System.Drawing.Imaging;
 using System.Runtime.InteropServices;
@@ -500,7 +501,6 @@ namespace SOLRITRA
         [DllImport("kernel32.dll", EntryPoint = "QueryPerformanceFrequency")]
         private static extern short QueryPerformanceFrequency(ref long cycles);
 
-        Random r = new Random();
         private bool currently_reseting_Surfaces = false;
 
         Vector2[] lineVectors = new Vector2[2];

@@ -183,7 +183,7 @@ namespace TALTEREX
                         // The A-Scan is captured even if the dialog was cancelled. Image.FromFile
                         // keeps the temp file locked while the image is alive, and in this method
                         // it is never disposed.
-                        Program.ParentForm.ChildForm_AScanForm.DrawAscan1.d3device.TextureToBitmap(this.TempScreenshotFilename, Direct3D.ImageFileFormat.Bmp);
+                        Program.ParentForm.ChildForm_AScanForm.DrawAscan1.d3device.TextureToBitmap(this.TempScreenshotFilename, Microsoft.DirectX.Direct3D.ImageFileFormat.Bmp);
                         Image AScan_Image = Image.FromFile(this.TempScreenshotFilename);
 
                         if (FNam != "" && FNam != "")
@@ -263,7 +263,7 @@ namespace TALTEREX
                 {
                     // The capture happens before the dialog, so on cancel the image is left
                     // undisposed and the temp file stays locked on disk.
-                    Program.ParentForm.ChildForm_AScanForm.DrawAscan1.d3device.TextureToBitmap(this.TempScreenshotFilename, Direct3D.ImageFileFormat.Bmp);
+                    Program.ParentForm.ChildForm_AScanForm.DrawAscan1.d3device.TextureToBitmap(this.TempScreenshotFilename, Microsoft.DirectX.Direct3D.ImageFileFormat.Bmp);
 
                     Image AScan_Image = Image.FromFile(this.TempScreenshotFilename);
 
