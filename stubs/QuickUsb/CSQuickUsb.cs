@@ -1,0 +1,150 @@
+// Stand-in for the QuickUSB module and its .NET wrapper (BitwiseSystems.QuickUsb.CSQuickUsb, Port):
+// the device can't be had here. One module is attached; its ports and settings keep what is
+// written. Nothing outside drives the module: input pins read 0 and data reads return a silent
+// A-scan (every sample at the mid level 128).
+using System.Collections.Generic;
+
+namespace BitwiseSystems.QuickUsb
+{
+    /// <summary>The module's general-purpose I/O ports.</summary>
+    public enum Port
+    {
+        A,
+        B,
+        C,
+        D,
+        E
+    }
+
+    public class CSQuickUsb
+    {
+        /// <summary>Name of the one attached module.</summary>
+        private const string ModuleName = "QUSB-0";
+        /// <summary>A-scan sample level with no echo.</summary>
+        private const byte Silence = 128;
+
+        private readonly object locker = new object();
+        private string openModule;
+        private readonly byte[] portValues = new byte[5];
+        private readonly byte[] portDirections = new byte[5];
+        private readonly Dictionary<int, int> settings = new Dictionary<int, int>();
+
+        public bool IsOpen
+        {
+            get { lock (locker) { return openModule != null; } }
+        }
+
+        /// <summary>Name of the first attached module ("" when none).</summary>
+        public string FindDevices()
+        {
+            return ModuleName;
+        }
+
+        public bool Open(string deviceName)
+        {
+            lock (locker)
+            {
+                if (deviceName != ModuleName)
+                {
+                    return false;
+                }
+                openModule = deviceName;
+                return true;
+            }
+        }
+
+        public void Close()
+        {
+            lock (locker) { openModule = null; }
+        }
+
+        public bool WriteSetting(int address, int value)
+        {
+            lock (locker)
+            {
+                if (openModule == null)
+                {
+                    return false;
+                }
+                settings[address] = value;
+                return true;
+            }
+        }
+
+        /// <summary>A set bit makes that pin an output.</summary>
+        public bool WritePortDir(Port port, byte directionMask)
+        {
+            lock (locker)
+            {
+                if (openModule == null)
+                {
+                    return false;
+                }
+                portDirections[(int)port] = directionMask;
+                return true;
+            }
+        }
+
+        /// <summary>Writes the bytes to the port one after the other; the port keeps the last.</summary>
+        public bool WritePort(Port port, byte[] data, int length)
+        {
+            lock (locker)
+            {
+                if (openModule == null)
+                {
+                    return false;
+                }
+                if (length > 0)
+                {
+                    portValues[(int)port] = data[length - 1];
+                }
+                return true;
+            }
+        }
+
+        /// <summary>Output pins read back what was written; input pins read 0.</summary>
+        public bool ReadPort(Port port, out byte[] data, int length)
+        {
+            data = new byte[length];
+            lock (locker)
+            {
+                if (openModule == null)
+                {
+                    return false;
+                }
+                byte value = (byte)(portValues[(int)port] & portDirections[(int)port]);
+                for (int i = 0; i < length; i++)
+                {
+                    data[i] = value;
+                }
+                return true;
+            }
+        }
+
+        public bool Read(ref byte[] data, uint length)
+        {
+            if (!IsOpen)
+            {
+                return false;
+            }
+            for (int i = 0; i < length; i++)
+            {
+                data[i] = Silence;
+            }
+            return true;
+        }
+
+        public unsafe bool ReadDataAsync(byte* data, int length)
+        {
+            if (!IsOpen)
+            {
+                return false;
+            }
+            for (int i = 0; i < length; i++)
+            {
+                data[i] = Silence;
+            }
+            return true;
+        }
+    }
+}
