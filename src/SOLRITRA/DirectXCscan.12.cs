@@ -16,7 +16,6 @@ namespace SOLRITRA
         private static object locker_prevYPosition = new object();
         private static object locker_LineInTexture = new object();
         private static object locker_currentTexture = new object();
-        public delegate void SetTextDelegate(string text);
 
         public enum AScanToUse
         {

@@ -2,12 +2,10 @@ namespace SOLRITRA
 {
     using Microsoft.DirectX.Direct3D;
     using Microsoft.DirectX.DirectInput;
-    using SollanorMath;
     using System;
     using System.Drawing;
     using System.IO;
     using System.IO.MemoryMappedFiles;
-    using UT;
 
     public partial class DirectXCscan
     {
@@ -112,7 +110,7 @@ namespace SOLRITRA
                             // An amplitude gate gives a linear fraction of MeasurmentColourMax.
                             // For example, 50 * AmplitudeScale 2 / max 200 gives 0.5. Other gates
                             // go through CalculateColour.
-                            colour = (float)(AnalyseData.cScanBufferFiltered[TALTEREX.Common.CurrentCScanLayer_2D][BScanPtrPosition + width] * AmplitudeScale) / TALTEREX.Common.MeasurmentColourMax;
+                            colour = (float)(AnalyseData.cScanBufferFiltered[TALTEREX.Common.CurrentCScanLayer_2D][BScanPtrPosition + width] * AmplitudeScale / TALTEREX.Common.MeasurmentColourMax);
                         }
                         else
                         {
@@ -153,7 +151,7 @@ namespace SOLRITRA
                         int RelativeIndex;
                         for (double i = 0; i < NumberOfAdjacentLines; i++)
                         {
-                            if (TALTEREX.Common.DirectionOfTravelCScan_DuringScan == TALTEREX.Common.CScanDirection.Forward)
+                            if (TALTEREX.Common.DirectionOfTravelCScan_DuringScan == TALTEREX.Common.ScanTravelDirection.Forwards)
                             {
                                 RelativeIndex = (int)(i - 1);
                             }
@@ -170,7 +168,7 @@ namespace SOLRITRA
                             {
                                 if (TALTEREX.Common.GateList[TALTEREX.Common.CurrentCScanLayer_2D + 1].GateType == TALTEREX.GateType.Amplitude)
                                 {
-                                    colour = (float)(AnalyseData.cScanBufferFiltered[TALTEREX.Common.CurrentCScanLayer_2D][BScanPtrPosition + RelativeIndex * width] * AmplitudeScale) / TALTEREX.Common.MeasurmentColourMax;
+                                    colour = (float)(AnalyseData.cScanBufferFiltered[TALTEREX.Common.CurrentCScanLayer_2D][BScanPtrPosition + RelativeIndex * width] * AmplitudeScale / TALTEREX.Common.MeasurmentColourMax);
                                 }
                                 else
                                 {
@@ -665,7 +663,7 @@ namespace SOLRITRA
 
             OnChanged(null);
 
-            if (TALTEREX.Common.DirectionOfTravelCScan_DuringScan == TALTEREX.Common.CScanDirection.Forward)
+            if (TALTEREX.Common.DirectionOfTravelCScan_DuringScan == TALTEREX.Common.ScanTravelDirection.Forwards)
             {
                 // On forward travel, filling starts at the bottom row and moves up one pitch per
                 // scan position, so earlier positions appear lower.

@@ -17,7 +17,7 @@ namespace SOLRITRA
         {
             // These three early exits happen before the texture is locked, so they never need an
             // unlock.
-            if (Common.RainbowAxis == SplitLeftRightOff.Off)
+            if (!Common.Show_BScan_Rainbow)
             {
                 return 0;
             }
@@ -55,7 +55,7 @@ namespace SOLRITRA
 
             // Forward travel fills the texture from the bottom row upward. Any other direction
             // fills it from the top row downward.
-            if (Common.DirectionOfTravelCScan_DuringScan == ScanDirection.Forward)
+            if (Common.DirectionOfTravelCScan_DuringScan == Common.ScanTravelDirection.Forwards)
             {
                 // Starts at the last row so the row step below can walk the pointer upward.
                 this.ptrData_Shader += (this.pitch / 4) * (this.s.Height - 1);
@@ -444,7 +444,7 @@ namespace SOLRITRA
             // The pointer is re-seated at the bottom only in the forward direction. Otherwise the
             // draw pass starts at the top row, which matches the step direction at the end of the
             // loop.
-            if (Common.DirectionOfTravelCScan_DuringScan == ScanDirection.Forward)
+            if (Common.DirectionOfTravelCScan_DuringScan == Common.ScanTravelDirection.Forwards)
             {
                 this.ptrData_Shader += (this.pitch / 4) * (height - 1); //move to bottom of Stream
             }
@@ -589,7 +589,7 @@ namespace SOLRITRA
                 // The step direction must match where the pointer started. Forward travel starts
                 // at the bottom and moves up, and the other direction starts at the top and moves
                 // down.
-                if (Common.DirectionOfTravelCScan_DuringScan == ScanDirection.Forward)
+                if (Common.DirectionOfTravelCScan_DuringScan == Common.ScanTravelDirection.Forwards)
                 {
                     this.ptrData_Shader -= this.pitch / 4; //Move 1 row up   
                 }
@@ -665,7 +665,7 @@ namespace SOLRITRA
                 // tex_loop_y runs downward instead, so the buffer rows are read in reverse order.
                 this.ptrData_Shader += (this.pitch / 4) * (this.s.Height - 1); //move to bottom of Stream
 
-                if (Common.DirectionOfTravelCScan_DuringScan == ScanDirection.Forward)
+                if (Common.DirectionOfTravelCScan_DuringScan == Common.ScanTravelDirection.Forwards)
                 {
                     //Scan in the X direction
                     for (this.tex_loop_y = 0; this.tex_loop_y < this.s.Height; this.tex_loop_y++)

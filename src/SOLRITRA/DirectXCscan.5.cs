@@ -3,8 +3,7 @@ using System.Windows.Forms;
 using Microsoft.DirectX;
 using Microsoft.DirectX.Direct3D;
 using TALTEREX;
-using TALTEREX.CommonDevices;
-using TALTEREX.Properties;
+using static TALTEREX.CommonDevices;
 
 namespace SOLRITRA
 {
@@ -838,7 +837,7 @@ namespace SOLRITRA
         public void AddNewMinimumCoordinate(int ScanLineNumber, int TextureNumber)
         {
             CurrentMinCoordinate.X = (int)((float)tex_loop_x * Common.CScan_SaveEveryPosition);
-            if ((int)Common.DirectionOfTravelCScan_DuringScan == (int)Common.DirectionOfTravel.Incrementing)
+            if ((int)Common.DirectionOfTravelCScan_DuringScan == (int)Common.ScanTravelDirection.Forwards)
             {
                 CurrentMinCoordinate.Y = (int)((float)(ScanLineNumber * Common.CScan_VerticalIncrement) + (int)(TextureNumber * (Common.CScanWidth * CScanHeightCorrectionFactor())));
                 // Only an immediate repeat of the previous coordinate is skipped, so the list can
@@ -867,7 +866,7 @@ namespace SOLRITRA
         public void AddNewMaximumCoordinate(int ScanLineNumber, int TextureNumber)
         {            
             CurrentMaxCoordinate.X =(int)((float)tex_loop_x * Common.CScan_SaveEveryPosition);
-            if ((int)Common.DirectionOfTravelCScan_DuringScan == (int)Common.DirectionOfTravel.Incrementing)
+            if ((int)Common.DirectionOfTravelCScan_DuringScan == (int)Common.ScanTravelDirection.Forwards)
             {
                 CurrentMaxCoordinate.Y = (int)((float)(ScanLineNumber * Common.CScan_VerticalIncrement) + (int)(TextureNumber * (Common.CScanWidth * CScanHeightCorrectionFactor())));
                 if (CurrentMaxCoordinate != PrevMaxCoordinate)
@@ -1000,7 +999,7 @@ namespace SOLRITRA
                         while (texture_loop_Yaxis <= Common.CScanVirtualMotorYPos)
                         {
 
-                            if ((int)Common.DirectionOfTravelCScan_DuringScan == (int)Common.DirectionOfTravel.Incrementing)
+                            if ((int)Common.DirectionOfTravelCScan_DuringScan == (int)Common.ScanTravelDirection.Forwards)
                             {
 
                                 // A motor line maps to a texture and a row within it. With a
@@ -1065,7 +1064,7 @@ namespace SOLRITRA
                         texture_loop_Yaxis = 0;
                         while (texture_loop_Yaxis <= Common.CScanVirtualMotorYPos)
                         {
-                            if ((int)Common.DirectionOfTravelCScan_DuringScan == (int)Common.DirectionOfTravel.Incrementing)
+                            if ((int)Common.DirectionOfTravelCScan_DuringScan == (int)Common.ScanTravelDirection.Forwards)
                             {
                                 CurrentTexture = (int)((double)texture_loop_Yaxis / (double)textureHeight);
                                 LineInTexture = texture_loop_Yaxis - (CurrentTexture * textureHeight);
@@ -1099,7 +1098,7 @@ namespace SOLRITRA
                             texture_loop_Yaxis = 0;
                             while (texture_loop_Yaxis <= Common.CScanVirtualMotorYPos)
                             {
-                                if ((int)Common.DirectionOfTravelCScan_DuringScan == (int)Common.DirectionOfTravel.Incrementing)
+                                if ((int)Common.DirectionOfTravelCScan_DuringScan == (int)Common.ScanTravelDirection.Forwards)
                                 {
                                     CurrentTexture = (int)((double)texture_loop_Yaxis / (double)textureHeight);
                                     LineInTexture = texture_loop_Yaxis - (CurrentTexture * textureHeight);

@@ -6,7 +6,6 @@ using System.Drawing;
 using System.Drawing.Imaging;
 using System.Threading;
 using System.Windows.Forms;
-using DirectX_Common_2010;
 
 namespace SOLRITRA
 {
@@ -78,7 +77,7 @@ namespace SOLRITRA
                 GridRect.Y = 0;
 
                 yGridOffsetScrollTemp = yGridOffsetScroll;
-                if (TALTEREX.Common.DirectionOfTravelCScan_DuringScan == TALTEREX.Common.TravelDirection.Vertical)
+                if (TALTEREX.Common.DirectionOfTravelCScan_DuringScan == TALTEREX.Common.ScanTravelDirection.Forwards)
                 {
                     yGridOffsetScroll = -OffsetOfRectangle;
                 }
@@ -216,7 +215,7 @@ namespace SOLRITRA
                     GridRect.Y = 0;
 
                     yGridOffsetScrollTemp = yGridOffsetScroll;
-                    if (TALTEREX.Common.DirectionOfTravelCScan_DuringScan == TALTEREX.Common.TravelDirection.Vertical)
+                    if (TALTEREX.Common.DirectionOfTravelCScan_DuringScan == TALTEREX.Common.ScanTravelDirection.Forwards)
                     {
                         yGridOffsetScroll = -OffsetOfRectangle;
                     }
@@ -229,7 +228,7 @@ namespace SOLRITRA
                     // partial remainder is also taken into account. For example, with width 100
                     // and rem 50, tile 1 subtracts 100 - (100 - 50) = 50 beyond the base offset.
                     // With a zero or negative rem the remainder is added to u * width instead.
-                    if (TALTEREX.Common.DirectionOfTravelCScan_DuringScan == TALTEREX.Common.TravelDirection.Vertical)
+                    if (TALTEREX.Common.DirectionOfTravelCScan_DuringScan == TALTEREX.Common.ScanTravelDirection.Forwards)
                     {
                         if (rem > 0)
                         {
@@ -452,7 +451,7 @@ namespace SOLRITRA
                 
                 try
                 {                    
-                    if (TALTEREX.Common.DirectionOfTravelCScan_DuringScan == TALTEREX.Common.TravelDirection.Vertical)
+                    if (TALTEREX.Common.DirectionOfTravelCScan_DuringScan == TALTEREX.Common.ScanTravelDirection.Forwards)
                     {
                         for (int i = 0; i < yBScanSurface.Length / VertexPerRectangle; i++)
                         {

@@ -33,7 +33,7 @@ namespace SOLRITRA
                 // The strip follows the horizontal grid scroll, so it must be repositioned before
                 // the vertices are built from the rectangle.
                 xAxisBScanRect.X = xGridOffsetScroll;
-                setupSingleSurface(ref xBScanSurface, xAxisBScanRect, (float)0, 0, 0);
+                setupSingleSurface(ref xBScanSurface, xAxisBScanRect, 0, 0, 0);
 
 
                 vBuffer.SetData(xBScanSurface, 0, 0);

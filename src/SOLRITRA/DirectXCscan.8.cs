@@ -5,7 +5,7 @@ using Microsoft.DirectX;
 using Microsoft.DirectX.Direct3D;
 using System.Windows.Forms;
 using TALTEREX;
-using TALTEREX.CommonDevices;
+using static TALTEREX.CommonDevices;
 using UT;
 using System.IO.MemoryMappedFiles;
 

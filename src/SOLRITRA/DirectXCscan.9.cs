@@ -53,7 +53,7 @@ namespace SOLRITRA
             mmY = GridRect.Height / (ScanHeightInmm / numberOfRectangles);
 
             GridTopLeft = new PointF();
-            if (TALTEREX.Common.DirectionOfTravelCScan_DuringScan == TALTEREX.Common.DirectionOfTravelCScan.Down)
+            if (TALTEREX.Common.DirectionOfTravelCScan_DuringScan == TALTEREX.Common.ScanTravelDirection.Forwards)
             {
                 // Screen Y grows downward. For a Down scan the data origin sits at the bottom, so
                 // the origin row is half the scan height below the grid centre and data Y is
@@ -67,7 +67,7 @@ namespace SOLRITRA
             GridTopLeft.X = PositionOfGridCentre.X - mmX * (ScanWidthInmm / 2); ;
 
             ClickPoint = new PointF();
-            if (TALTEREX.Common.DirectionOfTravelCScan_DuringScan == TALTEREX.Common.DirectionOfTravelCScan.Down)
+            if (TALTEREX.Common.DirectionOfTravelCScan_DuringScan == TALTEREX.Common.ScanTravelDirection.Forwards)
             {
                 // A Down scan moves up the screen as data Y grows. The other direction moves down,
                 // mirroring the choice of origin above.
@@ -255,7 +255,7 @@ namespace SOLRITRA
             int ArrowAngle = 45;
             int LineThickness = 2;
             
-            if (TALTEREX.Common.DirectionOfTravelCScan_DuringScan == TALTEREX.Common.DirectionOfTravelCScan.Down)
+            if (TALTEREX.Common.DirectionOfTravelCScan_DuringScan == TALTEREX.Common.ScanTravelDirection.Forwards)
             {
                 TALTEREX.Common.SelectedPointStart_Draw.Y = (float)(SurfaceRectsBorder.Bottom - UnitInmmY * Start.Y);
                 TALTEREX.Common.SelectedPointEnd_Draw.Y = (float)(SurfaceRectsBorder.Bottom - UnitInmmY * End.Y);
@@ -499,7 +499,7 @@ namespace SOLRITRA
                 (TALTEREX.Common.AreaStatisticsMode == TALTEREX.StatisticsMode.Area) && TALTEREX.Common.ShowAreaSelection &&
                 TALTEREX.Common.DoScan == false)
             {
-                if (TALTEREX.Common.DirectionOfTravelCScan_DuringScan == TALTEREX.Common.DirectionOfTravelCScan.Down)
+                if (TALTEREX.Common.DirectionOfTravelCScan_DuringScan == TALTEREX.Common.ScanTravelDirection.Forwards)
                 {
                     TALTEREX.Common.SelectedAreaRectangle_Draw.Y =
                         (float)(SurfaceRectsBorder.Bottom - UnitInmmY * TALTEREX.Common.AreaStatistics.AreaCoordinates_TL.Y);
@@ -552,7 +552,7 @@ namespace SOLRITRA
                 TALTEREX.Common.SelectedAreaRectangle_Draw.Height = (float)(UnitInmmY * AreaDraw3D.Height);
                 TALTEREX.Common.SelectedAreaRectangle_Draw.Width = (float)(UnitInmmX * AreaDraw3D.Width);
 
-                if (TALTEREX.Common.DirectionOfTravelCScan_DuringScan == TALTEREX.Common.DirectionOfTravelCScan.Down)
+                if (TALTEREX.Common.DirectionOfTravelCScan_DuringScan == TALTEREX.Common.ScanTravelDirection.Forwards)
                 {
                     // In a Down scan, Y grows upward from the bottom border, so the height is
                     // subtracted to find the top edge.
@@ -702,7 +702,7 @@ namespace SOLRITRA
                 // only for a square marker.
                 DatumRect.X = (int)SurfaceRectsBorder.Left - DatumRect.Width / 2;
 
-                if (TALTEREX.Common.DirectionOfTravelCScan_DuringScan == TALTEREX.Common.DirectionOfTravelCScan.Down)
+                if (TALTEREX.Common.DirectionOfTravelCScan_DuringScan == TALTEREX.Common.ScanTravelDirection.Forwards)
                 {
                     DatumRect.Y = (int)SurfaceRectsBorder.Bottom - DatumRect.Width / 2;
                 }

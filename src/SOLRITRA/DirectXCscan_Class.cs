@@ -30,7 +30,7 @@ namespace SOLRITRA
         /// <param name="EndOffset">Value of scale at scan end. Used if the number of rectangles is
         /// greater than one, otherwise this is zero.</param>
         /// <param name="NumberOfRectangles">Number of strip chart rectangles.</param>
-        /// <param name="Metric">Metric if Metric equals 1</param>
+        /// <param name="Metric">Metric when Millimeters (0), imperial when Inches.</param>
         /// <returns>Nothing.</returns>
         private void DrawScale_NoBitmap(System.Drawing.Rectangle OutlineRectangle, bool Horizontal,
             decimal StartLabelValue, decimal increment, decimal EndOffset, int NumberOfRectangles, TALTEREX.Common.Measurment Metric)
@@ -61,7 +61,7 @@ namespace SOLRITRA
             try
             {
                 //Conversion factor
-                if (Metric == TALTEREX.Common.Measurment.Metric)
+                if (Metric == TALTEREX.Common.Measurment.Millimeters)
                 {
                     // Metric uses 100 as the unit for the whole-unit split below; inches use mm
                     // per inch, so Length must already be in millimetres.
@@ -575,7 +575,7 @@ namespace SOLRITRA
 
                 // Minor 1 mm ticks are drawn only in metric mode. Each one stops at the end marker
                 // and is not drawn past it.
-                if (Metric == TALTEREX.Common.Measurment.Metric) 
+                if (Metric == TALTEREX.Common.Measurment.Millimeters) 
                 {
                     //1 mm markings
                     x_loop = 0;

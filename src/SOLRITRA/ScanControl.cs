@@ -228,7 +228,7 @@ namespace SOLRITRA
 
                     // The drawing offset depends on the direction of travel, 0.2 or 0.8 of the
                     // view, and is set back to 0.5 after the scan.
-                    if (TALTEREX.Common.DirectionOfTravelCScan_DuringScan == TALTEREX.Common.ScanDirection.LeftToRight)
+                    if (TALTEREX.Common.DirectionOfTravelCScan_DuringScan == TALTEREX.Common.ScanTravelDirection.Forwards)
                     {
                        TALTEREX.Common.CScan_Drawing_OffsetAsARatio = 0.2f;
                     }

@@ -1237,7 +1237,7 @@ namespace SOLRITRA
             try
             {
                 if (Program.ParentForm.ChildForm_AScanForm != null)
-                    Program.ParentForm.ChildForm_AScanForm.DrawAscan1.AScanAnalysisAndUpdate(Replay:false);
+                    Program.ParentForm.ChildForm_AScanForm.DrawAscan1.AScanAnalysisAndUpdate(HasSettingChanged: false);
             }
             catch (Exception) { }
                 // OnChanged runs even when the A-Scan redraw throws, so Changed subscribers and

@@ -2,14 +2,10 @@ using System;
 using System.Windows.Forms;
 using System.Drawing;
 using TALTEREX;
-using DirectShow;
 
 using System.Collections;
-using MeasurementSystem_Common;
 
-using WallthicknessGateCalculation;
 using System.IO.Ports;
-using Common;
 
 
 using System.Net.Sockets;

@@ -2,10 +2,6 @@ namespace TALTEREX
 {
     using System.Windows.Forms;
     using SOLRITRA;
-    using CMS;
-
-    using CMAP_LE;
-    using SOLRITRA.Lib.Site;
 
     public partial class CScanForm: BaseChildForm
     {

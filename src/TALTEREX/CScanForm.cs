@@ -1,4 +1,4 @@
-using CommonDevices;
+using static TALTEREX.CommonDevices;
 using System;
 using System.Drawing;
 using System.Threading;
@@ -71,12 +71,12 @@ namespace TALTEREX
                     break;
             }
 
-            int numberOfYSamples = Common.CScanWidth / Common.CScan_SaveEveryPosition;
-            int SamplesEveryPosition = Common.CScanWidth / Common.CScan_VerticalIncrement;
+            int numberOfYSamples = (int)(Common.CScanWidth / Common.CScan_SaveEveryPosition);
+            int SamplesEveryPosition = (int)(Common.CScanWidth / Common.CScan_VerticalIncrement);
             infoString = infoString + "Scan Length:\t\t" +Utilities.DisplayMesurment(Common.CScanLength , true, false)+ " " + mesurmentString + Common.CrLf;
             infoString = infoString + "Scan Width:\t\t" + Utilities.DisplayMesurment(Common.CScanWidth , true, false)+ " " + mesurmentString + Common.CrLf;
-            infoString = infoString + "Y increment:\t\t" + Utilities.DisplayMesurment(Common.CScan_VerticalIncrement , true, false)+ " " + mesurmentString + Common.CrLf;
-            infoString = infoString + "X increment:\t\t" + Utilities.DisplayMesurment(Common.CScan_SaveEveryPosition , true, false)+ " " + mesurmentString + Common.CrLf;
+            infoString = infoString + "Y increment:\t\t" + Utilities.DisplayMesurment((decimal)Common.CScan_VerticalIncrement , true, false)+ " " + mesurmentString + Common.CrLf;
+            infoString = infoString + "X increment:\t\t" + Utilities.DisplayMesurment((decimal)Common.CScan_SaveEveryPosition , true, false)+ " " + mesurmentString + Common.CrLf;
             infoString = infoString + "Direction of travel:\t\t" + Common.DirectionOfTravelCScan_DuringScan.ToString() + Common.CrLf;
 
             infoString = (infoString + Common.CrLf + "Date:\t\t\t" + Utilities.FormatDate(Common.Time_StartScan)) + Common.CrLf + "Start Time:\t\t" + Utilities.FormatTime(Common.Time_StartScan, TimeOutputFormat.Digital) + Common.CrLf;
@@ -148,8 +148,8 @@ namespace TALTEREX
 
             infoString = infoString + "Scan Length:\t\t" + Utilities.DisplayMesurment(Common.CScanLength , true, false)+ " " + mesurmentString + Common.CrLf;
             infoString = infoString + "Scan Width:\t\t" + Utilities.DisplayMesurment(Common.CScanWidth , true, false)+ " " + mesurmentString + Common.CrLf;
-            infoString = infoString + "Y increment:\t\t" + Utilities.DisplayMesurment(Common.CScan_VerticalIncrement , true, false)+ " " + mesurmentString + Common.CrLf;
-            infoString = infoString + "X increment:\t\t" + Utilities.DisplayMesurment(Common.CScan_SaveEveryPosition , true, false)+ " " + mesurmentString + Common.CrLf;
+            infoString = infoString + "Y increment:\t\t" + Utilities.DisplayMesurment((decimal)Common.CScan_VerticalIncrement , true, false)+ " " + mesurmentString + Common.CrLf;
+            infoString = infoString + "X increment:\t\t" + Utilities.DisplayMesurment((decimal)Common.CScan_SaveEveryPosition , true, false)+ " " + mesurmentString + Common.CrLf;
             infoString = infoString + "Direction of travel:\t\t" + Common.DirectionOfTravelCScan_DuringScan.ToString() + Common.CrLf + Common.CrLf;
 
             // If date or time formatting fails, those lines are dropped, not the whole summary.
@@ -1033,6 +1033,8 @@ namespace TALTEREX
             
             
             AnimationTimer.Interval = 5;
+            AnimationTimer.Tick -= new EventHandler(AnimationTimer_Tick);
+            AnimationTimer.Tick += new EventHandler(AnimationTimer_Tick);
 
 
             // This call toggles. If the timer is already running, it stops the animation instead

@@ -4,7 +4,7 @@ using System.Drawing;
 using System.Drawing.Drawing2D;
 using System.Runtime.InteropServices;
 using SOLRITRA;
-using CommonDevices;
+using static TALTEREX.CommonDevices;
 using Microsoft.Win32;
 
 namespace TALTEREX

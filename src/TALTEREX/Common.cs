@@ -1016,6 +1016,23 @@ namespace TALTEREX
 
         public static int FilterData = 0;
         public static int FilterDataLowPass = 0;
+        /// <summary>
+        /// FilterData values by the C-scan window's high-pass list, as DirectXCscan.FilterZeroData
+        /// reads them: 0 off, 1 neighbourhood minimum, 2 maximum, 3 midrange.
+        /// </summary>
+        public static class HighPassFilterOption
+        {
+            public const int NoFilter = 0, Gaussian3x3 = 1, Gaussian5x5 = 2, Laplace = 3;
+        }
+        /// <summary>
+        /// FilterDataLowPass values by the C-scan window's low-pass list, as
+        /// DirectXCscan.Filter_Data_Low_Pass reads them: 0 off, 1 neighbourhood minimum, 2 maximum,
+        /// 3 mean of the non-zero neighbours, 4 midrange.
+        /// </summary>
+        public static class LowPassFilterOption
+        {
+            public const int LessThan = 0, LessThanEqualTo = 1, Neither = 2, GreaterThan = 3, GreaterThanEqualTo = 4;
+        }
 
         public static short X_Accelerometer = 0;
         public static short Y_Accelerometer = 0;
@@ -1491,7 +1508,11 @@ namespace TALTEREX
         public enum ScanTravelDirection
         {
             Forwards,
-            Backwards
+            Backwards,
+            /// <summary>
+            /// First value that is neither direction: saved scans read at or above it fall back to Backwards.
+            /// </summary>
+            NeitherTrue
         }
 
         public static ScanTravelDirection DirectionOfTravelCScan_Initial = ScanTravelDirection.Forwards;

@@ -62,7 +62,7 @@ namespace TALTEREX
         /// </summary>
         class CommonDevices
         {
-            public static SignalAnalysis.FFT FFT = new SignalAnalysis.FFT();
+            public static UT400.FFT FFT = new UT400.FFT();
             public static SOLRITRA.AnalyseData Analyse = new SOLRITRA.AnalyseData();
             public static UT.UT UTDevice = new UT.UT();
             public static SOLRITRA.ScanControl ScanControlClass = new SOLRITRA.ScanControl();

@@ -2,7 +2,7 @@ using System;
 using System.Windows.Forms;
 using System.IO;
 using System.Xml.Serialization;
-using CommonEnums;
+using static TALTEREX.CommonEnums;
 
 namespace TALTEREX
 {

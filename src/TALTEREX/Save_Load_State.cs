@@ -3,8 +3,7 @@ using System.Linq;
 using System.Windows.Forms;
 
 
-using CommonEnums;
-using SettingsController;
+using static TALTEREX.CommonEnums;
 using UT;
 
 namespace TALTEREX

@@ -559,7 +559,7 @@ namespace TALTEREX
         }
         /// <summary>
         /// Formats the time-of-day part of a DateTime used as a duration. Only Hour, Minute and
-        /// Second are read, so whole days are dropped. Default gives separator form, e.g. "1:05:07"
+        /// Second are read, so whole days are dropped. Digital gives separator form, e.g. "1:05:07"
         /// or "05:07" under an hour. Any other format gives words, e.g. "1 min, 20 sec ".
         /// </summary>
         public static string FormatTime(DateTime DT, TimeOutputFormat TOF)
@@ -629,7 +629,7 @@ namespace TALTEREX
 
             if (DT.Hour == 0)
             {
-                if (TOF == TimeOutputFormat.Default)
+                if (TOF == TimeOutputFormat.Digital)
                 {
                     if (DT.Minute == 0)
                     {
@@ -656,7 +656,7 @@ namespace TALTEREX
 
             else     //DT.Hour is not 0             0 hours 1 min 20 seconds
             {
-                if (TOF == TimeOutputFormat.Default)
+                if (TOF == TimeOutputFormat.Digital)
                 {
                     return DT.Hour + TimeSeparator + MinuteString + TimeSeparator + SecondString;
                 }
@@ -799,7 +799,7 @@ namespace TALTEREX
         /// <param name="Measure">Measurment (Measure) - is the string value to convert and display</param>
         /// <param name="OverrideMM">Override the default decimal places setting for mm and set it to zero</param>
         /// <returns></returns>
-        public static decimal DisplayMesurment(decimal Measure, bool Rounding, bool OverrideMM)
+        public static decimal DisplayMesurment(decimal Measure, bool Rounding, bool OverrideMM = false)
         {
 
             //Convert Mesurment To Mesurment Setting Unit

@@ -21,6 +21,16 @@ namespace TALTEREX
         Envelope_With_Smoothing,
         None
     }
+    /// <summary>
+    /// Rectifier modes as UT.UT.setRectifier holds them (the order of the UT settings list); 3 is RF,
+    /// which the rectifiers pass through.
+    /// </summary>
+    public enum RectifierAction
+    {
+        FullWave,
+        HalfWave_Positive,
+        HalfWave_Negative
+    }
     public enum AssetType
     {
         FlatPlate,

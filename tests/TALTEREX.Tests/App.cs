@@ -1,0 +1,113 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Threading;
+using System.Windows.Forms;
+
+[assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
+
+namespace TALTEREX.Tests
+{
+    /// <summary>
+    /// Runs the program's windows on one thread with a message loop, starting behind the licence
+    /// check: it does what Program.Main does once the licence has passed. Message boxes that the
+    /// code shows are closed at once and their texts kept in <see cref="Messages"/>.
+    /// </summary>
+    static class App
+    {
+        static readonly Control marshal;
+        public static readonly List<string> Messages = new List<string>();
+        public static readonly string Dir = Path.GetDirectoryName(typeof(MDIParent1).Assembly.Location);
+
+        static App()
+        {
+            var ready = new ManualResetEvent(false);
+            Control created = null;
+            var ui = new Thread(() =>
+            {
+                Application.SetUnhandledExceptionMode(UnhandledExceptionMode.ThrowException);
+                created = new Control();
+                created.CreateControl();
+                var closer = new System.Windows.Forms.Timer { Interval = 100 };
+                closer.Tick += (s, e) => CloseMessageBoxes();
+                closer.Start();
+                ready.Set();
+                Application.Run();
+            });
+            ui.SetApartmentState(ApartmentState.STA);
+            ui.IsBackground = true;
+            ui.Start();
+            ready.WaitOne();
+            marshal = created;
+
+            Run(() =>
+            {
+                Common.Path_of_Application_Executable = Dir;
+                Directory.SetCurrentDirectory(Dir);
+                Common.Path_of_Temp_Dir = Path.GetTempPath();
+                Program.LogDebugLine = s => { };
+                Program.LogDebugText = s => { };
+                Program.ApplicationDoEvents = s => Application.DoEvents();
+                Common.verify_command_object_lock = new object();
+            });
+        }
+
+        static void CloseMessageBoxes()
+        {
+            foreach (Form f in Application.OpenForms.Cast<Form>().ToList())
+            {
+                if (f.GetType().Name != "MessageBoxForm") continue;
+                var text = f.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance);
+                lock (Messages) Messages.Add(text != null ? (string)text.GetValue(f) : f.Text);
+                f.Close();
+            }
+        }
+
+        /// <summary>Runs an action on the UI thread and passes on what it throws.</summary>
+        public static void Run(Action action)
+        {
+            Exception error = null;
+            marshal.Invoke((MethodInvoker)(() => { try { action(); } catch (Exception e) { error = e; } }));
+            if (error != null) throw new Exception("on the UI thread: " + error.Message, error);
+        }
+
+        public static T Run<T>(Func<T> f)
+        {
+            T result = default(T);
+            Run(() => { result = f(); });
+            return result;
+        }
+
+        /// <summary>Lets the message loop run, so timers tick and queued invokes are done.</summary>
+        public static void Pump(int milliseconds)
+        {
+            Thread.Sleep(milliseconds);
+            Run(() => Application.DoEvents());
+        }
+
+        /// <summary>
+        /// The main window of the Full edition, as Program.Main opens it: set the mode, create the
+        /// window, load the default settings, show it.
+        /// </summary>
+        public static MDIParent1 Main
+        {
+            get
+            {
+                if (Program.ParentForm == null || Program.ParentForm.IsDisposed)
+                {
+                    Run(() =>
+                    {
+                        SoftwareMode.SOLRITRA_StartupMode = SOLRITRA_Mode.Full;
+                        Program.ParentForm = new MDIParent1();
+                        new SaveDefaultSettings().LoadSettings();
+                        Program.ParentForm.Show();
+                    });
+                    Pump(200);
+                }
+                return Program.ParentForm;
+            }
+        }
+    }
+}
