@@ -502,6 +502,7 @@ namespace SOLRITRA
                 d3dDevice.RenderState.FogStart = 500;
                 d3dDevice.RenderState.FogEnd = 5000;
                 d3dDevice.RenderState.FogTableMode = FogMode.Linear;
+                caps = d3dDevice.DeviceCaps;
                 if (caps.RasterCaps.SupportsMultisampleToggle == true)
                 {
                     d3dDevice.RenderState.MultiSampleAntiAlias = true;

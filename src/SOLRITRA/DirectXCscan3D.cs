@@ -53,12 +53,12 @@ namespace SOLRITRA
         /// </summary>
         private int numberOfTrianglesPerRectangle = 4;
 
-        private Material MinimumMtrl = null;
-        private Material MaximumMtrl = null;
-        private Material AxisXMtrl = null;
-        private Material AxisYMtrl = null;
-        private Material AxisZMtrl = null;
-        private Material DatumMtrl = null;
+        private Material MinimumMtrl;
+        private Material MaximumMtrl;
+        private Material AxisXMtrl;
+        private Material AxisYMtrl;
+        private Material AxisZMtrl;
+        private Material DatumMtrl;
 
         private int[] ReturnedNumberOfVerticies = new int[NumberOfSurfacesToDraw];
 
@@ -87,7 +87,7 @@ namespace SOLRITRA
         // this bit is stolen from PrimitivesExample
 
         private PresentParameters presentParams = null;
-        private Caps caps = null;
+        private Caps caps;
 
         public System.Drawing.Rectangle AreaBackgroundDefine = new System.Drawing.Rectangle(0, 0, 10, 10);
         System.Drawing.Rectangle AreaBackgroundOriginal;
@@ -445,9 +445,7 @@ namespace SOLRITRA
                 d3dDevice.RenderState.FogStart = 500f;
                 d3dDevice.RenderState.FogEnd = 5000f;
                 d3dDevice.RenderState.FogTableMode = FogMode.Linear;
-                // caps is read here, but it is never assigned in this class. A null caps throws at
-                // this point, and the outer catch then skips the remaining setup, including the
-                // materials and the axis cone mesh.
+                caps = d3dDevice.DeviceCaps;
                 if (caps.RasterCaps.SupportsMultisampleToggle == true)
                 {
                     d3dDevice.RenderState.MultiSampleAntiAlias = true;

@@ -157,7 +157,6 @@ namespace SOLRITRA
         public void UpdateCScanPosition(PointF PositionInMM)
         {
             d3devCScan.tempCScanMouseOverPosition = PositionInMM;
-            d3devCScan.GetThicknessReading(PositionInMM, Common.CurrentCScanLayer_2D);
             Common.Rainbow_PositionInMM = PositionInMM;
             if (Common.Link2DAnd3DMovment && Program.ParentForm.ChildForm_CScanForm != null)
             {
@@ -180,7 +179,6 @@ namespace SOLRITRA
                 Program.ParentForm.ChildForm_CScanForm.GotoPosition(X, Y);
             }
             d3devCScan.tempCScanMouseOverPosition = Position;
-            d3devCScan.GetThicknessReading(Position, Common.CurrentCScanLayer_2D);
             Common.Rainbow_PositionInMM = Position;
             if (ShowAScan)
             {

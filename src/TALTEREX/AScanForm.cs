@@ -199,7 +199,7 @@ namespace TALTEREX
             try
             {
                 comboBox_GateType.SelectedItem = gate.GateType;
-                comboBox_MeasureFrom.SelectedIndex = gate.IndexofGateToMeasureFrom < comboBox_MeasureFrom.Items.Count ? gate.IndexofGateToMeasureFrom : -1;
+                comboBox_MeasureFrom.SelectedIndex = gate.IndexofGateToMeasureFrom >= 0 && gate.IndexofGateToMeasureFrom < comboBox_MeasureFrom.Items.Count ? gate.IndexofGateToMeasureFrom : -1;
                 SetValue(numericUpDown_Velocity, (decimal)gate.Velocity);
                 SetValue(numericUpDown_PeakSelection, gate.DynamicPeakSelection);
                 SetValue(numericUpDown_FlankOffset, gate.FlankOffset);
@@ -224,6 +224,7 @@ namespace TALTEREX
                 return;
             }
             int index = Math.Min(Math.Max(Common.CurrentGate, 0), listBox1.Items.Count - 1);
+            Common.CurrentGate = index;
             fillingGateControls = true;
             listBox1.SelectedIndex = index;
             fillingGateControls = false;

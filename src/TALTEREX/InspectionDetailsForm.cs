@@ -88,13 +88,21 @@ namespace TALTEREX
             box.Anchor = AnchorStyles.Left | AnchorStyles.Right;
 
             DetailRow row = new DetailRow { Box = box, Get = get, Set = set };
-            box.TextChanged += delegate
+            EventHandler changed = delegate
             {
                 if (!filling && row.Set != null)
                 {
                     row.Set(box.Text);
                 }
             };
+            if (box is ComboBox)
+            {
+                ((ComboBox)box).SelectedIndexChanged += changed;
+            }
+            else
+            {
+                box.TextChanged += changed;
+            }
             rows.Add(row);
 
             tableLayoutPanel1.RowCount = rows.Count;

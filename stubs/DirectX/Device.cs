@@ -94,7 +94,7 @@ namespace Microsoft.DirectX.Direct3D
         }
     }
 
-    public class Caps
+    public struct Caps
     {
         public DeviceCaps DeviceCaps
         {
@@ -185,7 +185,7 @@ namespace Microsoft.DirectX.Direct3D
         public float MaxZ;
     }
 
-    public class Material
+    public struct Material
     {
         public Color Diffuse { get; set; }
         public Color Ambient { get; set; }

@@ -25,9 +25,19 @@ namespace TALTEREX.Tests
         {
             var ready = new ManualResetEvent(false);
             Control created = null;
+            string dir = Dir;
+            // Set up on the UI thread before the static constructor ends: code run there must not
+            // touch App's statics until then, or it waits for this constructor, which waits for it.
             var ui = new Thread(() =>
             {
                 Application.SetUnhandledExceptionMode(UnhandledExceptionMode.ThrowException);
+                Common.Path_of_Application_Executable = dir;
+                Directory.SetCurrentDirectory(dir);
+                Common.Path_of_Temp_Dir = Path.GetTempPath();
+                Program.LogDebugLine = s => { };
+                Program.LogDebugText = s => { };
+                Program.ApplicationDoEvents = s => Application.DoEvents();
+                Common.verify_command_object_lock = new object();
                 created = new Control();
                 created.CreateControl();
                 var closer = new System.Windows.Forms.Timer { Interval = 100 };
@@ -41,17 +51,6 @@ namespace TALTEREX.Tests
             ui.Start();
             ready.WaitOne();
             marshal = created;
-
-            Run(() =>
-            {
-                Common.Path_of_Application_Executable = Dir;
-                Directory.SetCurrentDirectory(Dir);
-                Common.Path_of_Temp_Dir = Path.GetTempPath();
-                Program.LogDebugLine = s => { };
-                Program.LogDebugText = s => { };
-                Program.ApplicationDoEvents = s => Application.DoEvents();
-                Common.verify_command_object_lock = new object();
-            });
         }
 
         static void CloseMessageBoxes()
@@ -99,6 +98,8 @@ namespace TALTEREX.Tests
                 {
                     Run(() =>
                     {
+                        // A window closed before left the flags of its close; a start begins without them.
+                        Common.ApplicationExiting = false;
                         SoftwareMode.SOLRITRA_StartupMode = SOLRITRA_Mode.Full;
                         Program.ParentForm = new MDIParent1();
                         new SaveDefaultSettings().LoadSettings();
