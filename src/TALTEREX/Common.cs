@@ -50,7 +50,8 @@ namespace TALTEREX
 
         public static int isScanValid = 0;
         
-        public static CommonEnums.MultiChannelConfig MultiChannelConfig_Current_Settings = new CommonEnums.MultiChannelConfig();
+        // The head starts unknown: 0 is no ScanHeadLength, and the .MCConfig serialiser refuses it.
+        public static CommonEnums.MultiChannelConfig MultiChannelConfig_Current_Settings = new CommonEnums.MultiChannelConfig { ScanHead = ScanHeadLength.ScanHead_NOTFOUND };
 
         public static bool StartScanButtonEnabled = false;
 

@@ -36,6 +36,12 @@ namespace TALTEREX
             this.button_WriteCalibration = new System.Windows.Forms.Button();
             this.label_Accelerometer = new System.Windows.Forms.Label();
             this.drawAccelerometer1 = new SOLRITRA.DrawAccelerometer();
+            this.label_Tractor = new System.Windows.Forms.Label();
+            this.numericUpDown_DistanceToTravel = new System.Windows.Forms.NumericUpDown();
+            this.button_TractorDrive = new System.Windows.Forms.Button();
+            this.numericUpDown_DistanceTravelled = new System.Windows.Forms.NumericUpDown();
+            this.button_TractorApply = new System.Windows.Forms.Button();
+            this.button_PowerCycle = new System.Windows.Forms.Button();
             this.SuspendLayout();
             // 
             // label_Title
@@ -133,6 +139,56 @@ namespace TALTEREX
             this.drawAccelerometer1.Size = new System.Drawing.Size(276, 323);
             this.drawAccelerometer1.TabIndex = 11;
             // 
+            // label_Tractor
+            // 
+            this.label_Tractor.Location = new System.Drawing.Point(6, 256);
+            this.label_Tractor.Name = "label_Tractor";
+            this.label_Tractor.Size = new System.Drawing.Size(150, 18);
+            this.label_Tractor.Text = "Tractor calibration (mm)";
+            // 
+            // numericUpDown_DistanceToTravel
+            // 
+            this.numericUpDown_DistanceToTravel.Location = new System.Drawing.Point(6, 276);
+            this.numericUpDown_DistanceToTravel.Maximum = new decimal(new int[] { 10000, 0, 0, 0 });
+            this.numericUpDown_DistanceToTravel.Minimum = new decimal(new int[] { 1, 0, 0, 0 });
+            this.numericUpDown_DistanceToTravel.Name = "numericUpDown_DistanceToTravel";
+            this.numericUpDown_DistanceToTravel.Size = new System.Drawing.Size(70, 20);
+            this.numericUpDown_DistanceToTravel.Value = new decimal(new int[] { 100, 0, 0, 0 });
+            // 
+            // button_TractorDrive
+            // 
+            this.button_TractorDrive.Location = new System.Drawing.Point(80, 275);
+            this.button_TractorDrive.Name = "button_TractorDrive";
+            this.button_TractorDrive.Size = new System.Drawing.Size(76, 23);
+            this.button_TractorDrive.Text = "Drive";
+            this.button_TractorDrive.Click += new System.EventHandler(this.button_TractorDrive_Click);
+            // 
+            // numericUpDown_DistanceTravelled
+            // 
+            this.numericUpDown_DistanceTravelled.DecimalPlaces = 1;
+            this.numericUpDown_DistanceTravelled.Location = new System.Drawing.Point(6, 302);
+            this.numericUpDown_DistanceTravelled.Maximum = new decimal(new int[] { 10000, 0, 0, 0 });
+            this.numericUpDown_DistanceTravelled.Minimum = new decimal(new int[] { 1, 0, 0, 0 });
+            this.numericUpDown_DistanceTravelled.Name = "numericUpDown_DistanceTravelled";
+            this.numericUpDown_DistanceTravelled.Size = new System.Drawing.Size(70, 20);
+            this.numericUpDown_DistanceTravelled.Value = new decimal(new int[] { 100, 0, 0, 0 });
+            // 
+            // button_TractorApply
+            // 
+            this.button_TractorApply.Location = new System.Drawing.Point(80, 301);
+            this.button_TractorApply.Name = "button_TractorApply";
+            this.button_TractorApply.Size = new System.Drawing.Size(76, 23);
+            this.button_TractorApply.Text = "Apply";
+            this.button_TractorApply.Click += new System.EventHandler(this.button_TractorApply_Click);
+            // 
+            // button_PowerCycle
+            // 
+            this.button_PowerCycle.Location = new System.Drawing.Point(6, 330);
+            this.button_PowerCycle.Name = "button_PowerCycle";
+            this.button_PowerCycle.Size = new System.Drawing.Size(150, 23);
+            this.button_PowerCycle.Text = "Power cycle control box";
+            this.button_PowerCycle.Click += new System.EventHandler(this.button_PowerCycle_Click);
+            // 
             // DiagnosticForm
             // 
             this.BorderWidth = 2;
@@ -145,6 +201,12 @@ namespace TALTEREX
             this.Controls.Add(this.button_WriteCalibration);
             this.Controls.Add(this.label_Accelerometer);
             this.Controls.Add(this.drawAccelerometer1);
+            this.Controls.Add(this.label_Tractor);
+            this.Controls.Add(this.numericUpDown_DistanceToTravel);
+            this.Controls.Add(this.button_TractorDrive);
+            this.Controls.Add(this.numericUpDown_DistanceTravelled);
+            this.Controls.Add(this.button_TractorApply);
+            this.Controls.Add(this.button_PowerCycle);
             this.MinimumSize = new System.Drawing.Size(250, 250);
             this.Name = "DiagnosticForm";
             this.ShowCloseButton = true;
@@ -174,5 +236,11 @@ namespace TALTEREX
         private System.Windows.Forms.Button button_WriteCalibration;
         private System.Windows.Forms.Label label_Accelerometer;
         private SOLRITRA.DrawAccelerometer drawAccelerometer1;
+        private System.Windows.Forms.Label label_Tractor;
+        private System.Windows.Forms.NumericUpDown numericUpDown_DistanceToTravel;
+        private System.Windows.Forms.Button button_TractorDrive;
+        private System.Windows.Forms.NumericUpDown numericUpDown_DistanceTravelled;
+        private System.Windows.Forms.Button button_TractorApply;
+        private System.Windows.Forms.Button button_PowerCycle;
     }
 }

@@ -18,6 +18,8 @@ namespace TALTEREX
         {
             // The settings are loaded after the form is built.
             checkBox_DisengageSensors.Checked = Common.DisengageSensors;
+            numericUpDown_DistanceToTravel.Value = (decimal)Common.MotorCalibration_DistanceToTravel;
+            numericUpDown_DistanceTravelled.Value = (decimal)Common.MotorCalibration_DistanceTravelled;
         }
 
         /// <summary>
@@ -32,6 +34,36 @@ namespace TALTEREX
         {
             Common.DisengageSensors = checkBox_DisengageSensors.Checked;
             CommonDevices.SOLRITRAProcedures.SOLRITRA_Use_Limit_Sensors(!checkBox_DisengageSensors.Checked);
+        }
+
+        /// <summary>
+        /// Tractor calibration, first step: drives the tractors the distance to travel, so the user
+        /// can measure how far the crawler really went.
+        /// </summary>
+        private void button_TractorDrive_Click(object sender, EventArgs e)
+        {
+            Common.MotorCalibration_DistanceToTravel = (double)numericUpDown_DistanceToTravel.Value;
+            CommonDevices.SOLRITRAProcedures.SOLRITRA_CalibrateTractors((int)numericUpDown_DistanceToTravel.Value);
+        }
+
+        /// <summary>
+        /// Second step: the measured distance gives the ratio every tractor drive is scaled by, and
+        /// the tractors go back to where the calibration started.
+        /// </summary>
+        private void button_TractorApply_Click(object sender, EventArgs e)
+        {
+            Common.MotorCalibration_DistanceTravelled = (double)numericUpDown_DistanceTravelled.Value;
+            Common.MotorCalibration_MotorRatio = Common.MotorCalibration_DistanceToTravel / Common.MotorCalibration_DistanceTravelled;
+            CommonDevices.SOLRITRAProcedures.SOLRITRA_ReturnTractorsAfterCalibration(Common.MotorCalibration_DistanceToTravel);
+        }
+
+        /// <summary>
+        /// Restarts the control box, then the link to the crawler it powers.
+        /// </summary>
+        private void button_PowerCycle_Click(object sender, EventArgs e)
+        {
+            CommonDevices.CBProcedures.PowerCycle();
+            CommonDevices.SOLRITRAProcedures.SOLRITRA_ResetDevice();
         }
 
         private void button_ReadAccelerometer_Click(object sender, EventArgs e)

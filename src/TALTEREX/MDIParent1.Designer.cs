@@ -390,6 +390,7 @@ namespace TALTEREX
             // 
             this.toolStripStatusLabel_Info.Name = "toolStripStatusLabel_Info";
             this.toolStripStatusLabel_Info.Spring = true;
+            this.toolStripStatusLabel_Info.Text = "Ready";
             this.toolStripStatusLabel_Info.TextAlign = System.Drawing.ContentAlignment.MiddleLeft;
             // 
             // toolStripStatusLabel_SOLRITRA
@@ -419,7 +420,6 @@ namespace TALTEREX
             this.Controls.Add(this.statusStrip);
             this.Controls.Add(this.toolStrip);
             this.IsMdiContainer = true;
-            this.KeyPreview = true;
             this.Name = "MDIParent1";
             this.StartPosition = System.Windows.Forms.FormStartPosition.CenterScreen;
             this.WindowState = System.Windows.Forms.FormWindowState.Maximized;

@@ -85,7 +85,7 @@ namespace TALTEREX
 
             if (Common.ApplicationName == "")
             {
-                Common.ApplicationName = Application.ProductName;
+                Common.ApplicationName = typeof(MDIParent1).Assembly.GetName().Name;
             }
             Text = Common.ApplicationName;
 
@@ -249,7 +249,6 @@ namespace TALTEREX
             Form.WindowID = ID;
             Form.ApplicationState = WindowStates;
             Form.CloseFormEvent += new BaseChildForm.CloseFormHandler(ChildForm_CloseFormEvent);
-            Form.BaseChildForm_HideBordersEvent(this);
             return Form;
         }
 
@@ -259,6 +258,8 @@ namespace TALTEREX
         private void MDIParent1_Shown(object sender, EventArgs e)
         {
             LoadWindowLayout(WindowStates);
+            // The windows are set up: the C-scan may now show the A-scan under a point.
+            Common.SetingUpWindows = false;
 
             // Program.AutomaticSave does nothing until the application reports itself initialised.
             Common.ApplicationInitialised = true;
@@ -332,7 +333,7 @@ namespace TALTEREX
                     }
 
                     Form.LoadWindowPositionByRatios();
-                    Form.Attributes.Visible = AttributesByID(ID).Visible;
+                    Form.Attributes = AttributesByID(ID);
                     Form.Visible = AttributesByID(ID).Visible;
                 }
                 if (ChildForm_CScanForm != null && ChildForm_CScanForm.Visible)
@@ -452,7 +453,7 @@ namespace TALTEREX
                 }
                 Form.LoadWindowPositionByRatios();
                 AttributesByID(Attrib.ID).Visible = true;
-                Form.Attributes.Visible = true;
+                Form.Attributes = AttributesByID(Attrib.ID);
                 Form.Visible = true;
                 Form.BringToFront();
             }
@@ -473,7 +474,7 @@ namespace TALTEREX
             if (Form == null) return;
 
             AttributesByID(ID).Visible = false;
-            Form.Attributes.Visible = false;
+            Form.Attributes = AttributesByID(ID);
             WindowStates.SaveWindowState(Form, AttributesByID(ID));
         }
 
@@ -502,7 +503,7 @@ namespace TALTEREX
             {
                 Form.Visible = false;
                 AttributesByID(ID).Visible = false;
-                Form.Attributes.Visible = false;
+                Form.Attributes = AttributesByID(ID);
             }
             else
             {
@@ -632,6 +633,7 @@ namespace TALTEREX
             Common.MeasurmentCurrentString = Common.MMString;
             ShowUnits();
             if (ChildForm_CScanForm != null) ChildForm_CScanForm.SetMetricLabel();
+            if (ChildForm_UTSettingsForm != null) ChildForm_UTSettingsForm.uT_Settings1.ToggleSamplingRateMMorInches();
         }
 
         public void ToggleImperial()
@@ -640,6 +642,7 @@ namespace TALTEREX
             Common.MeasurmentCurrentString = Common.InchString;
             ShowUnits();
             if (ChildForm_CScanForm != null) ChildForm_CScanForm.SetImperialLabel();
+            if (ChildForm_UTSettingsForm != null) ChildForm_UTSettingsForm.uT_Settings1.ToggleSamplingRateMMorInches();
         }
 
         private void ShowUnits()

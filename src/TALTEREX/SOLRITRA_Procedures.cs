@@ -735,6 +735,7 @@ namespace TALTEREX
             else
             {
                 Int32 MaxNudgeSpeed=300;
+                Common.Direction = Direction;
                 // This passes the global DisengageSensors unchanged. SOLRITRA_Move_To_This_Position2
                 // passes the inverse of it instead.
                 return CommonDevices.SOLRITRAProcedures.SOLRITRA_SingleScanRun2(MaxNudgeSpeed, MaxNudgeSpeed, AmountToMove, 0.0F, true, false, Common.DisengageSensors);

@@ -947,6 +947,8 @@ namespace TALTEREX
                 if (!File.Exists(ScanState))
                 {
                     MessageBox.Show("C-Scan file is invalid or does not exist", Common.ApplicationName + ": ");
+                    Common.StopResetingDirectXDuringInitialisation = false;
+                    Common.StopResetingDirectXDuringInitialisation3D = false;
                     return;
                 }
 
@@ -2102,10 +2104,10 @@ namespace TALTEREX
                             {
                                 // Versions 7 and 8 size the buffers from the gate list, not from
                                 // the file. The gate settings must therefore be loaded before this
-                                // call, as LoadCScanState does. If the file has fewer rows than
-                                // gates, the row lookup throws and the load is reported as
-                                // corrupt.
-                                NumberOfLayers = Common.GateList.Length;
+                                // call, as LoadCScanState does. Gate 0 has no layer. If the file
+                                // has fewer rows than layers, the row lookup throws and the load
+                                // is reported as corrupt.
+                                NumberOfLayers = Common.GateList.Length - 1;
                                 SOLRITRA.AnalyseData.cScanBuffer = new float[NumberOfLayers][];
                                 SOLRITRA.AnalyseData.cScanBufferFiltered = new float[NumberOfLayers][];
                                 SOLRITRA.AnalyseData.cScanBufferFilteredTemp = new float[NumberOfLayers][];
@@ -2132,7 +2134,7 @@ namespace TALTEREX
                         {
                             if (LoadData)
                             {
-                                NumberOfLayers = Common.GateList.Length;
+                                NumberOfLayers = Common.GateList.Length - 1;
                                 SOLRITRA.AnalyseData.cScanBuffer = new float[NumberOfLayers][];
                                 SOLRITRA.AnalyseData.cScanBufferFiltered = new float[NumberOfLayers][];
                                 SOLRITRA.AnalyseData.cScanBufferFilteredTemp = new float[NumberOfLayers][];

@@ -189,10 +189,9 @@ namespace TALTEREX
                         if (FNam != "" && FNam != "")
                         {
                             string FNam_x2 = System.IO.Path.GetDirectoryName(FNam);
-                            // Joined with a literal backslash, so the path is built Windows-style.
-                            // GetDirectoryName returns null for a root path, which would give a
-                            // name starting with "\".
-                            FNam_x2 = FNam_x2 + @"\" + System.IO.Path.GetFileNameWithoutExtension(FNam) + " (AScan)";
+                            // Joined with the platform's separator: Image.Save hands the name to
+                            // GDI+ as it is.
+                            FNam_x2 = System.IO.Path.Combine(FNam_x2, System.IO.Path.GetFileNameWithoutExtension(FNam) + " (AScan)");
                             FNam_x2 = FNam_x2 + System.IO.Path.GetExtension(FNam);
 
                             switch (Path.GetExtension(FNam).ToLower())

@@ -1039,9 +1039,22 @@ namespace TALTEREX
         public bool IsAppRunning()
         {
 
+            Process Current = Process.GetCurrentProcess();
             // The current process is counted as well, so more than one process with the same
             // module name means another instance exists.
-            if (Process.GetProcessesByName(System.IO.Path.GetFileNameWithoutExtension(Process.GetCurrentProcess().MainModule.ModuleName)).Length > 1)
+            int Instances = Process.GetProcessesByName(System.IO.Path.GetFileNameWithoutExtension(Current.MainModule.ModuleName)).Length;
+            // Under Mono only this process goes by the program's name: the others go by the
+            // runtime's (mono-sgen), and their command line names the program.
+            foreach (Process Other in Process.GetProcessesByName(System.IO.Path.GetFileNameWithoutExtension(Current.MainModule.FileName)))
+            {
+                string CommandLine = "/proc/" + Other.Id + "/cmdline";
+                if (Other.Id != Current.Id && File.Exists(CommandLine)
+                    && Array.Exists(File.ReadAllText(CommandLine).Split('\0'), Argument => Path.GetFileName(Argument) == Current.MainModule.ModuleName))
+                {
+                    Instances++;
+                }
+            }
+            if (Instances > 1)
             {
                 MessageBox.Show(
                     "Rapid Motion Scanner already running, Only one instance can be run",

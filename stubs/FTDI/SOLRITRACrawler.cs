@@ -29,6 +29,9 @@ namespace FTDI_USB
         private int tractorPeriodUs;
         private bool useLimitSwitches = true;
         private bool scanDataValid;
+        /// <summary>Stick position of the last joystick command; the centre stops the crawler.</summary>
+        private int joystickX = JoystickCentre;
+        private int joystickY = JoystickCentre;
 
         public SOLRITRACrawler()
         {
@@ -89,11 +92,15 @@ namespace FTDI_USB
         }
 
         /// <summary>
-        /// The host's direction can't be seen from here; the crawler keeps the direction of its last
-        /// scan line or direction change.
+        /// Takes the host's direction (TALTEREX.Common.Direction) for the next nudges.
         /// </summary>
         public void ApplyDirection()
         {
+            object direction = Type.GetType("TALTEREX.Common, TALTEREX")?.GetField("Direction")?.GetValue(null);
+            if (direction != null)
+            {
+                lock (locker) { leftToRight = direction.ToString() == "LeftToRight"; }
+            }
         }
 
         public void SOLRITRA_ChangeDirection(bool beforePresetRun)
@@ -183,6 +190,8 @@ namespace FTDI_USB
         {
             lock (locker)
             {
+                joystickX = x;
+                joystickY = y;
                 MoveHead(x - JoystickCentre, useLimitSwitches);
                 tractorPosition += y - JoystickCentre;
             }
@@ -191,7 +200,12 @@ namespace FTDI_USB
         /// <summary>Single mode: y drives the tractors; x only steers them.</summary>
         public void JoystickV1(short x, short y)
         {
-            lock (locker) { tractorPosition += y - JoystickCentre; }
+            lock (locker)
+            {
+                joystickX = x;
+                joystickY = y;
+                tractorPosition += y - JoystickCentre;
+            }
         }
 
         /// <summary>The limit switches stop the head at both ends of the head.</summary>

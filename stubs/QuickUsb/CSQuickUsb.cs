@@ -1,7 +1,8 @@
 // Stand-in for the QuickUSB module and its .NET wrapper (BitwiseSystems.QuickUsb.CSQuickUsb, Port):
 // the device can't be had here. One module is attached; its ports and settings keep what is
-// written. Nothing outside drives the module: input pins read 0 and data reads return a silent
-// A-scan (every sample at the mid level 128).
+// written. The digitiser behind it is powered: its power line (port A, bit 7) reads high. Nothing
+// else drives the module: other input pins read 0 and data reads return a silent A-scan (every
+// sample at the mid level 128).
 using System.Collections.Generic;
 
 namespace BitwiseSystems.QuickUsb
@@ -22,6 +23,8 @@ namespace BitwiseSystems.QuickUsb
         private const string ModuleName = "QUSB-0";
         /// <summary>A-scan sample level with no echo.</summary>
         private const byte Silence = 128;
+        /// <summary>Port A input pin on which the digitiser reports its power.</summary>
+        private const byte DigitiserPower = 0x80;
 
         private readonly object locker = new object();
         private string openModule;
@@ -102,7 +105,7 @@ namespace BitwiseSystems.QuickUsb
             }
         }
 
-        /// <summary>Output pins read back what was written; input pins read 0.</summary>
+        /// <summary>Output pins read back what was written; input pins read 0 but the power line.</summary>
         public bool ReadPort(Port port, out byte[] data, int length)
         {
             data = new byte[length];
@@ -113,6 +116,10 @@ namespace BitwiseSystems.QuickUsb
                     return false;
                 }
                 byte value = (byte)(portValues[(int)port] & portDirections[(int)port]);
+                if (port == Port.A)
+                {
+                    value |= (byte)(DigitiserPower & ~portDirections[(int)port]);
+                }
                 for (int i = 0; i < length; i++)
                 {
                     data[i] = value;

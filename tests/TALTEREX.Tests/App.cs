@@ -19,6 +19,8 @@ namespace TALTEREX.Tests
     {
         static readonly Control marshal;
         public static readonly List<string> Messages = new List<string>();
+        /// <summary>Answers a message box by its text; when null, boxes are closed (Cancel).</summary>
+        public static Func<string, DialogResult> Answer;
         public static readonly string Dir = Path.GetDirectoryName(typeof(MDIParent1).Assembly.Location);
 
         static App()
@@ -59,7 +61,9 @@ namespace TALTEREX.Tests
             {
                 if (f.GetType().Name != "MessageBoxForm") continue;
                 var text = f.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance);
-                lock (Messages) Messages.Add(text != null ? (string)text.GetValue(f) : f.Text);
+                string message = text != null ? (string)text.GetValue(f) : f.Text;
+                lock (Messages) Messages.Add(message);
+                if (Answer != null) f.DialogResult = Answer(message);
                 f.Close();
             }
         }

@@ -27,6 +27,10 @@ namespace TALTEREX.Tests
         [Fact]
         public void MainWindowOpensPollsSavesAndCloses()
         {
+            if (Program.ParentForm != null && !Program.ParentForm.IsDisposed)
+                App.Run(() => Program.ParentForm.Close());
+            int messages;
+            lock (App.Messages) messages = App.Messages.Count;
             var main = App.Main;
             Assert.True(App.Run(() => main.Visible));
             Assert.Equal(9, App.Run(() => main.MdiChildren.Length));
@@ -44,7 +48,7 @@ namespace TALTEREX.Tests
             // The only message a start may show is the code's own note on a first start, when no
             // settings were saved before.
             lock (App.Messages)
-                Assert.All(App.Messages, m => Assert.StartsWith("Application settings not found", m));
+                Assert.All(App.Messages.Skip(messages), m => Assert.StartsWith("Application settings not found", m));
         }
 
         [Fact]

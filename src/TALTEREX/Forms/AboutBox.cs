@@ -35,12 +35,13 @@ namespace TALTEREX.Forms
         {
             InitializeComponent();
 
-            label_ProductName.Text = Application.ProductName;
-            label_Version.Text = "Version " + Application.ProductVersion;
+            System.Reflection.AssemblyName ThisAssembly = typeof(AboutBox).Assembly.GetName();
+            label_ProductName.Text = ThisAssembly.Name;
+            label_Version.Text = "Version " + ThisAssembly.Version;
 
             if (AboutMode)
             {
-                Text = "About " + Application.ProductName;
+                Text = "About " + ThisAssembly.Name;
                 FormBorderStyle = FormBorderStyle.FixedDialog;
                 ShowInTaskbar = false;
                 button_OK.Visible = true;

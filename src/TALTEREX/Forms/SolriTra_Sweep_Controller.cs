@@ -75,8 +75,8 @@ namespace TALTEREX.Forms
                 {
                     label_UT.Text = Common.UT_Available ? Common.Check_FoundUT : Common.Check_FoundUT_NoPower;
                 }
-                button_Sweep.Enabled = Common.USB_Available;
-                if (!Common.USB_Available && sweeping)
+                button_Sweep.Enabled = Common.UT_Available;
+                if (!Common.UT_Available && sweeping)
                 {
                     StopSweep();
                 }
@@ -107,13 +107,15 @@ namespace TALTEREX.Forms
         /// </summary>
         private void StartSweep()
         {
-            if (!SectorScan.UsbConnected)
+            if (!SectorScan.isPowered())
             {
                 return;
             }
             if (SectorScanControl.receiverList.Count == 0)
             {
-                for (int channel = 0; channel < Math.Min(SectorScanControl.MaxChannels, ChannelColours.Length); channel++)
+                // MaxChannels is the highest channel the multiplexer reports (GetMuxChannel
+                // returns 0..MaxChannels).
+                for (int channel = 0; channel <= Math.Min(SectorScanControl.MaxChannels, ChannelColours.Length - 1); channel++)
                 {
                     Receiver receiver = new Receiver();
                     receiver.Number = channel;
