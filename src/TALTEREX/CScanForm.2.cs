@@ -525,8 +525,8 @@ namespace TALTEREX
         /// </summary>
         private void minMaxThresholdControl1_OnValueChangeCompleted(object sender, EventArgs e)
         {
-            Common.CScan_Maximum_Higher_Threshold = (float)(Common.MeasurmentColourMax * minMaxThresholdControl1.MaximumPercentage);
-            Common.CScan_Minimum_Lower_Threshold = (float)(Common.MeasurmentColourMax * minMaxThresholdControl1.MinimumPercentage);
+            // The same thresholds as while dragging: amplitude layers in percent.
+            minMaxThresholdControl1_OnValueChangeEvent(sender, e);
             if (radioButton4.Checked)
             {
                 drawCscan1.CalculateAreaStatistics(true);

@@ -70,9 +70,18 @@ namespace TALTEREX.Tests
             lock (App.Messages) return App.Messages.Count;
         }
 
-        static string[] MessagesSince(int count)
+        /// <summary>
+        /// The messages shown since then, taken out of the list: they are what the test expects,
+        /// not the unexpected ones other tests look for.
+        /// </summary>
+        static string[] TakeMessagesSince(int count)
         {
-            lock (App.Messages) return App.Messages.Skip(count).ToArray();
+            lock (App.Messages)
+            {
+                string[] shown = App.Messages.Skip(count).ToArray();
+                App.Messages.RemoveRange(count, shown.Length);
+                return shown;
+            }
         }
 
         static float Known(int layer, int cell)
@@ -206,7 +215,7 @@ namespace TALTEREX.Tests
 
                 Assert.True(WithFileDialog(scan, Handler(cscan, "button5_Click")));
 
-                Assert.Empty(MessagesSince(messages));
+                Assert.Empty(TakeMessagesSince(messages));
                 Assert.Equal(10, Common.CScanWidth);
                 Assert.Equal(20, Common.CScanLength);
                 Assert.Equal(new[] { "Interface", "Backwall", "Second" }, Common.GateList.Select(g => g.Name).ToArray());
@@ -241,14 +250,14 @@ namespace TALTEREX.Tests
                 // A companion file whose scan is gone: the scan is looked for under the same name.
                 File.WriteAllText(Path.Combine(dir, "gone.details"), "");
                 Assert.True(WithFileDialog(Path.Combine(dir, "gone.details"), Handler(main, "loadCScanToolStripMenuItem_Click")));
-                Assert.Equal(new[] { "C-Scan file is invalid or does not exist" }, MessagesSince(messages));
+                Assert.Equal(new[] { "C-Scan file is invalid or does not exist" }, TakeMessagesSince(messages));
                 // The refused load lets the views draw again.
                 Assert.False(Common.StopResetingDirectXDuringInitialisation || Common.StopResetingDirectXDuringInitialisation3D);
                 Assert.Equal(Known(1, 7), SOLRITRA.AnalyseData.cScanBuffer[1][7]);
 
                 File.WriteAllText(Path.Combine(dir, "broken.CScan"), "<CScan_Information_To_save><CScan_Data><SaveVersion>8</SaveVersion><Scan_data>not base64</Scan_data></CScan_Data></CScan_Information_To_save>");
                 Assert.True(WithFileDialog(Path.Combine(dir, "broken.CScan"), Handler(main, "loadCScanToolStripMenuItem_Click")));
-                Assert.Equal("Unable to load C-Scan, file is likely to be corrupt.", MessagesSince(messages).Last());
+                Assert.Equal("Unable to load C-Scan, file is likely to be corrupt.", TakeMessagesSince(messages).Last());
             }
         }
 
@@ -291,7 +300,7 @@ namespace TALTEREX.Tests
                 Common.DirectionOfTravelCScan_DuringScan = Common.ScanTravelDirection.Backwards;
                 Assert.True(WithFileDialog(Path.Combine(dir, "backwards.csv"), Handler(cscan, "button14_Click_1")));
 
-                Assert.Equal(new[] { "This save method does not save the Ascan data", "This save method does not save the Ascan data" }, MessagesSince(messages));
+                Assert.Equal(new[] { "This save method does not save the Ascan data", "This save method does not save the Ascan data" }, TakeMessagesSince(messages));
                 string[] head = { "X inc:,1", "Y inc:,1", "Units:,mm", "", "Axes,0.000,1.000,2.000" };
                 // Forwards: the highest row first.
                 Assert.Equal(head.Concat(new[] { "2.000,10,10.5,11", "1.000,5,5.5,6", "0.000,0,0.5,1" }),
@@ -387,7 +396,7 @@ namespace TALTEREX.Tests
 
                 App.Run(() => new SaveDefaultSettings().LoadSettings());
 
-                Assert.Empty(MessagesSince(messages));
+                Assert.Empty(TakeMessagesSince(messages));
                 Assert.Equal(1.25, Common.MotorCalibration_MotorRatio);
                 Assert.Equal(!axis, Common.Draw3DAxis);
                 Assert.Equal(offset + 3, Common.SOLRITRAScanConfig[0].TimingOffset);
@@ -396,7 +405,7 @@ namespace TALTEREX.Tests
                 File.Delete(file);
                 App.Run(() => new SaveDefaultSettings().LoadSettings());
                 App.Pump(200);
-                Assert.Equal(new[] { "Application settings not found, tractor calibration values have been set to default" }, MessagesSince(messages));
+                Assert.Equal(new[] { "Application settings not found, tractor calibration values have been set to default" }, TakeMessagesSince(messages));
                 Assert.Equal(1.25, Common.MotorCalibration_MotorRatio);
             }
             finally
