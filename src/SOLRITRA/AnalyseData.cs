@@ -386,7 +386,7 @@ namespace SOLRITRA
                             cScanBufferFiltered = new float[Common.GateList.Length - 1][];
                             cScanBufferFilteredTemp = new float[Common.GateList.Length - 1][];
 
-                            for (CscanBufferLayerLoop = 0; CscanBufferLayerLoop < (Common.GateList.Length - 2); CscanBufferLayerLoop++)
+                            for (CscanBufferLayerLoop = 0; CscanBufferLayerLoop < (Common.GateList.Length - 1); CscanBufferLayerLoop++)
                             {
                                 cScanBuffer[CscanBufferLayerLoop] = new float[Common.CScanSize];
                                 cScanBufferFiltered[CscanBufferLayerLoop] = new float[Common.CScanSize];

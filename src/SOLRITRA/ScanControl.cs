@@ -1055,6 +1055,7 @@ namespace SOLRITRA
                     TALTEREX.Common.CScan_SaveCount = ((int)TALTEREX.Common.CScan_SaveEveryPosition) * 100;
                     TALTEREX.Common.CScanBufferXPos = 0;
                     TALTEREX.Common.PositionInCScanBuffer = TALTEREX.Common.PositionInCScanBuffer_CurrentScanHead;
+                    TALTEREX.Common.Direction_CscanBuffer = TALTEREX.Common.ScanDirection.LeftToRight;
                     TALTEREX.Common.DirectionCScanData = TALTEREX.Common.ScanDirection.LeftToRight;
                     TALTEREX.Common.CScan_Minimum_Coordinates.Clear();
                     // These are opposite extremes, so the first measured value replaces both the
@@ -1828,6 +1829,10 @@ namespace SOLRITRA
                             {
                                 TALTEREX.Common.AccumalatedCaptures = 0;
                                 TALTEREX.Common.NumberOfAnalysis = 0;
+                                // As on every other exit, the scan is marked finished, which ends
+                                // the UI loop and the analysis loop.
+                                TALTEREX.Common.Flag_FinishedScan = true;
+                                TALTEREX.Common.Flag_Complete_GetData = true;
 
                                 TALTEREX.Program.LogDebugText("EXITING ABORT SCAN, ");
                                 return;
@@ -2306,7 +2311,9 @@ namespace SOLRITRA
                         TALTEREX.Program.ParentForm.ChildForm_AScanForm.DrawAscan1.Data = new byte[1];
                         TALTEREX.Program.ParentForm.ChildForm_AScanForm.DrawAscan1.MaxPositionData = new int[1][];
                         TALTEREX.Program.ParentForm.ChildForm_AScanForm.DrawAscan1.UpdateData();
-                        TALTEREX.Program.ParentForm.ChildForm_AScanForm.DrawAscan1.Invoke_Redraw();
+                        // Drawn on the UI thread: Mono's GDI+ lays text out with pango, which is not
+                        // thread-safe, and the UI thread draws text at the same time.
+                        TALTEREX.Program.ParentForm.ChildForm_AScanForm.DrawAscan1.Invoke(TALTEREX.Program.ParentForm.ChildForm_AScanForm.DrawAscan1.Invoke_Redraw);
                         UT.UT.CopyBuffer = true;
                     }
                 }
@@ -2348,7 +2355,8 @@ namespace SOLRITRA
 
                         // This redraw is synchronous. While scanning, the rest of the pass waits
                         // for CaptureRowComplete.
-                        TALTEREX.Program.ParentForm.ChildForm_CScanForm.drawCscan1.Invoke_Redraw(false, default(PointF)); //synchronous
+                        // On the UI thread, as the A-scan redraw (text layout is not thread-safe under Mono).
+                        TALTEREX.Program.ParentForm.ChildForm_CScanForm.drawCscan1.Invoke(TALTEREX.Program.ParentForm.ChildForm_CScanForm.drawCscan1.Invoke_Redraw, false, default(PointF)); //synchronous
 
 
                         if (TALTEREX.Common.DoScan)

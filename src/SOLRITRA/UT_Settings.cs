@@ -657,7 +657,7 @@ namespace SOLRITRA
                     //Get the current gain value
                     float CurrentGain = Convert.ToSingle(scrollControl_Gain.textBoxApply1.Text);
                     //Set the track bar value from the textbox value
-                    int Value = CommonDevices.UTDevice.calcGainToIndex((int)CurrentGain);
+                    int Value = CommonDevices.UTDevice.calcGainToIndex(CurrentGain);
                     if (Value < scrollControl_Gain.trackBar1.Minimum)
                     {
                         Value = (int)scrollControl_Gain.trackBar1.Minimum;
@@ -679,7 +679,7 @@ namespace SOLRITRA
                     scrollControl_Gain.textBoxApply1.Text = Math.Round((decimal)CurrentGain, 1).ToString("N1");
                     scrollControl_Gain.trackBar1.Value = Value;
                     //Set the value in the UT class
-                    CommonDevices.UTDevice.setGain = (int)CurrentGain;
+                    CommonDevices.UTDevice.setGain = CurrentGain;
                     //Apply these settings to device
                     Common.ApplyTheseSettings(true, false, false, false);
                     UpdateAScan();

@@ -57,6 +57,11 @@ namespace TALTEREX
             {
                 comboBox_GateType.Items.Add(type);
             }
+            // Until a gate file is loaded the two starting gates have no coordinates.
+            if (Common.GateList.Length < Common.MinimumAmountOfGates || Common.GateList[0].GateCoordinates == null)
+            {
+                SetDefaultGates();
+            }
             ResetGateAttributes();
 
             // The C-scan window is built first; its 2-D view tells this window when the UT
@@ -154,6 +159,22 @@ namespace TALTEREX
         {
             string name = Common.GateList[index].Name;
             return string.IsNullOrEmpty(name) ? "Gate " + index : name;
+        }
+
+        /// <summary>
+        /// The two starting gates: gate 0 over the first tenth of the A-scan (the front wall),
+        /// gate 1 measuring from it over the rest (the back wall), both at a fifth of full height.
+        /// Gate 1 tracks gate 0's peak from where a mouse drag would put it while gate 0 reads 0.
+        /// </summary>
+        private static void SetDefaultGates()
+        {
+            int length = (int)UT.UT.Resolution_Display, split = length / 10;
+            const float y = 255 * 0.8f;
+            Gates gates = new Gates();
+            gates.ClearAllGates();
+            gates.AddGate("Gate 0", GateType.Peak, 0, 0, NewGateColours[0], new[] { new Vector2(0, y), new Vector2(split, y) }, TrackingGate.No, split);
+            gates.AddGate("Gate 1", GateType.Peak, 0, 0, NewGateColours[1], new[] { new Vector2(split, y), new Vector2(length, y) }, TrackingGate.No, length - split);
+            Common.GateList[1].OffsetForPeak = -split;
         }
 
         /// <summary>
@@ -313,7 +334,23 @@ namespace TALTEREX
             numericUpDown_PeakSelection.Enabled = Common.GateList[i].GateType == GateType.Peak;
             numericUpDown_FlankOffset.Enabled = Common.GateList[i].GateType == GateType.Flank;
 
-            DrawAscan1.AScanAnalysisAndUpdate(true);
+            UpdateAScan();
+        }
+
+        /// <summary>
+        /// Measures the A-scan again with the changed gates. As the UT settings' UpdateAScan and the
+        /// A-scan's mouse handlers do, a failure is not passed on: before the first capture there
+        /// are no C-scan buffers for AScanAnalysisAndUpdate to compare the gate count with.
+        /// </summary>
+        private void UpdateAScan()
+        {
+            try
+            {
+                DrawAscan1.AScanAnalysisAndUpdate(true);
+            }
+            catch (Exception)
+            {
+            }
         }
 
         private void button_AddGate_Click(object sender, EventArgs e)
@@ -336,7 +373,7 @@ namespace TALTEREX
                 NewGateColours[Common.GateList.Length % NewGateColours.Length], position, TrackingGate.No, (int)(position[1].X - position[0].X));
             Common.CurrentGate = Common.GateList.Length - 1;
             ResetGateAttributes();
-            DrawAscan1.AScanAnalysisAndUpdate(true);
+            UpdateAScan();
         }
 
         private void button_RemoveGate_Click(object sender, EventArgs e)
@@ -361,7 +398,7 @@ namespace TALTEREX
                 }
             }
             ResetGateAttributes();
-            DrawAscan1.AScanAnalysisAndUpdate(true);
+            UpdateAScan();
         }
 
         #endregion

@@ -53,9 +53,22 @@ namespace TALTEREX
             }
         }
 
+        /// <summary>
+        /// Gives back the scan buttons and the controls StartScan disabled for the scan.
+        /// </summary>
         public void ReEnableButtonsAtEndOfScan()
         {
             EnableScanButtons(true);
+            button1.Text = "Start Scan (F11)";
+            groupBox1.Enabled = groupBox5.Enabled = groupBox6.Enabled = groupBox7.Enabled = true;
+            label25.Enabled = label26.Enabled = trackBar1.Enabled = trackBar6.Enabled = true;
+            button6.Enabled = button12.Enabled = button14.Enabled = true;
+            tableLayoutPanel6.Enabled = tableLayoutPanel7.Enabled = true;
+            scrollControl_ExtrudeFactor.Enabled = minMaxThresholdControl1.Enabled = true;
+            radioButton3.Enabled = radioButton4.Enabled = checkBox11.Enabled = true;
+            tabControl2.Enabled = tabControl3.Enabled = true;
+            // Area selection is offered only for area statistics.
+            button11.Enabled = radioButton4.Checked;
         }
 
         /// <summary>

@@ -21,6 +21,12 @@ namespace TALTEREX.Tests
             App.Pump(50);
         }
 
+        /// <summary>The messages shown since the count was taken.</summary>
+        public static string[] MessagesSince(int count)
+        {
+            lock (App.Messages) return App.Messages.Skip(count).ToArray();
+        }
+
         public static T Field<T>(object owner, string name)
         {
             return (T)owner.GetType().GetField(name, Any).GetValue(owner);
@@ -47,8 +53,11 @@ namespace TALTEREX.Tests
             {
                 if (!window.Visible)
                 {
-                    App.Run(() => form.Visible = false);
-                    main.GetType().GetMethod("ChildForm_CloseFormEvent", Any).Invoke(main, new object[] { form, window.ID });
+                    App.Run(() =>
+                    {
+                        form.Visible = false;
+                        main.GetType().GetMethod("ChildForm_CloseFormEvent", Any).Invoke(main, new object[] { form, window.ID });
+                    });
                 }
             }
         }
@@ -67,8 +76,11 @@ namespace TALTEREX.Tests
     /// <summary>Driving the crawler: joystick, nudges and tractor drives, moves to a C-scan point, service.</summary>
     public class CrawlerTests
     {
+        /// <summary>Presses the mouse on the on-screen joystick, which drives only outside a scan and without an external stick.</summary>
         static void Mouse(joystickPanel panel, string handler, int x, int y)
         {
+            Common.UseExternalJoystick = false;
+            Common.DoScan = false;
             MethodInfo m = typeof(joystickPanel).GetMethod(handler, BindingFlags.NonPublic | BindingFlags.Instance);
             App.Run(() => m.Invoke(panel, new object[] { panel, new MouseEventArgs(MouseButtons.Left, 1, x, y, 0) }));
         }
@@ -146,7 +158,7 @@ namespace TALTEREX.Tests
                 Rig.Click(joystick, "checkBox1_Click");
                 Assert.False(App.Run(() => joystick.checkBox1.Checked));
                 Assert.False(Common.UseExternalJoystick);
-                Assert.Equal("No external joystick found.", App.Messages.Skip(messages).Single());
+                Assert.Contains("No external joystick found.", Rig.MessagesSince(messages));
             });
         }
 

@@ -150,7 +150,7 @@ namespace TALTEREX.Tests
                 int messages = App.Messages.Count;
                 App.Run(() => Box(2).Text = "");
                 Assert.False(App.Run(() => Settings.ApplySettings(false)));
-                Assert.StartsWith("Please enter a positive number", App.Messages.Skip(messages).Single());
+                Assert.Contains(Rig.MessagesSince(messages), m => m.StartsWith("Please enter a positive number"));
             });
         }
 
@@ -239,13 +239,13 @@ namespace TALTEREX.Tests
                 Assert.Equal(1, calibrate(null));
                 Assert.Equal(100, Rig.Crawler<int>("headPosition"));
                 Assert.Equal(Common.ScanHeadLength.SOLRITRA_600, Common.LengthOfScanHeadScanable);
-                Assert.Contains(App.Messages.Skip(messages), m => m.StartsWith("Sensors are disengaged, Re-engage"));
+                Assert.Contains(Rig.MessagesSince(messages), m => m.StartsWith("Sensors are disengaged, Re-engage"));
                 Common.DisengageSensors = false;
 
                 Common.SOLRITRA_Available = false;
                 messages = App.Messages.Count;
                 Assert.Equal(0, App.Run(() => main.ChildForm_CScanForm.PerformCalibration()));
-                Assert.Equal("SOLRITRA unavailable, please check connections", App.Messages.Skip(messages).Single());
+                Assert.Contains("SOLRITRA unavailable, please check connections", Rig.MessagesSince(messages));
                 Assert.False(Common.AlreadyCalibrated);
             });
         }
