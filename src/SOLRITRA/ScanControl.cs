@@ -2313,7 +2313,7 @@ namespace SOLRITRA
                         TALTEREX.Program.ParentForm.ChildForm_AScanForm.DrawAscan1.UpdateData();
                         // Drawn on the UI thread: Mono's GDI+ lays text out with pango, which is not
                         // thread-safe, and the UI thread draws text at the same time.
-                        TALTEREX.Program.ParentForm.ChildForm_AScanForm.DrawAscan1.Invoke(TALTEREX.Program.ParentForm.ChildForm_AScanForm.DrawAscan1.Invoke_Redraw);
+                        TALTEREX.Program.ParentForm.ChildForm_AScanForm.Invoke(TALTEREX.Program.ParentForm.ChildForm_AScanForm.DrawAscan1.Invoke_Redraw);
                         UT.UT.CopyBuffer = true;
                     }
                 }
@@ -2356,7 +2356,7 @@ namespace SOLRITRA
                         // This redraw is synchronous. While scanning, the rest of the pass waits
                         // for CaptureRowComplete.
                         // On the UI thread, as the A-scan redraw (text layout is not thread-safe under Mono).
-                        TALTEREX.Program.ParentForm.ChildForm_CScanForm.drawCscan1.Invoke(TALTEREX.Program.ParentForm.ChildForm_CScanForm.drawCscan1.Invoke_Redraw, false, default(PointF)); //synchronous
+                        TALTEREX.Program.ParentForm.ChildForm_CScanForm.Invoke(TALTEREX.Program.ParentForm.ChildForm_CScanForm.drawCscan1.Invoke_Redraw, false, default(PointF)); //synchronous
 
 
                         if (TALTEREX.Common.DoScan)

@@ -438,6 +438,8 @@ namespace TALTEREX.Tests
         [Fact]
         public void TheAScanUnderTheMouseIsShownAndCanBeLocked()
         {
+            // As on any start after the first, the default settings have been saved once.
+            App.Run(() => { new SaveDefaultSettings().SaveSettings(); new SaveDefaultSettings().LoadSettings(); });
             using (var scan = new SmallScan(20, 30, Ramp))
             {
                 DrawCscan view = scan.Form.drawCscan1;

@@ -175,6 +175,7 @@ namespace TALTEREX.Tests
         public void StartingGatesMeasureTheWallOnLiveAScans()
         {
             // A start with no gate file: the two gates exist but have no coordinates.
+            UTSettingsTests.Defaults(UTSettingsTests.Panel);
             Common.GateList = new CommonEnums.Gate[2];
             var main = App.Main;
             App.Run(() => main.Close());

@@ -106,9 +106,18 @@ namespace TALTEREX.Tests
         }
 
         /// <summary>
-        /// Calibrates if needed, types a 20 x 20 mm scan at 2 mm steps into the C-scan settings,
-        /// presses New scan and sets gate 0 on the stand-in's front-wall echo and gate 1 on its
-        /// back-wall echo.
+        /// A-scans of the UT box's default 2000 samples, long enough for both of the stand-in's
+        /// echoes (another test may have left a short record length); in force at the next capture.
+        /// </summary>
+        static void UseDefaultRecordLength()
+        {
+            CommonDevices.UTDevice.setBufferSize = CommonDevices.UTDevice.setBufferSizeTEMP = 2000;
+        }
+
+        /// <summary>
+        /// Calibrates if needed, uses A-scans of 2000 samples, types a 20 x 20 mm scan at 2 mm
+        /// steps into the C-scan settings, presses New scan and sets gate 0 on the stand-in's
+        /// front-wall echo and gate 1 on its back-wall echo.
         /// </summary>
         internal static void PrepareSmallScan()
         {
@@ -116,6 +125,7 @@ namespace TALTEREX.Tests
             var cscan = main.ChildForm_CScanForm;
             var settings = main.ChildForm_CScanSettings_Form.cScanControls1;
             App.Run(() => main.StatusDel());
+            UseDefaultRecordLength();
             if (Common.LengthOfScanHeadScanable == Common.ScanHeadLength.ScanHead_NOTFOUND)
                 App.Run(() => Click(cscan, "button9_Click"));
             App.Run(() =>
@@ -233,7 +243,7 @@ namespace TALTEREX.Tests
 
             // The controls locked for the scan are back, the scan buttons too.
             Assert.True(ScanLockedControlsEnabled(cscan));
-            Assert.True(App.Run(() => !cscan.groupBox4.Visible && cscan.button1.Text == "Start Scan (F11)"));
+            Assert.True(App.Run(() => ((Control)Field(cscan, "button10")).Enabled && cscan.button1.Text == "Start Scan (F11)"));
             Assert.True(App.Run(() => main.toolStrip.Enabled && main.panel1.Enabled && main.ChildForm_AScanForm.Enabled && main.ChildForm_UTSettingsForm.Enabled));
             Assert.False(Common.DoScan);
         }
@@ -253,7 +263,7 @@ namespace TALTEREX.Tests
             Assert.Equal(captures, Common.NumberOfCapturesTotal);
             Assert.Equal(0, Common.CScanVirtualMotorYPos);
             Assert.Equal("Resume Scan", App.Run(() => cscan.button19.Text));
-            Assert.True(App.Run(() => cscan.groupBox4.Visible && !((Control)Field(cscan, "tabControl2")).Enabled && !App.Main.toolStrip.Enabled));
+            Assert.True(App.Run(() => !((Control)Field(cscan, "button10")).Enabled && !((Control)Field(cscan, "tabControl2")).Enabled && !App.Main.toolStrip.Enabled));
             Assert.Null(Dialog());
 
             App.Run(() => Click(cscan, "button19_Click"));
@@ -306,7 +316,7 @@ namespace TALTEREX.Tests
             Assert.Contains("Scan Setup", setup);
             Assert.False(Common.DoScan);
             Assert.True(Common.GetDataFlag);
-            Assert.True(App.Run(() => !cscan.groupBox4.Visible && ((Control)Field(cscan, "button10")).Enabled));
+            Assert.True(App.Run(() => ((Control)Field(cscan, "button10")).Enabled && ((Control)Field(cscan, "button17")).Enabled));
             Assert.All(SOLRITRA.AnalyseData.cScanBuffer[0], cell => Assert.Equal(0f, cell));
             Assert.Null(Dialog());
         }
@@ -318,6 +328,7 @@ namespace TALTEREX.Tests
             var cscan = main.ChildForm_CScanForm;
             var ascan = main.ChildForm_AScanForm;
             App.Run(() => main.StatusDel());
+            UseDefaultRecordLength();
 
             Post(cscan, "button17_Click");
             Assert.True(WaitFor(() => Common.GetDataFlag, 10000));
@@ -369,7 +380,7 @@ namespace TALTEREX.Tests
                 Assert.StartsWith("No Calibration.", App.Messages.Skip(messages).Single());
                 Assert.False(Common.DoScan || Common.DoScanHasBegun);
                 Assert.Null(Dialog());
-                Assert.True(App.Run(() => !cscan.groupBox4.Visible && main.ChildForm_AScanForm.Enabled));
+                Assert.True(App.Run(() => ((Control)Field(cscan, "button10")).Enabled && main.ChildForm_AScanForm.Enabled));
             }
             finally
             {

@@ -17,7 +17,7 @@ namespace TALTEREX.Tests
     {
         const BindingFlags Any = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance;
 
-        static UT_Settings Panel
+        internal static UT_Settings Panel
         {
             get { var main = App.Main; return App.Run(() => main.ChildForm_UTSettingsForm.uT_Settings1); }
         }
@@ -52,7 +52,7 @@ namespace TALTEREX.Tests
         }
 
         /// <summary>Puts the device's starting settings back and shows them in the panel.</summary>
-        static void Defaults(UT_Settings panel)
+        internal static void Defaults(UT_Settings panel)
         {
             var device = Device;
             device.setGain = 41.4f;
@@ -74,6 +74,7 @@ namespace TALTEREX.Tests
         public void SettingsReachTheDeviceAndTheAnalysis()
         {
             var panel = Panel;
+            Defaults(panel);
             WallGates();
             Capture();
             byte frontWall = SOLRITRA.AnalyseData.DrawBuffer[100];
