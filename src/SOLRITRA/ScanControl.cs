@@ -217,6 +217,9 @@ namespace SOLRITRA
 
                     TALTEREX.Common.GetDataFlag = true;
                     TALTEREX.Common.Flag_Complete_GetData = false;
+                    // The last capture left this set; cleared here, before the threads start, so the
+                    // loop below does not take it for the end of this capture.
+                    TALTEREX.Common.Flag_FinishedScan = false;
 
                     TALTEREX.Common.ErrorAbortScan = false;
 

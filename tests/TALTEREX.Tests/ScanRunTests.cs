@@ -331,19 +331,21 @@ namespace TALTEREX.Tests
             UseDefaultRecordLength();
 
             Post(cscan, "button17_Click");
-            Assert.True(WaitFor(() => Common.GetDataFlag, 10000));
+            Assert.True(WaitFor(() => Common.GetDataFlag, 10000), "the live A-scan did not start");
+            Thread.Sleep(200);
             long captures = Common.NumberOfCapturesTotal;
-            Assert.True(WaitFor(() => Common.NumberOfCapturesTotal > captures + 20 && Common.NumberOfAnalysisTotal > 20, 10000));
+            int analysed = Common.NumberOfAnalysisTotal;
+            Assert.True(WaitFor(() => Common.NumberOfCapturesTotal > captures + 20 && Common.NumberOfAnalysisTotal > analysed + 20, 10000), "no captures analysed");
             Assert.Equal("Stop A-Scan", App.Run(() => ((Button)Field(ascan, "button_StartAScan")).Text));
 
             // The drawn trace is the processed A-scan, its highest point the front-wall echo.
             byte[] trace = null;
-            Assert.True(WaitFor(() => (trace = App.Run(() => ascan.DrawAscan1.Data)) != null && trace.Length > USBUT.UTBox.BackWallSample, 5000));
+            Assert.True(WaitFor(() => (trace = App.Run(() => ascan.DrawAscan1.Data)) != null && trace.Length > USBUT.UTBox.BackWallSample, 5000), "no A-scan drawn");
             Assert.InRange(Array.IndexOf(trace, trace.Max()), USBUT.UTBox.FrontWallSample - 2, USBUT.UTBox.FrontWallSample + 2);
             Assert.False(Common.DoScan);
 
             App.Run(() => Click(ascan, "button_StartAScan_Click"));
-            Assert.True(WaitFor(() => Common.CaptureComplete && !Common.GetDataFlag, 10000));
+            Assert.True(WaitFor(() => Common.CaptureComplete && !Common.GetDataFlag, 10000), "the live A-scan did not stop");
             App.Pump(100);
             captures = Common.NumberOfCapturesTotal;
             Thread.Sleep(200);
