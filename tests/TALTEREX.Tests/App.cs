@@ -68,6 +68,17 @@ namespace TALTEREX.Tests
             }
         }
 
+        public static int MessageCount()
+        {
+            lock (Messages) return Messages.Count;
+        }
+
+        /// <summary>The messages shown since the count was taken.</summary>
+        public static string[] MessagesSince(int count)
+        {
+            lock (Messages) return Messages.Skip(count).ToArray();
+        }
+
         /// <summary>Runs an action on the UI thread and passes on what it throws.</summary>
         public static void Run(Action action)
         {

@@ -21,12 +21,6 @@ namespace TALTEREX.Tests
             App.Pump(50);
         }
 
-        /// <summary>The messages shown since the count was taken.</summary>
-        public static string[] MessagesSince(int count)
-        {
-            lock (App.Messages) return App.Messages.Skip(count).ToArray();
-        }
-
         public static T Field<T>(object owner, string name)
         {
             return (T)owner.GetType().GetField(name, Any).GetValue(owner);
@@ -158,7 +152,7 @@ namespace TALTEREX.Tests
                 Rig.Click(joystick, "checkBox1_Click");
                 Assert.False(App.Run(() => joystick.checkBox1.Checked));
                 Assert.False(Common.UseExternalJoystick);
-                Assert.Contains("No external joystick found.", Rig.MessagesSince(messages));
+                Assert.Contains("No external joystick found.", App.MessagesSince(messages));
             });
         }
 

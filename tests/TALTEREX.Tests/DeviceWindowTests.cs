@@ -99,11 +99,6 @@ namespace TALTEREX.Tests
             });
         }
 
-        static string[] MessagesSince(int from)
-        {
-            lock (App.Messages) return App.Messages.Skip(from).ToArray();
-        }
-
         #region Video window
 
         [Fact]
@@ -130,7 +125,7 @@ namespace TALTEREX.Tests
                 Assert.False(control.videoRunning);
                 Assert.Equal("Start Video", App.Run(() => startStop.Text));
                 Assert.False(App.Run(() => video.Visible || Field<Button>(control, "button2").Enabled));
-                Assert.Empty(MessagesSince(messages));
+                Assert.Empty(App.MessagesSince(messages));
             });
         }
 
@@ -149,7 +144,7 @@ namespace TALTEREX.Tests
 
                 Assert.False(control.videoRunning);
                 Assert.Equal("Start Video", App.Run(() => startStop.Text));
-                Assert.Empty(MessagesSince(messages));
+                Assert.Empty(App.MessagesSince(messages));
             });
         }
 
@@ -204,7 +199,7 @@ namespace TALTEREX.Tests
                 Assert.Equal("No accelerometer calibration read.", App.Run(() => result.Text));
                 App.Run(() => Field<Button>(diagnostics, "button_WriteCalibration").PerformClick());
                 Assert.Equal("Accelerometer calibration not written.", App.Run(() => result.Text));
-                Assert.Empty(MessagesSince(messages));
+                Assert.Empty(App.MessagesSince(messages));
             });
         }
 

@@ -65,11 +65,6 @@ namespace TALTEREX.Tests
             return dir;
         }
 
-        static int MessageCount()
-        {
-            lock (App.Messages) return App.Messages.Count;
-        }
-
         /// <summary>
         /// The messages shown since then, taken out of the list: they are what the test expects,
         /// not the unexpected ones other tests look for.
@@ -191,7 +186,7 @@ namespace TALTEREX.Tests
                 Common.SaveAScanReProcessedData_TempFile = Path.Combine(work, "AScanReProcessedData.tmp");
                 byte[] raw = WriteAScanFile(Common.SaveAScanData_TempFile, 1);
                 byte[] processed = WriteAScanFile(Common.SaveAScanReProcessedData_TempFile, 7);
-                int messages = MessageCount();
+                int messages = App.MessageCount();
                 string scan = Path.Combine(dir, "plate.CScan");
 
                 Assert.True(WithFileDialog(scan, Handler(cscan, "button16_Click")));
@@ -240,7 +235,7 @@ namespace TALTEREX.Tests
             using (new Saved())
             {
                 SmallScan();
-                int messages = MessageCount();
+                int messages = App.MessageCount();
 
                 // Cancelling the save dialog (it opens in the results folder) writes nothing.
                 Common.DefaultDirectory_ScanResults = dir;
@@ -293,7 +288,7 @@ namespace TALTEREX.Tests
                 // The area dragged on the 2D view, from its lower right corner to the origin.
                 Common.AreaRectangle_Start = new Point(3, 2);
                 Common.AreaRectangle_End = new Point(0, 0);
-                int messages = MessageCount();
+                int messages = App.MessageCount();
 
                 Common.DirectionOfTravelCScan_DuringScan = Common.ScanTravelDirection.Forwards;
                 Assert.True(WithFileDialog(Path.Combine(dir, "forwards.csv"), Handler(cscan, "button14_Click_1")));
@@ -392,7 +387,7 @@ namespace TALTEREX.Tests
                 Common.MotorCalibration_MotorRatio = 9;
                 Common.Draw3DAxis = axis;
                 Common.SOLRITRAScanConfig[0].TimingOffset = offset;
-                int messages = MessageCount();
+                int messages = App.MessageCount();
 
                 App.Run(() => new SaveDefaultSettings().LoadSettings());
 

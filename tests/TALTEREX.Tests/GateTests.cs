@@ -81,16 +81,6 @@ namespace TALTEREX.Tests
             return dir;
         }
 
-        internal static int MessageCount()
-        {
-            lock (App.Messages) return App.Messages.Count;
-        }
-
-        internal static string[] MessagesSince(int count)
-        {
-            lock (App.Messages) return App.Messages.Skip(count).ToArray();
-        }
-
         /// <summary>
         /// Runs live A-scan capture from the A-scan window's start button; each step runs on the UI
         /// thread (inside the capture's message pump) a few hundred ms after the one before, and the
@@ -181,7 +171,7 @@ namespace TALTEREX.Tests
             App.Run(() => main.Close());
             App.Pump(100);
             var form = AScanWindow;
-            int messages = MessageCount();
+            int messages = App.MessageCount();
 
             Assert.Equal(new[] { "Gate 0", "Gate 1" }, App.Run(() => form.listBox1.Items.Cast<string>().ToArray()));
             Capture();
@@ -190,7 +180,7 @@ namespace TALTEREX.Tests
             Assert.Equal(100, Common.GateList[0].CurrentIndexPositionOnAScanScreen);
             Assert.Equal(340, Common.GateList[1].CurrentIndexPositionOnAScanScreen);
             Assert.Equal(WallThickness, Common.GateList[1].CurrentMeasurment, 3);
-            Assert.Empty(MessagesSince(messages));
+            Assert.Empty(App.MessagesSince(messages));
         }
 
         [Fact]
@@ -384,7 +374,7 @@ namespace TALTEREX.Tests
             var form = AScanWindow;
             string dir = NewFolder("gates"), file = Path.Combine(dir, "wall.SettingsGate");
             int version = Common.SaveVersion_Of_CurrentFile;
-            int messages = MessageCount();
+            int messages = App.MessageCount();
             var flank = BackWallGate(GateType.Flank, 350, 205);
             flank.FlankToSelect = 2;
             flank.Velocity = 3.2;
@@ -440,7 +430,7 @@ namespace TALTEREX.Tests
                 Assert.Equal(5.96, Common.GateList[1].Velocity, 3);
                 Assert.Equal(40, Common.GateList[0].GateCoordinates[1].X);
                 Assert.Equal(40, Common.GateList[1].GateCoordinates[1].X);
-                Assert.Empty(MessagesSince(messages));
+                Assert.Empty(App.MessagesSince(messages));
             }
             finally
             {
@@ -472,7 +462,7 @@ namespace TALTEREX.Tests
             try
             {
                 ScanRunTests.RunSmallScan();
-                int messages = MessageCount();
+                int messages = App.MessageCount();
                 Assert.All(SOLRITRA.AnalyseData.cScanBuffer[0], cell => Assert.Equal(WallThickness, cell, 3));
                 Assert.False(offered());
 
@@ -496,7 +486,7 @@ namespace TALTEREX.Tests
                 Assert.InRange(StoredProcessedSilence(), 126, 128);
                 Assert.All(SOLRITRA.AnalyseData.cScanBuffer[0], cell => Assert.Equal(WallThickness / 2, cell, 3));
                 Assert.False(cscan.uT_Settings1_has_Changed);
-                Assert.Empty(MessagesSince(messages));
+                Assert.Empty(App.MessagesSince(messages));
             }
             finally
             {

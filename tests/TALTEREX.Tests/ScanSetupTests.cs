@@ -150,7 +150,7 @@ namespace TALTEREX.Tests
                 int messages = App.Messages.Count;
                 App.Run(() => Box(2).Text = "");
                 Assert.False(App.Run(() => Settings.ApplySettings(false)));
-                Assert.Contains(Rig.MessagesSince(messages), m => m.StartsWith("Please enter a positive number"));
+                Assert.Contains(App.MessagesSince(messages), m => m.StartsWith("Please enter a positive number"));
             });
         }
 
@@ -239,13 +239,13 @@ namespace TALTEREX.Tests
                 Assert.Equal(1, calibrate(null));
                 Assert.Equal(100, Rig.Crawler<int>("headPosition"));
                 Assert.Equal(Common.ScanHeadLength.SOLRITRA_600, Common.LengthOfScanHeadScanable);
-                Assert.Contains(Rig.MessagesSince(messages), m => m.StartsWith("Sensors are disengaged, Re-engage"));
+                Assert.Contains(App.MessagesSince(messages), m => m.StartsWith("Sensors are disengaged, Re-engage"));
                 Common.DisengageSensors = false;
 
                 Common.SOLRITRA_Available = false;
                 messages = App.Messages.Count;
                 Assert.Equal(0, App.Run(() => main.ChildForm_CScanForm.PerformCalibration()));
-                Assert.Contains("SOLRITRA unavailable, please check connections", Rig.MessagesSince(messages));
+                Assert.Contains("SOLRITRA unavailable, please check connections", App.MessagesSince(messages));
                 Assert.False(Common.AlreadyCalibrated);
             });
         }

@@ -129,7 +129,7 @@ namespace TALTEREX.Tests
         public void EntriesAreCheckedAndLimited()
         {
             var panel = Panel;
-            int messages = MessageCount();
+            int messages = App.MessageCount();
             try
             {
                 // A gain is taken to the tenth of a dB the box shows, at most 80 dB; text that is no
@@ -142,7 +142,7 @@ namespace TALTEREX.Tests
                 Assert.Equal("80.0", App.Run(() => Box(panel, "scrollControl_Gain").Text));
                 App.Run(() => Type(Box(panel, "scrollControl_Gain"), "loud"));
                 Assert.Equal(80f, Device.setGain);
-                Assert.Equal(new[] { "Invalid gain value" }, MessagesSince(messages));
+                Assert.Equal(new[] { "Invalid gain value" }, App.MessagesSince(messages));
 
                 // A velocity of 0 is not taken: the box shows the last one again.
                 App.Run(() => Type(Field<TextBox>(panel, "textBoxApply1"), "0"));
@@ -286,7 +286,7 @@ namespace TALTEREX.Tests
             string dir = NewFolder("ut"), file = Path.Combine(dir, "steel.SettingsAScan");
             var rectifier = App.Run(() => Field<ComboBox>(panel, "comboBox1"));
             var smoothing = App.Run(() => Field<ComboBox>(panel, "comboBox_SmoothType"));
-            int messages = MessageCount();
+            int messages = App.MessageCount();
             try
             {
                 WallGates();
@@ -325,11 +325,11 @@ namespace TALTEREX.Tests
                     Assert.True(Field<RadioButton>(panel, "radioButton3").Checked);
                 });
                 Assert.Equal(1800, Common.GateList[1].Width);
-                Assert.Empty(MessagesSince(messages));
+                Assert.Empty(App.MessagesSince(messages));
 
                 // A file that holds no UT settings is reported and changes nothing.
                 Assert.True(WithFileDialog(Path.Combine(dir, "steel.gates"), Menu("loadUTSettingsToolStripMenuItem_Click")));
-                Assert.Single(MessagesSince(messages));
+                Assert.Single(App.MessagesSince(messages));
                 Assert.Equal(36.5f, Device.setGain);
             }
             finally
