@@ -17,6 +17,7 @@ namespace TALTEREX.Tests
     /// </summary>
     static class App
     {
+        const BindingFlags Any = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance;
         static readonly Control marshal;
         public static readonly List<string> Messages = new List<string>();
         /// <summary>Answers a message box by its text; when null, boxes are closed (Cancel).</summary>
@@ -77,6 +78,38 @@ namespace TALTEREX.Tests
         public static string[] MessagesSince(int count)
         {
             lock (Messages) return Messages.Skip(count).ToArray();
+        }
+
+        /// <summary>
+        /// Runs an action on the UI thread and answers the file dialog it opens with this name, as a
+        /// user types it and presses Save/Open (null presses Cancel). Under Mono a FileDialog shows
+        /// a form of its own. Returns whether a dialog was answered.
+        /// </summary>
+        public static bool WithFileDialog(string path, Action action)
+        {
+            bool answered = false;
+            App.Run(() =>
+            {
+                var timer = new System.Windows.Forms.Timer { Interval = 50 };
+                timer.Tick += (s, e) =>
+                {
+                    foreach (Form form in Application.OpenForms.Cast<Form>().ToList())
+                    {
+                        FieldInfo owner = form.GetType().GetField("owner", Any);
+                        var dialog = owner == null ? null : owner.GetValue(form) as FileDialog;
+                        if (dialog == null || answered) continue;
+                        answered = true;
+                        if (path != null)
+                            ((ComboBox)typeof(FileDialog).GetField("fileNameComboBox", Any).GetValue(dialog)).Text = path;
+                        ((Button)typeof(FileDialog).GetField(path != null ? "openSaveButton" : "cancelButton", Any).GetValue(dialog)).PerformClick();
+                    }
+                };
+                timer.Start();
+                try { action(); }
+                finally { timer.Dispose(); }
+            });
+            App.Pump(100);
+            return answered;
         }
 
         /// <summary>Runs an action on the UI thread and passes on what it throws.</summary>

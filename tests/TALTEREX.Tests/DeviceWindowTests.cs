@@ -75,30 +75,6 @@ namespace TALTEREX.Tests
             });
         }
 
-        /// <summary>Answers the next file dialog with this name, as a user types it and presses Save/Open.</summary>
-        static void AnswerFileDialog(string path)
-        {
-            App.Run(() =>
-            {
-                var timer = new Timer { Interval = 50 };
-                timer.Tick += (s, e) =>
-                {
-                    foreach (Form form in Application.OpenForms.Cast<Form>().ToList())
-                    {
-                        FieldInfo owner = form.GetType().GetField("owner", Any);
-                        var dialog = owner == null ? null : owner.GetValue(form) as FileDialog;
-                        if (dialog == null) continue;
-                        timer.Stop();
-                        timer.Dispose();
-                        ((ComboBox)typeof(FileDialog).GetField("fileNameComboBox", Any).GetValue(dialog)).Text = path;
-                        ((Button)typeof(FileDialog).GetField("openSaveButton", Any).GetValue(dialog)).PerformClick();
-                        return;
-                    }
-                };
-                timer.Start();
-            });
-        }
-
         #region Video window
 
         [Fact]
@@ -314,13 +290,13 @@ namespace TALTEREX.Tests
                     });
                     Assert.Equal(64f, Common.MultiChannelConfig_Current_Settings.SOLRITRA_Probe_width_in_mm);
 
-                    AnswerFileDialog(file);
+                    SmallScan.AnswerFileDialog(file);
                     App.Run(() => Field<Button>(sweep, "button_SaveConfig").PerformClick());
                     App.Pump(100);
                     Assert.Contains("<SOLRITRA_Probe_width_in_mm>64</SOLRITRA_Probe_width_in_mm>", File.ReadAllText(file));
 
                     App.Run(() => { width.Value = 10; style.SelectedItem = Common.ScanStyle.Normal_Forward; });
-                    AnswerFileDialog(file);
+                    SmallScan.AnswerFileDialog(file);
                     App.Run(() => Field<Button>(sweep, "button_LoadConfig").PerformClick());
                     App.Pump(100);
                     Assert.Equal(64m, App.Run(() => width.Value));

@@ -18,38 +18,6 @@ namespace TALTEREX.Tests
     {
         const BindingFlags Any = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance;
 
-        /// <summary>
-        /// Runs an action on the UI thread and answers the file dialog it opens with this name, as a
-        /// user types it and presses Save/Open (null presses Cancel). Under Mono a FileDialog shows
-        /// a form of its own. Returns whether a dialog was answered.
-        /// </summary>
-        static bool WithFileDialog(string path, Action action)
-        {
-            bool answered = false;
-            App.Run(() =>
-            {
-                var timer = new System.Windows.Forms.Timer { Interval = 50 };
-                timer.Tick += (s, e) =>
-                {
-                    foreach (Form form in Application.OpenForms.Cast<Form>().ToList())
-                    {
-                        FieldInfo owner = form.GetType().GetField("owner", Any);
-                        var dialog = owner == null ? null : owner.GetValue(form) as FileDialog;
-                        if (dialog == null || answered) continue;
-                        answered = true;
-                        if (path != null)
-                            ((ComboBox)typeof(FileDialog).GetField("fileNameComboBox", Any).GetValue(dialog)).Text = path;
-                        ((Button)typeof(FileDialog).GetField(path != null ? "openSaveButton" : "cancelButton", Any).GetValue(dialog)).PerformClick();
-                    }
-                };
-                timer.Start();
-                try { action(); }
-                finally { timer.Dispose(); }
-            });
-            App.Pump(100);
-            return answered;
-        }
-
         /// <summary>Runs a handler of a window as its button or menu item does.</summary>
         static Action Handler(object window, string name)
         {
@@ -189,7 +157,7 @@ namespace TALTEREX.Tests
                 int messages = App.MessageCount();
                 string scan = Path.Combine(dir, "plate.CScan");
 
-                Assert.True(WithFileDialog(scan, Handler(cscan, "button16_Click")));
+                Assert.True(App.WithFileDialog(scan, Handler(cscan, "button16_Click")));
 
                 foreach (string ext in new[] { ".CScan", ".AScan", ".AScan.Processed", ".colour", ".gates", ".UT", ".details" })
                     Assert.True(File.Exists(Path.Combine(dir, "plate" + ext)), ext);
@@ -208,7 +176,7 @@ namespace TALTEREX.Tests
                     CommonDevices.ColourClass.ColourZones = new System.Collections.ArrayList { new ColourGradient.ColorZone { ColourStart = Color.Blue, ColourEnd = Color.Green, endRatio = 1 } };
                 });
 
-                Assert.True(WithFileDialog(scan, Handler(cscan, "button5_Click")));
+                Assert.True(App.WithFileDialog(scan, Handler(cscan, "button5_Click")));
 
                 Assert.Empty(TakeMessagesSince(messages));
                 Assert.Equal(10, Common.CScanWidth);
@@ -239,19 +207,19 @@ namespace TALTEREX.Tests
 
                 // Cancelling the save dialog (it opens in the results folder) writes nothing.
                 Common.DefaultDirectory_ScanResults = dir;
-                Assert.True(WithFileDialog(null, Handler(main, "saveCScanToolStripMenuItem_Click")));
+                Assert.True(App.WithFileDialog(null, Handler(main, "saveCScanToolStripMenuItem_Click")));
                 Assert.Empty(Directory.GetFiles(dir));
 
                 // A companion file whose scan is gone: the scan is looked for under the same name.
                 File.WriteAllText(Path.Combine(dir, "gone.details"), "");
-                Assert.True(WithFileDialog(Path.Combine(dir, "gone.details"), Handler(main, "loadCScanToolStripMenuItem_Click")));
+                Assert.True(App.WithFileDialog(Path.Combine(dir, "gone.details"), Handler(main, "loadCScanToolStripMenuItem_Click")));
                 Assert.Equal(new[] { "C-Scan file is invalid or does not exist" }, TakeMessagesSince(messages));
                 // The refused load lets the views draw again.
                 Assert.False(Common.StopResetingDirectXDuringInitialisation || Common.StopResetingDirectXDuringInitialisation3D);
                 Assert.Equal(Known(1, 7), SOLRITRA.AnalyseData.cScanBuffer[1][7]);
 
                 File.WriteAllText(Path.Combine(dir, "broken.CScan"), "<CScan_Information_To_save><CScan_Data><SaveVersion>8</SaveVersion><Scan_data>not base64</Scan_data></CScan_Data></CScan_Information_To_save>");
-                Assert.True(WithFileDialog(Path.Combine(dir, "broken.CScan"), Handler(main, "loadCScanToolStripMenuItem_Click")));
+                Assert.True(App.WithFileDialog(Path.Combine(dir, "broken.CScan"), Handler(main, "loadCScanToolStripMenuItem_Click")));
                 Assert.Equal("Unable to load C-Scan, file is likely to be corrupt.", TakeMessagesSince(messages).Last());
             }
         }
@@ -265,7 +233,7 @@ namespace TALTEREX.Tests
             {
                 SmallScan();
 
-                Assert.True(WithFileDialog(file, Handler(main, "exportCScanToCSVToolStripMenuItem_Click")));
+                Assert.True(App.WithFileDialog(file, Handler(main, "exportCScanToCSVToolStripMenuItem_Click")));
 
                 string[] lines = File.ReadAllLines(file);
                 Assert.Equal(20, lines.Length);
@@ -291,9 +259,9 @@ namespace TALTEREX.Tests
                 int messages = App.MessageCount();
 
                 Common.DirectionOfTravelCScan_DuringScan = Common.ScanTravelDirection.Forwards;
-                Assert.True(WithFileDialog(Path.Combine(dir, "forwards.csv"), Handler(cscan, "button14_Click_1")));
+                Assert.True(App.WithFileDialog(Path.Combine(dir, "forwards.csv"), Handler(cscan, "button14_Click_1")));
                 Common.DirectionOfTravelCScan_DuringScan = Common.ScanTravelDirection.Backwards;
-                Assert.True(WithFileDialog(Path.Combine(dir, "backwards.csv"), Handler(cscan, "button14_Click_1")));
+                Assert.True(App.WithFileDialog(Path.Combine(dir, "backwards.csv"), Handler(cscan, "button14_Click_1")));
 
                 Assert.Equal(new[] { "This save method does not save the Ascan data", "This save method does not save the Ascan data" }, TakeMessagesSince(messages));
                 string[] head = { "X inc:,1", "Y inc:,1", "Units:,mm", "", "Axes,0.000,1.000,2.000" };
@@ -319,7 +287,7 @@ namespace TALTEREX.Tests
                 App.Pump(300);
 
                 foreach (string shot in new[] { "CScan", "CScanTexture", "CScan3D", "AScan", "CScanAndAScan", "ColourPalette" })
-                    Assert.True(WithFileDialog(Path.Combine(shots, shot + ".bmp"), Handler(main, "screenShot" + shot + "ToolStripMenuItem_Click")), shot);
+                    Assert.True(App.WithFileDialog(Path.Combine(shots, shot + ".bmp"), Handler(main, "screenShot" + shot + "ToolStripMenuItem_Click")), shot);
 
                 Func<string, Size> size = name => { using (var b = new Bitmap(Path.Combine(shots, name + ".bmp"))) return b.Size; };
                 Assert.Equal(App.Run(() => main.ChildForm_CScanForm.drawCscan1.ClientSize), size("CScan"));
@@ -359,9 +327,9 @@ namespace TALTEREX.Tests
                 Assert.Equal("Inspector B", Common.InspectionDetails.User);
                 Assert.Equal(219.1, Common.InspectionDetails.PipeDiameter_mm);
 
-                Assert.True(WithFileDialog(file, Handler(form, "button_Save_Click")));
+                Assert.True(App.WithFileDialog(file, Handler(form, "button_Save_Click")));
                 App.Run(() => { DetailBox(form, "User").Text = "changed"; DetailBox(form, "Client").Text = ""; });
-                Assert.True(WithFileDialog(file, Handler(form, "button_Load_Click")));
+                Assert.True(App.WithFileDialog(file, Handler(form, "button_Load_Click")));
 
                 Assert.Equal("Inspector B", Common.InspectionDetails.User);
                 Assert.Equal("Refinery", Common.InspectionDetails.Client);
@@ -427,9 +395,9 @@ namespace TALTEREX.Tests
                 config.InspectionDetails.ScanName = "Tank floor";
                 Common.MultiChannelConfig_Current_Settings = config;
 
-                Assert.True(WithFileDialog(Path.Combine(dir, "brush.MCConfig"), Handler(main, "saveMultiChannelConfigToolStripMenuItem_Click")));
+                Assert.True(App.WithFileDialog(Path.Combine(dir, "brush.MCConfig"), Handler(main, "saveMultiChannelConfigToolStripMenuItem_Click")));
                 Common.MultiChannelConfig_Current_Settings = before;
-                Assert.True(WithFileDialog(Path.Combine(dir, "brush.MCConfig"), Handler(main, "loadMultiChannelConfigToolStripMenuItem_Click")));
+                Assert.True(App.WithFileDialog(Path.Combine(dir, "brush.MCConfig"), Handler(main, "loadMultiChannelConfigToolStripMenuItem_Click")));
 
                 var loaded = Common.MultiChannelConfig_Current_Settings;
                 Assert.Equal(Common.ScanStyle.Raster_PaintBrush_Forward, loaded.SOLRITRA_ScanStyle);
@@ -439,7 +407,7 @@ namespace TALTEREX.Tests
 
                 // A file that does not read as a configuration leaves the current one in place.
                 File.WriteAllText(Path.Combine(dir, "broken.MCConfig"), "not xml");
-                Assert.True(WithFileDialog(Path.Combine(dir, "broken.MCConfig"), Handler(main, "loadMultiChannelConfigToolStripMenuItem_Click")));
+                Assert.True(App.WithFileDialog(Path.Combine(dir, "broken.MCConfig"), Handler(main, "loadMultiChannelConfigToolStripMenuItem_Click")));
                 Assert.Equal(52.5f, Common.MultiChannelConfig_Current_Settings.SOLRITRA_Probe_width_in_mm);
             }
             finally

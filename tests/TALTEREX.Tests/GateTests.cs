@@ -35,38 +35,6 @@ namespace TALTEREX.Tests
             catch (TargetInvocationException e) { System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(e.InnerException).Throw(); throw; }
         }
 
-        /// <summary>
-        /// Runs an action on the UI thread and answers the file dialog it opens with this name, as a
-        /// user types it and presses Save/Open (null presses Cancel). Under Mono a FileDialog shows
-        /// a form of its own. Returns whether a dialog was answered.
-        /// </summary>
-        internal static bool WithFileDialog(string path, Action action)
-        {
-            bool answered = false;
-            App.Run(() =>
-            {
-                var timer = new System.Windows.Forms.Timer { Interval = 50 };
-                timer.Tick += (s, e) =>
-                {
-                    foreach (Form form in Application.OpenForms.Cast<Form>().ToList())
-                    {
-                        FieldInfo owner = form.GetType().GetField("owner", Any);
-                        var dialog = owner == null ? null : owner.GetValue(form) as FileDialog;
-                        if (dialog == null || answered) continue;
-                        answered = true;
-                        if (path != null)
-                            ((ComboBox)typeof(FileDialog).GetField("fileNameComboBox", Any).GetValue(dialog)).Text = path;
-                        ((Button)typeof(FileDialog).GetField(path != null ? "openSaveButton" : "cancelButton", Any).GetValue(dialog)).PerformClick();
-                    }
-                };
-                timer.Start();
-                try { action(); }
-                finally { timer.Dispose(); }
-            });
-            App.Pump(100);
-            return answered;
-        }
-
         internal static Action Menu(string handler)
         {
             var main = App.Main;
@@ -386,12 +354,12 @@ namespace TALTEREX.Tests
             {
                 Common.SaveVersion_Of_CurrentFile = Common.SaveVersion;
                 UseGates(form, Gate(GateType.Peak, 0, 0, 200), flank, fixedGate);
-                Assert.True(WithFileDialog(file, Menu("saveGateSettingsToolStripMenuItem_Click")));
+                Assert.True(App.WithFileDialog(file, Menu("saveGateSettingsToolStripMenuItem_Click")));
                 Assert.Contains("<GateType>Flank</GateType>", File.ReadAllText(file));
 
                 // Other gates in use; loading the file brings the saved ones back and lists them.
                 UseGates(form, Gate(GateType.Peak, 0, 10, 20), Gate(GateType.Peak, 0, 30, 40));
-                Assert.True(WithFileDialog(file, Menu("loadGateSettingsToolStripMenuItem_Click")));
+                Assert.True(App.WithFileDialog(file, Menu("loadGateSettingsToolStripMenuItem_Click")));
                 Assert.Equal(3, Common.GateList.Length);
                 Assert.Equal(GateType.Flank, Common.GateList[1].GateType);
                 Assert.Equal(2, Common.GateList[1].FlankToSelect);
@@ -405,17 +373,17 @@ namespace TALTEREX.Tests
 
                 // Cancelling the save writes nothing, cancelling the load changes nothing.
                 File.Delete(file);
-                Assert.True(WithFileDialog(null, Menu("saveGateSettingsToolStripMenuItem_Click")));
+                Assert.True(App.WithFileDialog(null, Menu("saveGateSettingsToolStripMenuItem_Click")));
                 Assert.False(File.Exists(file));
-                Assert.True(WithFileDialog(null, Menu("loadGateSettingsToolStripMenuItem_Click")));
+                Assert.True(App.WithFileDialog(null, Menu("loadGateSettingsToolStripMenuItem_Click")));
                 Assert.Equal(3, Common.GateList.Length);
 
                 // A file of fewer than two gates is ignored.
                 string single = Path.Combine(dir, "single.SettingsGate");
                 UseGates(form, Gate(GateType.Peak, 0, 0, 200));
-                Assert.True(WithFileDialog(single, Menu("saveGateSettingsToolStripMenuItem_Click")));
+                Assert.True(App.WithFileDialog(single, Menu("saveGateSettingsToolStripMenuItem_Click")));
                 UseGates(form, Gate(GateType.Peak, 0, 10, 20), Gate(GateType.Peak, 0, 30, 40));
-                Assert.True(WithFileDialog(single, Menu("loadGateSettingsToolStripMenuItem_Click")));
+                Assert.True(App.WithFileDialog(single, Menu("loadGateSettingsToolStripMenuItem_Click")));
                 Assert.Equal(2, Common.GateList.Length);
                 Assert.Equal(20, Common.GateList[0].GateCoordinates[1].X);
 
@@ -424,9 +392,9 @@ namespace TALTEREX.Tests
                 var still = Gate(GateType.Peak, 0, 30, 40);
                 still.Velocity = 0;
                 UseGates(form, Gate(GateType.Peak, 0, 10, 20), still);
-                Assert.True(WithFileDialog(file, Menu("saveGateSettingsToolStripMenuItem_Click")));
+                Assert.True(App.WithFileDialog(file, Menu("saveGateSettingsToolStripMenuItem_Click")));
                 Common.SaveVersion_Of_CurrentFile = 4;
-                Assert.True(WithFileDialog(file, Menu("loadGateSettingsToolStripMenuItem_Click")));
+                Assert.True(App.WithFileDialog(file, Menu("loadGateSettingsToolStripMenuItem_Click")));
                 Assert.Equal(5.96, Common.GateList[1].Velocity, 3);
                 Assert.Equal(40, Common.GateList[0].GateCoordinates[1].X);
                 Assert.Equal(40, Common.GateList[1].GateCoordinates[1].X);

@@ -300,14 +300,14 @@ namespace TALTEREX.Tests
                     Field<RadioButton>(panel, "radioButton3").Checked = true;
                 });
                 Assert.Equal(1, Device.UTCrystalType);
-                Assert.True(WithFileDialog(file, Menu("saveUTSettingsToolStripMenuItem_Click")));
+                Assert.True(App.WithFileDialog(file, Menu("saveUTSettingsToolStripMenuItem_Click")));
                 Assert.True(File.Exists(Path.Combine(dir, "steel.gates")));
 
                 // Everything back to the defaults and other gates; the file brings the settings
                 // back into the device and the window, and its gates with them.
                 Defaults(panel);
                 UseGates(form, Gate(GateType.Peak, 0, 10, 20), Gate(GateType.Peak, 0, 30, 40));
-                Assert.True(WithFileDialog(file, Menu("loadUTSettingsToolStripMenuItem_Click")));
+                Assert.True(App.WithFileDialog(file, Menu("loadUTSettingsToolStripMenuItem_Click")));
                 Assert.Equal(36.5f, Device.setGain);
                 Assert.Equal(1000, Device.setBufferSize);
                 Assert.Equal(1000u, UT.UT.Resolution);
@@ -328,7 +328,7 @@ namespace TALTEREX.Tests
                 Assert.Empty(App.MessagesSince(messages));
 
                 // A file that holds no UT settings is reported and changes nothing.
-                Assert.True(WithFileDialog(Path.Combine(dir, "steel.gates"), Menu("loadUTSettingsToolStripMenuItem_Click")));
+                Assert.True(App.WithFileDialog(Path.Combine(dir, "steel.gates"), Menu("loadUTSettingsToolStripMenuItem_Click")));
                 Assert.Single(App.MessagesSince(messages));
                 Assert.Equal(36.5f, Device.setGain);
             }

@@ -168,33 +168,6 @@ namespace TALTEREX.Tests
             }
         }
 
-        /// <summary>
-        /// Answers the file dialog the code opens next (under Mono a form of its own) with this name,
-        /// as a user types it and presses Save.
-        /// </summary>
-        static void AnswerFileDialog(string path)
-        {
-            App.Run(() =>
-            {
-                var timer = new Timer { Interval = 50 };
-                timer.Tick += (s, e) =>
-                {
-                    foreach (Form form in Application.OpenForms.Cast<Form>().ToList())
-                    {
-                        FieldInfo owner = form.GetType().GetField("owner", Any);
-                        var dialog = owner == null ? null : owner.GetValue(form) as FileDialog;
-                        if (dialog == null) continue;
-                        timer.Stop();
-                        timer.Dispose();
-                        ((ComboBox)typeof(FileDialog).GetField("fileNameComboBox", Any).GetValue(dialog)).Text = path;
-                        ((Button)typeof(FileDialog).GetField("openSaveButton", Any).GetValue(dialog)).PerformClick();
-                        return;
-                    }
-                };
-                timer.Start();
-            });
-        }
-
         [Fact]
         public void SavedLayoutIsChosenFromTheLayoutsMenu()
         {
@@ -204,7 +177,7 @@ namespace TALTEREX.Tests
             BaseChildForm form = ShowInspectionDetails(main, new Rectangle(50, 60, 280, 260));
             try
             {
-                AnswerFileDialog(file);
+                SmallScan.AnswerFileDialog(file);
                 Click(main, "toolStripSavePreferences_Click");
                 // One row for each of the nine windows.
                 var layout = new DataSet();
