@@ -618,11 +618,13 @@ namespace TALTEREX.Tests
                 try
                 {
                     App.Run(() => ((RadioButton)SmallScan.Get(form, "Visual3DMaximize_radioButton")).Checked = true);
+                    App.Pump(100);
                     Assert.Equal(Common.CScanViewMode._3D, Common.CscanViewModeCurrent);
                     Assert.False(App.Run(() => form.drawCscan1.Visible));
                     Assert.True(App.Run(() => form.drawCscan3D1.Visible && form.drawCscan3D1.Width == form.Width - 1));
 
                     App.Run(() => ((RadioButton)SmallScan.Get(form, "Visual2D_3D_Maximize_radioButton")).Checked = true);
+                    App.Pump(100);
                     Assert.Equal(Common.CScanViewMode._2D_and_3D, Common.CscanViewModeCurrent);
                     Assert.True(App.Run(() => form.drawCscan1.Visible && form.drawCscan3D1.Visible && splitter.Visible));
                     Assert.Equal(App.Run(() => splitter.Left), App.Run(() => form.drawCscan1.Width));
@@ -632,11 +634,13 @@ namespace TALTEREX.Tests
                     SmallScan.Mouse(form, "Splitter_MouseDown", 5, 100);
                     App.Run(() => splitter.Left = 200);
                     SmallScan.Mouse(form, "Splitter_MouseUp", 5, 100);
+                    App.Pump(100);
                     Assert.Equal(200, App.Run(() => form.drawCscan1.Width));
                     Assert.Equal(200 + App.Run(() => splitter.Width), App.Run(() => form.drawCscan3D1.Left));
                     Assert.Equal(App.Run(() => form.Width - splitter.Right - 2), App.Run(() => form.drawCscan3D1.Width));
 
                     App.Run(() => ((RadioButton)SmallScan.Get(form, "Visual2DMaximize_radioButton")).Checked = true);
+                    App.Pump(100);
                     Assert.Equal(Common.CScanViewMode._2D, Common.CscanViewModeCurrent);
                     Assert.False(App.Run(() => form.drawCscan3D1.Visible || splitter.Visible));
                     Assert.Equal(App.Run(() => form.Width - 3), App.Run(() => form.drawCscan1.Width));
