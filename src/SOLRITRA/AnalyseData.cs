@@ -647,6 +647,9 @@ namespace SOLRITRA
                     buffer[TempCountByte] = (byte)UT.UT.CaptureBufferGetDataPtr[(int)x_loop_float];
                     TempCountByte++;
                 }
+                // The last capture is kept as captured: the gate and UT settings measure it again
+                // once the capture has stopped (DrawAscan.AScanAnalysisAndUpdate).
+                Common.tempAscanData = buffer;
 
                 // The position is taken before the write, so it points at the start of this
                 // capture's record.

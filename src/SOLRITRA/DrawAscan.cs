@@ -361,7 +361,9 @@ namespace SOLRITRA
 
                 // when Add Gate is TRUE - the 'Analyse' function calls the dynamic A-Scan drawing function
                 Common.AddGate = false;
-                if ((Common.tempAscanData != null))
+                // Only a whole A-scan is measured again: the last one captured or shown from a
+                // saved scan, not the empty buffer Common starts with.
+                if ((Common.tempAscanData != null) && Common.tempAscanData.Length >= CommonDevices.UTDevice.setBufferSize)
                 {
                     Common.AnalysisComplete = false;
                     Common.AnalysisInProgress = true;

@@ -1663,10 +1663,10 @@ namespace TALTEREX
         public static GateModify GateTrimType = GateModify.Both;
 
         /// <summary>
-        /// Two entries, one per gate. Each element starts as the default value of CommonEnums.Gate,
-        /// with a start and an end point (both at 0) that the A-scan gate settings fill in.
+        /// Two entries, one per gate. Each element starts as the default value of CommonEnums.Gate
+        /// until assigned.
         /// </summary>
-        public static CommonEnums.Gate[] GateList = { new CommonEnums.Gate { GateCoordinates = new Vector2[2] }, new CommonEnums.Gate { GateCoordinates = new Vector2[2] } };
+        public static CommonEnums.Gate[] GateList = new CommonEnums.Gate[2];
 
         public static CommonEnums.InspectionDetails InspectionDetails = new CommonEnums.InspectionDetails();
         #endregion

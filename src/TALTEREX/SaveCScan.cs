@@ -1005,7 +1005,7 @@ namespace TALTEREX
                     NewFileName = Path.GetFileNameWithoutExtension(FileName);
 
                     //Get the save data cscan if it was saved with cscan
-                    string filenameTemp = Path.GetDirectoryName(FileName) + "\\" + NewFileName + Common.Extension_AScan;
+                    string filenameTemp = Path.GetDirectoryName(FileName) + "/" + NewFileName + Common.Extension_AScan;
                     
                     // The A-scan source is reset to the default temp file first, and switched to
                     // the saved A-scan only when that file exists beside the scan.
@@ -1021,7 +1021,7 @@ namespace TALTEREX
                     }
 
                     //Get the re-processed Ascan saved with cscan
-                    filenameTemp = Path.GetDirectoryName(FileName) + "\\" + NewFileName + Common.Extension_AScan_Processed;
+                    filenameTemp = Path.GetDirectoryName(FileName) + "/" + NewFileName + Common.Extension_AScan_Processed;
                     if (File.Exists(filenameTemp))
                     {
                         Common.SaveAScanReProcessedData_TempFile = filenameTemp;

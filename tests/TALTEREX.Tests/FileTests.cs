@@ -182,6 +182,8 @@ namespace TALTEREX.Tests
                 Assert.Equal(10, Common.CScanWidth);
                 Assert.Equal(20, Common.CScanLength);
                 Assert.Equal(new[] { "Interface", "Backwall", "Second" }, Common.GateList.Select(g => g.Name).ToArray());
+                // Where they were saved: nothing captured since the start is measured again.
+                Assert.Equal(new[] { 20f, 60f, 70f, 120f, 130f, 160f }, Common.GateList.SelectMany(g => g.GateCoordinates).Select(c => c.X).ToArray());
                 Assert.Equal("Inspector A", Common.InspectionDetails.User);
                 Assert.Equal(33.5f, CommonDevices.UTDevice.setGain);
                 Assert.Equal(colours, Zones());
@@ -189,9 +191,15 @@ namespace TALTEREX.Tests
                 Assert.Equal(2, SOLRITRA.AnalyseData.cScanBuffer.Length);
                 for (int layer = 0; layer < 2; layer++)
                     Assert.Equal(Enumerable.Range(0, 200).Select(i => Known(layer, i)).ToArray(), SOLRITRA.AnalyseData.cScanBuffer[layer]);
-                // The A-scan review reads the saved A-scans beside the scan.
-                Assert.Equal(Path.Combine(dir, "plate.AScan"), Path.GetFullPath(Common.SaveAScanData_TempFile.Replace('\\', '/')));
-                Assert.Equal(Path.Combine(dir, "plate.AScan.Processed"), Path.GetFullPath(Common.SaveAScanReProcessedData_TempFile.Replace('\\', '/')));
+                // The A-scan review reads the saved A-scans beside the scan: the mouse over the
+                // loaded scan shows the A-scan saved for that point.
+                Assert.Equal(Path.Combine(dir, "plate.AScan"), Common.SaveAScanData_TempFile);
+                Assert.Equal(Path.Combine(dir, "plate.AScan.Processed"), Common.SaveAScanReProcessedData_TempFile);
+                SOLRITRA.DrawCscan view = cscan.drawCscan1;
+                Tests.SmallScan.Raise(view, "DrawCscan_MouseEnter");
+                Tests.SmallScan.Mouse(view, "DrawCscan_MouseMove", 200, 150, MouseButtons.None);
+                Assert.InRange(Common.CScanMousePosition_Raster, 0, 199);
+                Assert.Equal(raw.Skip(12 + 16 * Common.CScanMousePosition_Raster).Take(16).ToArray(), Common.tempAscanData);
             }
         }
 

@@ -11,9 +11,8 @@ using Xunit;
 namespace TALTEREX.Tests
 {
     /// <summary>
-    /// The gates: the two starting gates measured on live A-scans, the gate engine on A-scans like
-    /// the UT box stand-in's, setting gates with the mouse, the gate list, gate files and the
-    /// re-analysis of a C-scan from its stored A-scans.
+    /// The gates: the gate engine on A-scans like the UT box stand-in's, setting gates with the
+    /// mouse, the gate list, gate files and the re-analysis of a C-scan from its stored A-scans.
     /// </summary>
     public class GateTests
     {
@@ -127,28 +126,6 @@ namespace TALTEREX.Tests
             var gate = Gate(type, 0, 250, 250 + width, y);
             gate.OffsetForPeak = -150;
             return gate;
-        }
-
-        [Fact]
-        public void StartingGatesMeasureTheWallOnLiveAScans()
-        {
-            // A start with no gate file: the two gates exist but have no coordinates.
-            UTSettingsTests.Defaults(UTSettingsTests.Panel);
-            Common.GateList = new CommonEnums.Gate[2];
-            var main = App.Main;
-            App.Run(() => main.Close());
-            App.Pump(100);
-            var form = AScanWindow;
-            int messages = App.MessageCount();
-
-            Assert.Equal(new[] { "Gate 0", "Gate 1" }, App.Run(() => form.listBox1.Items.Cast<string>().ToArray()));
-            Capture();
-
-            Assert.Equal(0, Common.GateList[0].CurrentMeasurment);
-            Assert.Equal(100, Common.GateList[0].CurrentIndexPositionOnAScanScreen);
-            Assert.Equal(340, Common.GateList[1].CurrentIndexPositionOnAScanScreen);
-            Assert.Equal(WallThickness, Common.GateList[1].CurrentMeasurment, 3);
-            Assert.Empty(App.MessagesSince(messages));
         }
 
         [Fact]

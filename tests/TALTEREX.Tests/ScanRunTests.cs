@@ -17,7 +17,14 @@ namespace TALTEREX.Tests
     /// </summary>
     public class ScanRunTests : IDisposable
     {
-        readonly CommonEnums.Gate[] savedGates = Gates.DeepClone(Common.GateList);
+        readonly CommonEnums.Gate[] savedGates;
+
+        public ScanRunTests()
+        {
+            // The gates as the started program has them.
+            _ = App.Main;
+            savedGates = Gates.DeepClone(Common.GateList);
+        }
 
         public void Dispose()
         {
