@@ -118,8 +118,14 @@ namespace SOLRITRA
             }
 
             double value;
-            if (ReadEditedBox(textBoxApply1, out value)) Common.CScanLength = (int)Math.Round(value);
-            if (ReadEditedBox(textBoxApply2, out value)) Common.CScanWidth = (int)Math.Round(value);
+            if (ReadEditedBox(textBoxApply1, out value))
+            {
+                Common.CScanLength = (int)Math.Round(value);
+            }
+            if (ReadEditedBox(textBoxApply2, out value))
+            {
+                Common.CScanWidth = (int)Math.Round(value);
+            }
             if (ReadEditedBox(textBoxApply3, out value))
             {
                 Common.CScan_VerticalIncrement = Clamp((float)value, Common.CScan_MinimumIncrementVertical, Common.CScan_MaximumIncrement);
@@ -140,7 +146,10 @@ namespace SOLRITRA
                 if (textBoxApply6.Text != textBoxApply6.InitialString && double.TryParse(textBoxApply6.Text, out value))
                 {
                     value %= 360;
-                    if (value < 0) value += 360;
+                    if (value < 0)
+                    {
+                        value += 360;
+                    }
                     Common.PipeStartScanAngle = value;
                 }
             }
@@ -212,16 +221,28 @@ namespace SOLRITRA
         private bool ReadEditedBox(TextBoxApply box, out double value)
         {
             value = 0;
-            if (box.Text == box.InitialString) return false;
-            if (!double.TryParse(box.Text, out value) || value <= 0) return false;
+            if (box.Text == box.InitialString)
+            {
+                return false;
+            }
+            if (!double.TryParse(box.Text, out value) || value <= 0)
+            {
+                return false;
+            }
             value = (double)Utilities.ConvertMesurmentToMM(box.Text, false);
             return value > 0;
         }
 
         private static float Clamp(float value, float minimum, float maximum)
         {
-            if (value < minimum) return minimum;
-            if (value > maximum) return maximum;
+            if (value < minimum)
+            {
+                return minimum;
+            }
+            if (value > maximum)
+            {
+                return maximum;
+            }
             return value;
         }
 
@@ -288,7 +309,10 @@ namespace SOLRITRA
         private void pictureBox2_Paint(object sender, PaintEventArgs e)
         {
             int size = Math.Min(pictureBox2.Width, pictureBox2.Height) - 2;
-            if (size < 10) return;
+            if (size < 10)
+            {
+                return;
+            }
             Graphics g = e.Graphics;
             Rectangle border = new Rectangle((pictureBox2.Width - size) / 2, (pictureBox2.Height - size) / 2, size, size);
             PointF centre = new PointF(border.X + size / 2f, border.Y + size / 2f);

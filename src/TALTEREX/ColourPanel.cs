@@ -1736,6 +1736,7 @@ Color currentColour(int currentEdge)
 
 				changeColour(currentEdgeToChangeColour, newColourNoAlpha);
 				paintColours(panel1);
+				ColourScaleBitmapRefresh(true);
 
 				colorOpt.Dispose();
 			}

@@ -211,7 +211,7 @@ namespace TALTEREX
             this.Name = "DiagnosticForm";
             this.ShowCloseButton = true;
             this.ShowMaximizeButton = true;
-            this.WindowRatio_HeightRatio = 0.45;
+            this.WindowRatio_HeightRatio = 0.5;
             this.WindowRatio_LeftRatio = 0.3;
             this.WindowRatio_TopRatio = 0.3;
             this.WindowRatio_WidthRatio = 0.35;

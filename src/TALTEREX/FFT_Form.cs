@@ -49,19 +49,31 @@ namespace TALTEREX
         private void CalculateSpectrum()
         {
             byte[] data = GetCurrentAScan();
-            if (data == null || data.Length < 2) return;
+            if (data == null || data.Length < 2)
+            {
+                return;
+            }
 
             int length = 1;
-            while (length * 2 <= data.Length && length * 2 <= 1024) length *= 2;
+            while (length * 2 <= data.Length && length * 2 <= 1024)
+            {
+                length *= 2;
+            }
 
             // The mean is removed so the DC level (mid-scale 128) does not swamp the spectrum.
             float mean = 0;
-            for (int i = 0; i < length; i++) mean += data[i];
+            for (int i = 0; i < length; i++)
+            {
+                mean += data[i];
+            }
             mean /= length;
 
             float[] re = new float[length];
             float[] im = new float[length];
-            for (int i = 0; i < length; i++) re[i] = data[i] - mean;
+            for (int i = 0; i < length; i++)
+            {
+                re[i] = data[i] - mean;
+            }
 
             CommonDevices.FFT.Length = length;
             CommonDevices.FFT.Array_FFT(ref re, ref im);
@@ -71,11 +83,17 @@ namespace TALTEREX
             for (int i = 0; i < magnitude.Length; i++)
             {
                 magnitude[i] = (float)Math.Sqrt(re[i] * re[i] + im[i] * im[i]);
-                if (magnitude[i] > max) max = magnitude[i];
+                if (magnitude[i] > max)
+                {
+                    max = magnitude[i];
+                }
             }
             if (max > 0)
             {
-                for (int i = 0; i < magnitude.Length; i++) magnitude[i] /= max;
+                for (int i = 0; i < magnitude.Length; i++)
+                {
+                    magnitude[i] /= max;
+                }
             }
             spectrum = magnitude;
 
@@ -87,7 +105,10 @@ namespace TALTEREX
 
         private void timer1_Tick(object sender, EventArgs e)
         {
-            if (!Visible || WindowState == FormWindowState.Minimized) return;
+            if (!Visible || WindowState == FormWindowState.Minimized)
+            {
+                return;
+            }
             CalculateSpectrum();
             pictureBox1.Invalidate();
         }
@@ -102,7 +123,10 @@ namespace TALTEREX
             Graphics g = e.Graphics;
             g.Clear(Color.Black);
             Rectangle plot = new Rectangle(40, 10, pictureBox1.Width - 50, pictureBox1.Height - 40);
-            if (plot.Width < 10 || plot.Height < 10) return;
+            if (plot.Width < 10 || plot.Height < 10)
+            {
+                return;
+            }
 
             using (Pen gridPen = new Pen(Color.DimGray))
             {
@@ -127,7 +151,10 @@ namespace TALTEREX
             for (int i = 0; i <= last; i++)
             {
                 points[i] = new PointF(plot.Left + (float)plot.Width * i / last, plot.Bottom - spectrum[i] * plot.Height);
-                if (i > 0 && spectrum[i] > spectrum[peak]) peak = i;
+                if (i > 0 && spectrum[i] > spectrum[peak])
+                {
+                    peak = i;
+                }
             }
             g.DrawLines(Pens.Lime, points);
 

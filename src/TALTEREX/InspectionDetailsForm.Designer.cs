@@ -29,8 +29,6 @@ namespace TALTEREX
         private void InitializeComponent()
         {
             this.tableLayoutPanel1 = new System.Windows.Forms.TableLayoutPanel();
-            this.button_Save = new System.Windows.Forms.Button();
-            this.button_Load = new System.Windows.Forms.Button();
             this.SuspendLayout();
             // 
             // label_Title
@@ -66,38 +64,14 @@ namespace TALTEREX
             this.tableLayoutPanel1.Location = new System.Drawing.Point(2, 33);
             this.tableLayoutPanel1.Name = "tableLayoutPanel1";
             this.tableLayoutPanel1.RowCount = 0;
-            this.tableLayoutPanel1.Size = new System.Drawing.Size(396, 452);
+            this.tableLayoutPanel1.Size = new System.Drawing.Size(396, 482);
             this.tableLayoutPanel1.TabIndex = 6;
-            // 
-            // button_Save
-            // 
-            this.button_Save.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Left)));
-            this.button_Save.Location = new System.Drawing.Point(6, 490);
-            this.button_Save.Name = "button_Save";
-            this.button_Save.Size = new System.Drawing.Size(90, 23);
-            this.button_Save.TabIndex = 7;
-            this.button_Save.Text = "Save...";
-            this.button_Save.UseVisualStyleBackColor = true;
-            this.button_Save.Click += new System.EventHandler(this.button_Save_Click);
-            // 
-            // button_Load
-            // 
-            this.button_Load.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Left)));
-            this.button_Load.Location = new System.Drawing.Point(100, 490);
-            this.button_Load.Name = "button_Load";
-            this.button_Load.Size = new System.Drawing.Size(90, 23);
-            this.button_Load.TabIndex = 8;
-            this.button_Load.Text = "Load...";
-            this.button_Load.UseVisualStyleBackColor = true;
-            this.button_Load.Click += new System.EventHandler(this.button_Load_Click);
             // 
             // InspectionDetailsForm
             // 
             this.BorderWidth = 2;
             this.ClientSize = new System.Drawing.Size(400, 520);
             this.Controls.Add(this.tableLayoutPanel1);
-            this.Controls.Add(this.button_Save);
-            this.Controls.Add(this.button_Load);
             this.MinimumSize = new System.Drawing.Size(250, 200);
             this.Name = "InspectionDetailsForm";
             this.ShowCloseButton = true;
@@ -118,7 +92,5 @@ namespace TALTEREX
         #endregion
 
         private System.Windows.Forms.TableLayoutPanel tableLayoutPanel1;
-        private System.Windows.Forms.Button button_Save;
-        private System.Windows.Forms.Button button_Load;
     }
 }

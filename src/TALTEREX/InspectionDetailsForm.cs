@@ -5,23 +5,42 @@ using System.Windows.Forms;
 namespace TALTEREX
 {
     /// <summary>
-    /// The inspection details window: shows Common.InspectionDetails, writes edits back to it
-    /// (it is saved with the scan and by the automatic save) and saves/loads it on its own.
+    /// The inspection details window: shows Common.InspectionDetails and writes edits back to it.
+    /// The details are saved with the scan, by the automatic save and from the File menu.
     /// </summary>
     public partial class InspectionDetailsForm : BaseChildForm
     {
         /// <summary>
-        /// One shown field: its box, how to read it from and write it to Common.InspectionDetails.
-        /// Set is null for read-only fields.
+        /// The shown fields, in order. Each box's Tag holds its caption, which names its field in
+        /// GetDetail and SetDetail.
         /// </summary>
-        private class DetailRow
+        private static readonly string[] Captions =
         {
-            public Control Box;
-            public Func<string> Get;
-            public Action<string> Set;
-        }
+            "User",
+            "Inspection company",
+            "Client",
+            "Scan name",
+            "Reference X",
+            "Reference Y",
+            "Start time",
+            "Stop time",
+            "Logo",
+            "Asset type",
+            "Pipe start angle (degrees)",
+            "Pipe sweep angle (degrees)",
+            "Pipe diameter (mm)",
+            "Tank course",
+            "Tank diameter",
+            "Tank height",
+            "Annular",
+            "Row",
+            "Plate",
+            "Scan direction (degrees)",
+            "Comment",
+            "Asset notes"
+        };
 
-        private readonly List<DetailRow> rows = new List<DetailRow>();
+        private readonly List<Control> boxes = new List<Control>();
 
         /// <summary>
         /// Set while the boxes are filled, so their change events write nothing back.
@@ -32,83 +51,57 @@ namespace TALTEREX
         {
             InitializeComponent();
 
-            AddRow("User", () => Common.InspectionDetails.User, s => Common.InspectionDetails.User = s);
-            AddRow("Inspection company", () => Common.InspectionDetails.InspectionCompany, s => Common.InspectionDetails.InspectionCompany = s);
-            AddRow("Client", () => Common.InspectionDetails.Client, s => Common.InspectionDetails.Client = s);
-            AddRow("Scan name", () => Common.InspectionDetails.ScanName, s => Common.InspectionDetails.ScanName = s);
-            AddRow("Reference X", () => Common.InspectionDetails.Ref_X.ToString(), s => { int v; if (int.TryParse(s, out v)) Common.InspectionDetails.Ref_X = v; });
-            AddRow("Reference Y", () => Common.InspectionDetails.Ref_Y.ToString(), s => { int v; if (int.TryParse(s, out v)) Common.InspectionDetails.Ref_Y = v; });
-            AddRow("Start time", () => Common.InspectionDetails.StartTime.ToString(), null);
-            AddRow("Stop time", () => Common.InspectionDetails.StopTime.ToString(), null);
-            AddRow("Logo", () => Common.InspectionDetails.Logo, s => Common.InspectionDetails.Logo = s);
-
-            ComboBox assetType = new ComboBox();
-            assetType.DropDownStyle = ComboBoxStyle.DropDownList;
-            assetType.Items.AddRange(Enum.GetNames(typeof(AssetType)));
-            AddRow("Asset type", assetType, () => Common.InspectionDetails.Asset_Type.ToString(),
-                s => Common.InspectionDetails.Asset_Type = (AssetType)Enum.Parse(typeof(AssetType), s));
-
-            AddNumber("Pipe start angle (degrees)", () => Common.InspectionDetails.Pipe_StartAngle_degrees, v => Common.InspectionDetails.Pipe_StartAngle_degrees = v);
-            AddNumber("Pipe sweep angle (degrees)", () => Common.InspectionDetails.Pipe_SweepAngle_degrees, v => Common.InspectionDetails.Pipe_SweepAngle_degrees = v);
-            AddNumber("Pipe diameter (mm)", () => Common.InspectionDetails.PipeDiameter_mm, v => Common.InspectionDetails.PipeDiameter_mm = v);
-            AddNumber("Tank course", () => Common.InspectionDetails.TankCourse, v => Common.InspectionDetails.TankCourse = (float)v);
-            AddNumber("Tank diameter", () => Common.InspectionDetails.TankDiameter, v => Common.InspectionDetails.TankDiameter = v);
-            AddNumber("Tank height", () => Common.InspectionDetails.TankHeight, v => Common.InspectionDetails.TankHeight = v);
-            AddRow("Annular", () => Common.InspectionDetails.Annular, s => Common.InspectionDetails.Annular = s);
-            AddRow("Row", () => Common.InspectionDetails.Row, s => Common.InspectionDetails.Row = s);
-            AddRow("Plate", () => Common.InspectionDetails.Plate, s => Common.InspectionDetails.Plate = s);
-            AddNumber("Scan direction (degrees)", () => Common.InspectionDetails.ScanDirectionDegrees, v => Common.InspectionDetails.ScanDirectionDegrees = v);
-            AddRow("Comment", () => Common.InspectionDetails.Comment, s => Common.InspectionDetails.Comment = s);
-            AddRow("Asset notes", () => Common.InspectionDetails.Notes_Asset, s => Common.InspectionDetails.Notes_Asset = s);
-
+            foreach (string caption in Captions)
+            {
+                AddRow(caption);
+            }
             FillTextDetails();
         }
 
-        private void AddRow(string caption, Func<string> get, Action<string> set)
-        {
-            TextBox box = new TextBox();
-            box.ReadOnly = set == null;
-            AddRow(caption, box, get, set);
-        }
-
         /// <summary>
-        /// A number that does not parse is not written back.
+        /// Adds a caption and its box: a list for the asset type, a text box for the others (read
+        /// only for the start and stop times, which the scan sets).
         /// </summary>
-        private void AddNumber(string caption, Func<double> get, Action<double> set)
+        private void AddRow(string caption)
         {
-            AddRow(caption, () => get().ToString(), s => { double v; if (double.TryParse(s, out v)) set(v); });
-        }
+            Control box;
+            if (caption == "Asset type")
+            {
+                ComboBox assetType = new ComboBox();
+                assetType.DropDownStyle = ComboBoxStyle.DropDownList;
+                assetType.Items.AddRange(Enum.GetNames(typeof(AssetType)));
+                assetType.SelectedIndexChanged += new EventHandler(DetailBox_Changed);
+                box = assetType;
+            }
+            else
+            {
+                TextBox textBox = new TextBox();
+                textBox.ReadOnly = caption == "Start time" || caption == "Stop time";
+                textBox.TextChanged += new EventHandler(DetailBox_Changed);
+                box = textBox;
+            }
+            box.Tag = caption;
+            box.Anchor = AnchorStyles.Left | AnchorStyles.Right;
 
-        private void AddRow(string caption, Control box, Func<string> get, Action<string> set)
-        {
             Label label = new Label();
             label.Text = caption;
             label.AutoSize = true;
             label.Anchor = AnchorStyles.Left;
-            box.Anchor = AnchorStyles.Left | AnchorStyles.Right;
 
-            DetailRow row = new DetailRow { Box = box, Get = get, Set = set };
-            EventHandler changed = delegate
-            {
-                if (!filling && row.Set != null)
-                {
-                    row.Set(box.Text);
-                }
-            };
-            if (box is ComboBox)
-            {
-                ((ComboBox)box).SelectedIndexChanged += changed;
-            }
-            else
-            {
-                box.TextChanged += changed;
-            }
-            rows.Add(row);
-
-            tableLayoutPanel1.RowCount = rows.Count;
+            boxes.Add(box);
+            tableLayoutPanel1.RowCount = boxes.Count;
             tableLayoutPanel1.RowStyles.Add(new RowStyle(SizeType.AutoSize));
-            tableLayoutPanel1.Controls.Add(label, 0, rows.Count - 1);
-            tableLayoutPanel1.Controls.Add(box, 1, rows.Count - 1);
+            tableLayoutPanel1.Controls.Add(label, 0, boxes.Count - 1);
+            tableLayoutPanel1.Controls.Add(box, 1, boxes.Count - 1);
+        }
+
+        private void DetailBox_Changed(object sender, EventArgs e)
+        {
+            if (!filling)
+            {
+                Control box = (Control)sender;
+                SetDetail((string)box.Tag, box.Text);
+            }
         }
 
         /// <summary>
@@ -119,9 +112,9 @@ namespace TALTEREX
             filling = true;
             try
             {
-                foreach (DetailRow row in rows)
+                foreach (Control box in boxes)
                 {
-                    row.Box.Text = row.Get() ?? "";
+                    box.Text = GetDetail((string)box.Tag) ?? "";
                 }
             }
             finally
@@ -130,15 +123,83 @@ namespace TALTEREX
             }
         }
 
-        private void button_Save_Click(object sender, EventArgs e)
+        private static string GetDetail(string caption)
         {
-            new SaveInspectionDetails().SaveDialogSettings();
+            switch (caption)
+            {
+                case "User": return Common.InspectionDetails.User;
+                case "Inspection company": return Common.InspectionDetails.InspectionCompany;
+                case "Client": return Common.InspectionDetails.Client;
+                case "Scan name": return Common.InspectionDetails.ScanName;
+                case "Reference X": return Common.InspectionDetails.Ref_X.ToString();
+                case "Reference Y": return Common.InspectionDetails.Ref_Y.ToString();
+                case "Start time": return Common.InspectionDetails.StartTime.ToString();
+                case "Stop time": return Common.InspectionDetails.StopTime.ToString();
+                case "Logo": return Common.InspectionDetails.Logo;
+                case "Asset type": return Common.InspectionDetails.Asset_Type.ToString();
+                case "Pipe start angle (degrees)": return Common.InspectionDetails.Pipe_StartAngle_degrees.ToString();
+                case "Pipe sweep angle (degrees)": return Common.InspectionDetails.Pipe_SweepAngle_degrees.ToString();
+                case "Pipe diameter (mm)": return Common.InspectionDetails.PipeDiameter_mm.ToString();
+                case "Tank course": return Common.InspectionDetails.TankCourse.ToString();
+                case "Tank diameter": return Common.InspectionDetails.TankDiameter.ToString();
+                case "Tank height": return Common.InspectionDetails.TankHeight.ToString();
+                case "Annular": return Common.InspectionDetails.Annular;
+                case "Row": return Common.InspectionDetails.Row;
+                case "Plate": return Common.InspectionDetails.Plate;
+                case "Scan direction (degrees)": return Common.InspectionDetails.ScanDirectionDegrees.ToString();
+                case "Comment": return Common.InspectionDetails.Comment;
+                case "Asset notes": return Common.InspectionDetails.Notes_Asset;
+                default: return "";
+            }
         }
 
-        private void button_Load_Click(object sender, EventArgs e)
+        /// <summary>
+        /// Writes an edited box into its field. A number that does not parse is not written.
+        /// </summary>
+        private static void SetDetail(string caption, string text)
         {
-            new SaveInspectionDetails().LoadDialogSettings();
-            FillTextDetails();
+            int whole;
+            double number;
+            bool isWhole = int.TryParse(text, out whole);
+            bool isNumber = double.TryParse(text, out number);
+
+            switch (caption)
+            {
+                case "User": Common.InspectionDetails.User = text; break;
+                case "Inspection company": Common.InspectionDetails.InspectionCompany = text; break;
+                case "Client": Common.InspectionDetails.Client = text; break;
+                case "Scan name": Common.InspectionDetails.ScanName = text; break;
+                case "Logo": Common.InspectionDetails.Logo = text; break;
+                case "Asset type": Common.InspectionDetails.Asset_Type = (AssetType)Enum.Parse(typeof(AssetType), text); break;
+                case "Annular": Common.InspectionDetails.Annular = text; break;
+                case "Row": Common.InspectionDetails.Row = text; break;
+                case "Plate": Common.InspectionDetails.Plate = text; break;
+                case "Comment": Common.InspectionDetails.Comment = text; break;
+                case "Asset notes": Common.InspectionDetails.Notes_Asset = text; break;
+            }
+
+            if (isWhole)
+            {
+                switch (caption)
+                {
+                    case "Reference X": Common.InspectionDetails.Ref_X = whole; break;
+                    case "Reference Y": Common.InspectionDetails.Ref_Y = whole; break;
+                }
+            }
+
+            if (isNumber)
+            {
+                switch (caption)
+                {
+                    case "Pipe start angle (degrees)": Common.InspectionDetails.Pipe_StartAngle_degrees = number; break;
+                    case "Pipe sweep angle (degrees)": Common.InspectionDetails.Pipe_SweepAngle_degrees = number; break;
+                    case "Pipe diameter (mm)": Common.InspectionDetails.PipeDiameter_mm = number; break;
+                    case "Tank course": Common.InspectionDetails.TankCourse = (float)number; break;
+                    case "Tank diameter": Common.InspectionDetails.TankDiameter = number; break;
+                    case "Tank height": Common.InspectionDetails.TankHeight = number; break;
+                    case "Scan direction (degrees)": Common.InspectionDetails.ScanDirectionDegrees = number; break;
+                }
+            }
         }
     }
 }

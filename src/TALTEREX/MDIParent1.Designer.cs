@@ -26,8 +26,6 @@ namespace TALTEREX
         {
             this.toolStrip = new System.Windows.Forms.ToolStrip();
             this.toolStripFile = new System.Windows.Forms.ToolStripDropDownButton();
-            this.loadCScanToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
-            this.saveCScanToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.exportCScanToCSVToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.toolStripSeparator1 = new System.Windows.Forms.ToolStripSeparator();
             this.saveUTSettingsToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
@@ -36,10 +34,8 @@ namespace TALTEREX
             this.loadGateSettingsToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.saveInspectionDetailsToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.loadInspectionDetailsToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
-            this.saveMultiChannelConfigToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
-            this.loadMultiChannelConfigToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
-            this.toolStripSeparator2 = new System.Windows.Forms.ToolStripSeparator();
-            this.saveDefaultSettingsToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.saveColourPaletteToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.loadColourPaletteToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.toolStripScreenShot = new System.Windows.Forms.ToolStripDropDownButton();
             this.screenShotCScanToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.screenShotCScanTextureToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
@@ -101,8 +97,6 @@ namespace TALTEREX
             // 
             this.toolStripFile.DisplayStyle = System.Windows.Forms.ToolStripItemDisplayStyle.Text;
             this.toolStripFile.DropDownItems.AddRange(new System.Windows.Forms.ToolStripItem[] {
-            this.loadCScanToolStripMenuItem,
-            this.saveCScanToolStripMenuItem,
             this.exportCScanToCSVToolStripMenuItem,
             this.toolStripSeparator1,
             this.saveUTSettingsToolStripMenuItem,
@@ -111,24 +105,10 @@ namespace TALTEREX
             this.loadGateSettingsToolStripMenuItem,
             this.saveInspectionDetailsToolStripMenuItem,
             this.loadInspectionDetailsToolStripMenuItem,
-            this.saveMultiChannelConfigToolStripMenuItem,
-            this.loadMultiChannelConfigToolStripMenuItem,
-            this.toolStripSeparator2,
-            this.saveDefaultSettingsToolStripMenuItem});
+            this.saveColourPaletteToolStripMenuItem,
+            this.loadColourPaletteToolStripMenuItem});
             this.toolStripFile.Name = "toolStripFile";
             this.toolStripFile.Text = "File";
-            // 
-            // loadCScanToolStripMenuItem
-            // 
-            this.loadCScanToolStripMenuItem.Name = "loadCScanToolStripMenuItem";
-            this.loadCScanToolStripMenuItem.Text = "Load C-Scan...";
-            this.loadCScanToolStripMenuItem.Click += new System.EventHandler(this.loadCScanToolStripMenuItem_Click);
-            // 
-            // saveCScanToolStripMenuItem
-            // 
-            this.saveCScanToolStripMenuItem.Name = "saveCScanToolStripMenuItem";
-            this.saveCScanToolStripMenuItem.Text = "Save C-Scan...";
-            this.saveCScanToolStripMenuItem.Click += new System.EventHandler(this.saveCScanToolStripMenuItem_Click);
             // 
             // exportCScanToCSVToolStripMenuItem
             // 
@@ -172,23 +152,17 @@ namespace TALTEREX
             this.loadInspectionDetailsToolStripMenuItem.Text = "Load inspection details...";
             this.loadInspectionDetailsToolStripMenuItem.Click += new System.EventHandler(this.loadInspectionDetailsToolStripMenuItem_Click);
             // 
-            // saveMultiChannelConfigToolStripMenuItem
+            // saveColourPaletteToolStripMenuItem
             // 
-            this.saveMultiChannelConfigToolStripMenuItem.Name = "saveMultiChannelConfigToolStripMenuItem";
-            this.saveMultiChannelConfigToolStripMenuItem.Text = "Save multichannel config...";
-            this.saveMultiChannelConfigToolStripMenuItem.Click += new System.EventHandler(this.saveMultiChannelConfigToolStripMenuItem_Click);
+            this.saveColourPaletteToolStripMenuItem.Name = "saveColourPaletteToolStripMenuItem";
+            this.saveColourPaletteToolStripMenuItem.Text = "Save colour palette...";
+            this.saveColourPaletteToolStripMenuItem.Click += new System.EventHandler(this.saveColourPaletteToolStripMenuItem_Click);
             // 
-            // loadMultiChannelConfigToolStripMenuItem
+            // loadColourPaletteToolStripMenuItem
             // 
-            this.loadMultiChannelConfigToolStripMenuItem.Name = "loadMultiChannelConfigToolStripMenuItem";
-            this.loadMultiChannelConfigToolStripMenuItem.Text = "Load multichannel config...";
-            this.loadMultiChannelConfigToolStripMenuItem.Click += new System.EventHandler(this.loadMultiChannelConfigToolStripMenuItem_Click);
-            // 
-            // saveDefaultSettingsToolStripMenuItem
-            // 
-            this.saveDefaultSettingsToolStripMenuItem.Name = "saveDefaultSettingsToolStripMenuItem";
-            this.saveDefaultSettingsToolStripMenuItem.Text = "Save default settings";
-            this.saveDefaultSettingsToolStripMenuItem.Click += new System.EventHandler(this.saveDefaultSettingsToolStripMenuItem_Click);
+            this.loadColourPaletteToolStripMenuItem.Name = "loadColourPaletteToolStripMenuItem";
+            this.loadColourPaletteToolStripMenuItem.Text = "Load colour palette...";
+            this.loadColourPaletteToolStripMenuItem.Click += new System.EventHandler(this.loadColourPaletteToolStripMenuItem_Click);
             // 
             // toolStripScreenShot
             // 
@@ -439,8 +413,6 @@ namespace TALTEREX
 
         public System.Windows.Forms.ToolStrip toolStrip;
         private System.Windows.Forms.ToolStripDropDownButton toolStripFile;
-        private System.Windows.Forms.ToolStripMenuItem loadCScanToolStripMenuItem;
-        private System.Windows.Forms.ToolStripMenuItem saveCScanToolStripMenuItem;
         private System.Windows.Forms.ToolStripMenuItem exportCScanToCSVToolStripMenuItem;
         private System.Windows.Forms.ToolStripSeparator toolStripSeparator1;
         private System.Windows.Forms.ToolStripMenuItem saveUTSettingsToolStripMenuItem;
@@ -449,10 +421,8 @@ namespace TALTEREX
         private System.Windows.Forms.ToolStripMenuItem loadGateSettingsToolStripMenuItem;
         private System.Windows.Forms.ToolStripMenuItem saveInspectionDetailsToolStripMenuItem;
         private System.Windows.Forms.ToolStripMenuItem loadInspectionDetailsToolStripMenuItem;
-        private System.Windows.Forms.ToolStripMenuItem saveMultiChannelConfigToolStripMenuItem;
-        private System.Windows.Forms.ToolStripMenuItem loadMultiChannelConfigToolStripMenuItem;
-        private System.Windows.Forms.ToolStripSeparator toolStripSeparator2;
-        private System.Windows.Forms.ToolStripMenuItem saveDefaultSettingsToolStripMenuItem;
+        private System.Windows.Forms.ToolStripMenuItem saveColourPaletteToolStripMenuItem;
+        private System.Windows.Forms.ToolStripMenuItem loadColourPaletteToolStripMenuItem;
         private System.Windows.Forms.ToolStripDropDownButton toolStripScreenShot;
         private System.Windows.Forms.ToolStripMenuItem screenShotCScanToolStripMenuItem;
         private System.Windows.Forms.ToolStripMenuItem screenShotCScanTextureToolStripMenuItem;

@@ -317,7 +317,10 @@ namespace TALTEREX
                 for (int ID = 0; ID < NumberOfWindows; ID++)
                 {
                     BaseChildForm Form = ChildFormByID(ID);
-                    if (Form == null) continue;
+                    if (Form == null)
+                    {
+                        continue;
+                    }
 
                     if (Form.WindowRatio_WidthRatio <= 0)
                     {
@@ -353,7 +356,10 @@ namespace TALTEREX
         private void SetDefaultWindowPosition(BaseChildForm Form, CommonWindows.WindowAttributes Attrib)
         {
             Control Client = Form.Parent;
-            if (Client == null) return;
+            if (Client == null)
+            {
+                return;
+            }
 
             Form.Size = new Size(Math.Min(Attrib.DefaultWidth, Client.ClientSize.Width), Math.Min(Attrib.DefaultHeight, Client.ClientSize.Height));
             Form.Location = new Point((int)(Client.ClientSize.Width * Attrib.InitialWindowOffset), (int)(Client.ClientSize.Height * Attrib.InitialWindowOffset));
@@ -368,7 +374,10 @@ namespace TALTEREX
             for (int ID = 0; ID < NumberOfWindows; ID++)
             {
                 BaseChildForm Form = ChildFormByID(ID);
-                if (Form == null || Form.IsDisposed) continue;
+                if (Form == null || Form.IsDisposed)
+                {
+                    continue;
+                }
 
                 AttributesByID(ID).Visible = Form.Visible;
                 if (Form.Visible)
@@ -383,7 +392,10 @@ namespace TALTEREX
         {
             SavePreferences Layout = new SavePreferences();
             string FileName = Layout.SaveFileDialogBoxShow("Window layout (*" + Common.ApplicationStatePreference + ")|*" + Common.ApplicationStatePreference, Common.DefaultDirectory_WindowLayouts, "");
-            if (FileName == "") return;
+            if (FileName == "")
+            {
+                return;
+            }
 
             if (File.Exists(FileName))
             {
@@ -419,7 +431,10 @@ namespace TALTEREX
         private void toolStripSelectApplicationState_DropDownItemClicked(object sender, ToolStripItemClickedEventArgs e)
         {
             string FileName = e.ClickedItem.Tag as string;
-            if (FileName == null) return;
+            if (FileName == null)
+            {
+                return;
+            }
 
             SavePreferences Layout = new SavePreferences();
             Layout.FileName = FileName;
@@ -471,7 +486,10 @@ namespace TALTEREX
         private void ChildForm_CloseFormEvent(object sender, int ID)
         {
             BaseChildForm Form = ChildFormByID(ID);
-            if (Form == null) return;
+            if (Form == null)
+            {
+                return;
+            }
 
             AttributesByID(ID).Visible = false;
             Form.Attributes = AttributesByID(ID);
@@ -534,11 +552,26 @@ namespace TALTEREX
         /// <param name="EnableAScanForm">The A-scan window and its gates.</param>
         public void CScan_EnableDisableForms(bool EnableSettingForms, bool EnableAScanForm)
         {
-            if (ChildForm_UTSettingsForm != null) ChildForm_UTSettingsForm.Enabled = EnableSettingForms;
-            if (ChildForm_CScanSettings_Form != null) ChildForm_CScanSettings_Form.cScanControls1.Enabled = EnableSettingForms;
-            if (ChildForm_DiagnosticForm != null) ChildForm_DiagnosticForm.Enabled = EnableSettingForms;
-            if (ChildForm_InspectionDetails != null) ChildForm_InspectionDetails.Enabled = EnableSettingForms;
-            if (ChildForm_AScanForm != null) ChildForm_AScanForm.Enabled = EnableAScanForm;
+            if (ChildForm_UTSettingsForm != null)
+            {
+                ChildForm_UTSettingsForm.Enabled = EnableSettingForms;
+            }
+            if (ChildForm_CScanSettings_Form != null)
+            {
+                ChildForm_CScanSettings_Form.cScanControls1.Enabled = EnableSettingForms;
+            }
+            if (ChildForm_DiagnosticForm != null)
+            {
+                ChildForm_DiagnosticForm.Enabled = EnableSettingForms;
+            }
+            if (ChildForm_InspectionDetails != null)
+            {
+                ChildForm_InspectionDetails.Enabled = EnableSettingForms;
+            }
+            if (ChildForm_AScanForm != null)
+            {
+                ChildForm_AScanForm.Enabled = EnableAScanForm;
+            }
         }
 
         public void DisableFormsDuringScan()
@@ -582,44 +615,26 @@ namespace TALTEREX
         /// </summary>
         public void RefreshAll()
         {
-            try
+            if (ChildForm_CScanSettings_Form != null)
             {
-                if (ChildForm_CScanSettings_Form != null) ChildForm_CScanSettings_Form.cScanControls1.ResetTextBoxValues();
+                ChildForm_CScanSettings_Form.cScanControls1.ResetTextBoxValues();
             }
-            catch (Exception)
+            if (ChildForm_UTSettingsForm != null)
             {
+                ChildForm_UTSettingsForm.uT_Settings1.ResetSettings();
             }
-            try
+            if (ChildForm_AScanForm != null)
             {
-                if (ChildForm_UTSettingsForm != null) ChildForm_UTSettingsForm.uT_Settings1.ResetSettings();
+                ChildForm_AScanForm.ResetSettings();
             }
-            catch (Exception)
+            if (ChildForm_ColourForm != null)
             {
+                ChildForm_ColourForm.colourPanel1.UpdateMinMaxStep();
+                ChildForm_ColourForm.colourPanel1.RefreshDrawing();
             }
-            try
+            if (ChildForm_CScanForm != null && ChildForm_CScanForm.IsHandleCreated)
             {
-                if (ChildForm_AScanForm != null) ChildForm_AScanForm.ResetSettings();
-            }
-            catch (Exception)
-            {
-            }
-            try
-            {
-                if (ChildForm_ColourForm != null)
-                {
-                    ChildForm_ColourForm.colourPanel1.UpdateMinMaxStep();
-                    ChildForm_ColourForm.colourPanel1.RefreshDrawing();
-                }
-            }
-            catch (Exception)
-            {
-            }
-            try
-            {
-                if (ChildForm_CScanForm != null && ChildForm_CScanForm.IsHandleCreated) ChildForm_CScanForm.Refresh_Full(true, true, false);
-            }
-            catch (Exception)
-            {
+                ChildForm_CScanForm.Refresh_Full(true, true, false);
             }
         }
 
@@ -632,8 +647,14 @@ namespace TALTEREX
             Common.MeasurmentDisplayType = Common.Measurment.Millimeters;
             Common.MeasurmentCurrentString = Common.MMString;
             ShowUnits();
-            if (ChildForm_CScanForm != null) ChildForm_CScanForm.SetMetricLabel();
-            if (ChildForm_UTSettingsForm != null) ChildForm_UTSettingsForm.uT_Settings1.ToggleSamplingRateMMorInches();
+            if (ChildForm_CScanForm != null)
+            {
+                ChildForm_CScanForm.SetMetricLabel();
+            }
+            if (ChildForm_UTSettingsForm != null)
+            {
+                ChildForm_UTSettingsForm.uT_Settings1.ToggleSamplingRateMMorInches();
+            }
         }
 
         public void ToggleImperial()
@@ -641,8 +662,14 @@ namespace TALTEREX
             Common.MeasurmentDisplayType = Common.Measurment.Inches;
             Common.MeasurmentCurrentString = Common.InchString;
             ShowUnits();
-            if (ChildForm_CScanForm != null) ChildForm_CScanForm.SetImperialLabel();
-            if (ChildForm_UTSettingsForm != null) ChildForm_UTSettingsForm.uT_Settings1.ToggleSamplingRateMMorInches();
+            if (ChildForm_CScanForm != null)
+            {
+                ChildForm_CScanForm.SetImperialLabel();
+            }
+            if (ChildForm_UTSettingsForm != null)
+            {
+                ChildForm_UTSettingsForm.uT_Settings1.ToggleSamplingRateMMorInches();
+            }
         }
 
         private void ShowUnits()
@@ -773,49 +800,19 @@ namespace TALTEREX
 
         /// <summary>
         /// Writes the automatic-save set: the default settings, the A-scan (UT) settings, the
-        /// gates, the colours and the C-scan settings. Each save that fails is skipped.
+        /// gates, the colours and the C-scan settings.
         /// </summary>
         public void AutomaticSave()
         {
-            try
-            {
-                new SaveDefaultSettings().SaveSettings();
-            }
-            catch (Exception)
-            {
-            }
-            try
-            {
-                SaveAScanSettings AScanSettings = new SaveAScanSettings();
-                AScanSettings.FileName = Common.AutoSave_AScanSettings;
-                AScanSettings.SaveAScanSettingsByFilename(Common.AutoSave_AScanSettings);
-            }
-            catch (Exception)
-            {
-            }
-            try
-            {
-                new SaveGateSettings().SerializeGateSettings(Common.AutoSave_GateSettings);
-            }
-            catch (Exception)
-            {
-            }
-            try
-            {
-                new SaveColourSettings().Save(Common.AutoSave_ColourSettings);
-            }
-            catch (Exception)
-            {
-            }
-            try
-            {
-                TALTEREX.SaveCScan CScanSettings = new TALTEREX.SaveCScan();
-                CScanSettings.FileName = Common.AutoSave_CScanSettings;
-                CScanSettings.SaveCScanSettingsOnly(Common.AutoSave_CScanSettings, false);
-            }
-            catch (Exception)
-            {
-            }
+            new SaveDefaultSettings().SaveSettings();
+            SaveAScanSettings AScanSettings = new SaveAScanSettings();
+            AScanSettings.FileName = Common.AutoSave_AScanSettings;
+            AScanSettings.SaveAScanSettingsByFilename(Common.AutoSave_AScanSettings);
+            new SaveGateSettings().SerializeGateSettings(Common.AutoSave_GateSettings);
+            new SaveColourSettings().Save(Common.AutoSave_ColourSettings);
+            TALTEREX.SaveCScan CScanSettings = new TALTEREX.SaveCScan();
+            CScanSettings.FileName = Common.AutoSave_CScanSettings;
+            CScanSettings.SaveCScanSettingsOnly(Common.AutoSave_CScanSettings, false);
         }
 
         #endregion
@@ -850,18 +847,6 @@ namespace TALTEREX
             {
                 CommonDevices.SOLRITRAProcedures.SetTimerPeriod(ScanType);
             }
-        }
-
-        private void loadCScanToolStripMenuItem_Click(object sender, EventArgs e)
-        {
-            Common.NewScan = true;
-            LoadCScan();
-            Common.NewScan = false;
-        }
-
-        private void saveCScanToolStripMenuItem_Click(object sender, EventArgs e)
-        {
-            SaveCScan();
         }
 
         private void exportCScanToCSVToolStripMenuItem_Click(object sender, EventArgs e)
@@ -899,19 +884,14 @@ namespace TALTEREX
             new SaveInspectionDetails().LoadDialogSettings();
         }
 
-        private void saveMultiChannelConfigToolStripMenuItem_Click(object sender, EventArgs e)
+        private void saveColourPaletteToolStripMenuItem_Click(object sender, EventArgs e)
         {
-            new SaveMultiChannelOptions().Save_with_DialogSettings();
+            ChildForm_ColourForm.colourPanel1.SaveColours();
         }
 
-        private void loadMultiChannelConfigToolStripMenuItem_Click(object sender, EventArgs e)
+        private void loadColourPaletteToolStripMenuItem_Click(object sender, EventArgs e)
         {
-            new SaveMultiChannelOptions().Load_with_DialogSettings();
-        }
-
-        private void saveDefaultSettingsToolStripMenuItem_Click(object sender, EventArgs e)
-        {
-            new SaveDefaultSettings().SaveSettings();
+            ChildForm_ColourForm.colourPanel1.LoadColours();
         }
 
         #endregion

@@ -53,7 +53,6 @@ namespace TALTEREX
             this.listBox1.Name = "listBox1";
             this.listBox1.Size = new System.Drawing.Size(260, 121);
             this.listBox1.TabIndex = 1;
-            this.listBox1.DoubleClick += new System.EventHandler(this.listBox1_DoubleClick);
             // 
             // button_OK
             // 

@@ -37,14 +37,6 @@ namespace TALTEREX
             Close();
         }
 
-        private void listBox1_DoubleClick(object sender, EventArgs e)
-        {
-            if (listBox1.SelectedIndex >= 0)
-            {
-                button_OK_Click(sender, e);
-            }
-        }
-
         private void VideoSelectionForm_FormClosing(object sender, FormClosingEventArgs e)
         {
             // Closing the window any other way than OK counts as cancel.

@@ -102,6 +102,11 @@ namespace TALTEREX.Tests
             Assert.Equal(Color.FromArgb(255, 0, 128, 255).ToArgb(), zones[0].ColourEnd.ToArgb());
             Assert.Equal(Color.FromArgb(255, 0, 128, 255).ToArgb(), zones[1].ColourStart.ToArgb());
             Assert.Equal(Color.FromArgb(255, 0, 128, 255).ToArgb(), CommonDevices.ColourClass.getColourValue(zones[1].startRatio).ToArgb());
+            // The scale the C-scan is coloured with starts the second zone in the new colour.
+            Color scale = App.Run(() => Common.ColourScale.GetPixel(0, (int)(zones[1].startRatio * 1024) + 4));
+            Assert.InRange(scale.R, 0, 8);
+            Assert.InRange(scale.G, 120, 136);
+            Assert.InRange(scale.B, 240, 255);
         }
 
         [Fact]
@@ -149,7 +154,7 @@ namespace TALTEREX.Tests
         }
 
         [Fact]
-        public void APaletteIsSavedAndChosenFromTheColoursFolder()
+        public void APaletteIsSavedLoadedAndChosenFromTheColoursFolder()
         {
             Directory.CreateDirectory(Common.DefaultDirectory_Colours);
             string file = Path.Combine(Common.DefaultDirectory_Colours, "j810 palette" + Common.ColourSettingsState);
@@ -157,8 +162,15 @@ namespace TALTEREX.Tests
             Divisions(3);
             ColourGradient.ColorZone[] saved = Zones();
             SmallScan.AnswerFileDialog(file);
-            SmallScan.Raise(panel, "button1_Click_1");
+            SmallScan.Raise(App.Main, "saveColourPaletteToolStripMenuItem_Click");
             Assert.True(File.Exists(file));
+
+            // Loaded from the File menu.
+            Divisions(5);
+            SmallScan.AnswerFileDialog(file);
+            SmallScan.Raise(App.Main, "loadColourPaletteToolStripMenuItem_Click");
+            Assert.Equal(3, CommonDevices.ColourClass.NumberOfColourDivisions);
+            Assert.Equal(saved.Select(z => z.ColourEnd.ToArgb()), Zones().Select(z => z.ColourEnd.ToArgb()));
 
             Divisions(5);
             ComboBox choice = window.comboBox_colourSelect;
@@ -181,7 +193,7 @@ namespace TALTEREX.Tests
             Directory.CreateDirectory(Common.DefaultDirectory_Colours);
             string[] before = Directory.GetFiles(Common.DefaultDirectory_Colours);
             SmallScan.AnswerFileDialog(null);
-            SmallScan.Raise(panel, "button1_Click_1");
+            SmallScan.Raise(App.Main, "saveColourPaletteToolStripMenuItem_Click");
             Assert.Equal(before, Directory.GetFiles(Common.DefaultDirectory_Colours));
 
             Divisions(2);

@@ -302,6 +302,14 @@ namespace TALTEREX.Tests
                     Assert.Equal(64m, App.Run(() => width.Value));
                     Assert.Equal(Common.ScanStyle.Raster_PaintBrush_Reverse, App.Run(() => style.SelectedItem));
                     Assert.Equal(Common.ScanStyle.Raster_PaintBrush_Reverse, Common.MultiChannelConfig_Current_Settings.SOLRITRA_ScanStyle);
+
+                    // A file that does not read as a configuration leaves the current one in place.
+                    string broken = Path.Combine(dir, "broken" + Common.MultiChannelState);
+                    File.WriteAllText(broken, "not xml");
+                    SmallScan.AnswerFileDialog(broken);
+                    App.Run(() => Field<Button>(sweep, "button_LoadConfig").PerformClick());
+                    App.Pump(100);
+                    Assert.Equal(64f, Common.MultiChannelConfig_Current_Settings.SOLRITRA_Probe_width_in_mm);
                 }
                 finally
                 {

@@ -12,7 +12,7 @@ namespace TALTEREX.Tests
 {
     /// <summary>
     /// Saving a scan with its companion files and loading it back, CSV export, screenshots,
-    /// inspection details, default settings and the multichannel configuration.
+    /// inspection details and default settings.
     /// </summary>
     public class FileTests
     {
@@ -215,19 +215,19 @@ namespace TALTEREX.Tests
 
                 // Cancelling the save dialog (it opens in the results folder) writes nothing.
                 Common.DefaultDirectory_ScanResults = dir;
-                Assert.True(App.WithFileDialog(null, Handler(main, "saveCScanToolStripMenuItem_Click")));
+                Assert.True(App.WithFileDialog(null, Handler(main.ChildForm_CScanForm, "button16_Click")));
                 Assert.Empty(Directory.GetFiles(dir));
 
                 // A companion file whose scan is gone: the scan is looked for under the same name.
                 File.WriteAllText(Path.Combine(dir, "gone.details"), "");
-                Assert.True(App.WithFileDialog(Path.Combine(dir, "gone.details"), Handler(main, "loadCScanToolStripMenuItem_Click")));
+                Assert.True(App.WithFileDialog(Path.Combine(dir, "gone.details"), Handler(main.ChildForm_CScanForm, "button5_Click")));
                 Assert.Equal(new[] { "C-Scan file is invalid or does not exist" }, TakeMessagesSince(messages));
                 // The refused load lets the views draw again.
                 Assert.False(Common.StopResetingDirectXDuringInitialisation || Common.StopResetingDirectXDuringInitialisation3D);
                 Assert.Equal(Known(1, 7), SOLRITRA.AnalyseData.cScanBuffer[1][7]);
 
                 File.WriteAllText(Path.Combine(dir, "broken.CScan"), "<CScan_Information_To_save><CScan_Data><SaveVersion>8</SaveVersion><Scan_data>not base64</Scan_data></CScan_Data></CScan_Information_To_save>");
-                Assert.True(App.WithFileDialog(Path.Combine(dir, "broken.CScan"), Handler(main, "loadCScanToolStripMenuItem_Click")));
+                Assert.True(App.WithFileDialog(Path.Combine(dir, "broken.CScan"), Handler(main.ChildForm_CScanForm, "button5_Click")));
                 Assert.Equal("Unable to load C-Scan, file is likely to be corrupt.", TakeMessagesSince(messages).Last());
             }
         }
@@ -335,9 +335,9 @@ namespace TALTEREX.Tests
                 Assert.Equal("Inspector B", Common.InspectionDetails.User);
                 Assert.Equal(219.1, Common.InspectionDetails.PipeDiameter_mm);
 
-                Assert.True(App.WithFileDialog(file, Handler(form, "button_Save_Click")));
+                Assert.True(App.WithFileDialog(file, Handler(main, "saveInspectionDetailsToolStripMenuItem_Click")));
                 App.Run(() => { DetailBox(form, "User").Text = "changed"; DetailBox(form, "Client").Text = ""; });
-                Assert.True(App.WithFileDialog(file, Handler(form, "button_Load_Click")));
+                Assert.True(App.WithFileDialog(file, Handler(main, "loadInspectionDetailsToolStripMenuItem_Click")));
 
                 Assert.Equal("Inspector B", Common.InspectionDetails.User);
                 Assert.Equal("Refinery", Common.InspectionDetails.Client);
@@ -359,7 +359,8 @@ namespace TALTEREX.Tests
                 Common.MotorCalibration_MotorRatio = 1.25;
                 Common.Draw3DAxis = !axis;
                 Common.SOLRITRAScanConfig[0].TimingOffset = offset + 3;
-                App.Run(Handler(main, "saveDefaultSettingsToolStripMenuItem_Click"));
+                // The automatic save (every 10 s) writes them.
+                App.Run(() => Program.AutomaticSave());
                 Common.MotorCalibration_MotorRatio = 9;
                 Common.Draw3DAxis = axis;
                 Common.SOLRITRAScanConfig[0].TimingOffset = offset;
@@ -384,43 +385,7 @@ namespace TALTEREX.Tests
                 Common.MotorCalibration_MotorRatio = ratio;
                 Common.Draw3DAxis = axis;
                 Common.SOLRITRAScanConfig[0].TimingOffset = offset;
-                App.Run(Handler(main, "saveDefaultSettingsToolStripMenuItem_Click"));
-            }
-        }
-
-        [Fact]
-        public void MultichannelConfigurationIsSavedAndLoaded()
-        {
-            var main = App.Main;
-            string dir = NewFolder("mc");
-            var before = Common.MultiChannelConfig_Current_Settings;
-            try
-            {
-                var config = before;
-                config.SOLRITRA_ScanStyle = Common.ScanStyle.Raster_PaintBrush_Forward;
-                config.SOLRITRA_Probe_width_in_mm = 52.5f;
-                config.SOLRITRA_Vertical_Length_in_mm = 1200;
-                config.InspectionDetails.ScanName = "Tank floor";
-                Common.MultiChannelConfig_Current_Settings = config;
-
-                Assert.True(App.WithFileDialog(Path.Combine(dir, "brush.MCConfig"), Handler(main, "saveMultiChannelConfigToolStripMenuItem_Click")));
-                Common.MultiChannelConfig_Current_Settings = before;
-                Assert.True(App.WithFileDialog(Path.Combine(dir, "brush.MCConfig"), Handler(main, "loadMultiChannelConfigToolStripMenuItem_Click")));
-
-                var loaded = Common.MultiChannelConfig_Current_Settings;
-                Assert.Equal(Common.ScanStyle.Raster_PaintBrush_Forward, loaded.SOLRITRA_ScanStyle);
-                Assert.Equal(52.5f, loaded.SOLRITRA_Probe_width_in_mm);
-                Assert.Equal(1200f, loaded.SOLRITRA_Vertical_Length_in_mm);
-                Assert.Equal("Tank floor", loaded.InspectionDetails.ScanName);
-
-                // A file that does not read as a configuration leaves the current one in place.
-                File.WriteAllText(Path.Combine(dir, "broken.MCConfig"), "not xml");
-                Assert.True(App.WithFileDialog(Path.Combine(dir, "broken.MCConfig"), Handler(main, "loadMultiChannelConfigToolStripMenuItem_Click")));
-                Assert.Equal(52.5f, Common.MultiChannelConfig_Current_Settings.SOLRITRA_Probe_width_in_mm);
-            }
-            finally
-            {
-                Common.MultiChannelConfig_Current_Settings = before;
+                App.Run(() => Program.AutomaticSave());
             }
         }
     }
