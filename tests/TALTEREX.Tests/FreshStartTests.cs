@@ -1,3 +1,4 @@
+using System;
 using System.IO;
 using System.Linq;
 using System.Windows.Forms;
@@ -10,13 +11,19 @@ namespace TALTEREX.Tests
     /// that nothing was set before: the two starting gates, measured on live A-scans and on the
     /// last A-scan again after the capture has stopped; the diagnostic window at its first size.
     /// </summary>
-    public class FreshStartTests
+    public class FreshStartTests : IDisposable
     {
-        /// <summary>The main window, opened anew with no settings files beside the program.</summary>
-        static MDIParent1 FreshStart()
+        /// <summary>Closing the main window saves the settings files again for the next start.</summary>
+        public void Dispose()
         {
             if (Program.ParentForm != null && !Program.ParentForm.IsDisposed)
                 App.Run(() => Program.ParentForm.Close());
+        }
+
+        /// <summary>The main window, opened anew with no settings files beside the program.</summary>
+        MDIParent1 FreshStart()
+        {
+            Dispose();
             foreach (string file in Directory.GetFiles(App.Dir, "Autosave*")) File.Delete(file);
             File.Delete(Path.Combine(App.Dir, "ApplicationState.config"));
             return App.Main;
@@ -54,12 +61,15 @@ namespace TALTEREX.Tests
             var main = FreshStart();
             var diagnostics = main.ChildForm_DiagnosticForm;
             var item = App.Run(() => (ToolStripMenuItem)SmallScan.Get(main, "diagnosticWindowToolStripMenuItem"));
-            App.Run(() => main.GetType().GetMethod("WindowToolStripMenuItem_Click", SmallScan.Any).Invoke(main, new object[] { item, System.EventArgs.Empty }));
+            Action windowsMenu = () => main.GetType().GetMethod("WindowToolStripMenuItem_Click", SmallScan.Any).Invoke(main, new object[] { item, EventArgs.Empty });
+            App.Run(windowsMenu);
             App.Pump(50);
 
             Assert.True(App.Run(() => diagnostics.Visible));
             foreach (string name in new[] { "button_PowerCycle", "button_TractorApply", "label_Accelerometer", "button11" })
                 Assert.True(App.Run(() => diagnostics.ClientRectangle.Contains(((Control)SmallScan.Get(diagnostics, name)).Bounds)), name);
+            // Hidden again, so that the layout saved at the close is the first one.
+            App.Run(windowsMenu);
         }
     }
 }
