@@ -36,7 +36,7 @@ namespace TALTEREX.Tests
         /// Runs a test on a child window of the main window, opened through its Windows menu item
         /// and hidden again after it (the Full edition's other tests expect it hidden).
         /// </summary>
-        static void WithWindow<T>(Func<MDIParent1, T> child, string menuItem, Action<MDIParent1, T> test) where T : Form
+        internal static void WithWindow<T>(Func<MDIParent1, T> child, string menuItem, Action<MDIParent1, T> test) where T : Form
         {
             var main = App.Main;
             T window = child(main);

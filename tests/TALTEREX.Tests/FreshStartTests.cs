@@ -58,18 +58,14 @@ namespace TALTEREX.Tests
         [Fact]
         public void DiagnosticWindowOpensWithAllItsControlsInView()
         {
-            var main = FreshStart();
-            var diagnostics = main.ChildForm_DiagnosticForm;
-            var item = App.Run(() => (ToolStripMenuItem)SmallScan.Get(main, "diagnosticWindowToolStripMenuItem"));
-            Action windowsMenu = () => main.GetType().GetMethod("WindowToolStripMenuItem_Click", SmallScan.Any).Invoke(main, new object[] { item, EventArgs.Empty });
-            App.Run(windowsMenu);
-            App.Pump(50);
-
-            Assert.True(App.Run(() => diagnostics.Visible));
-            foreach (string name in new[] { "button_PowerCycle", "button_TractorApply", "label_Accelerometer", "button11" })
-                Assert.True(App.Run(() => diagnostics.ClientRectangle.Contains(((Control)SmallScan.Get(diagnostics, name)).Bounds)), name);
-            // Hidden again, so that the layout saved at the close is the first one.
-            App.Run(windowsMenu);
+            FreshStart();
+            // Opened from the Windows menu, and hidden again after, so that the layout saved at the
+            // close is the first one.
+            DeviceWindowTests.WithWindow(m => m.ChildForm_DiagnosticForm, "diagnosticWindowToolStripMenuItem", (main, diagnostics) =>
+            {
+                foreach (string name in new[] { "button_PowerCycle", "button_TractorApply", "label_Accelerometer", "button11" })
+                    Assert.True(App.Run(() => diagnostics.ClientRectangle.Contains(((Control)SmallScan.Get(diagnostics, name)).Bounds)), name);
+            });
         }
     }
 }
