@@ -415,6 +415,11 @@ namespace SOLRITRA
                 PointF Position = PositionFromMouse(e.Location);
                 Common.Line_End = new Point((int)Position.X, (int)Position.Y);
             }
+            else
+            {
+                // No drag under way: a resize or another caller's scroll state has ended.
+                Common.MouseDownForCscanScolling = false;
+            }
 
             // The frame works out the position under the cursor and shows its A-scan.
             if (!Common.GetDataFlag)

@@ -200,6 +200,12 @@ namespace TALTEREX.Tests
                 Tests.SmallScan.Mouse(view, "DrawCscan_MouseMove", 200, 150, MouseButtons.None);
                 Assert.InRange(Common.CScanMousePosition_Raster, 0, 199);
                 Assert.Equal(raw.Skip(12 + 16 * Common.CScanMousePosition_Raster).Take(16).ToArray(), Common.tempAscanData);
+                // After the window is resized, moving over another point shows that point's A-scan.
+                int first = Common.CScanMousePosition_Raster;
+                App.Run(() => cscan.Size = new Size(cscan.Width - 40, cscan.Height - 30));
+                Tests.SmallScan.Mouse(view, "DrawCscan_MouseMove", 120, 90, MouseButtons.None);
+                Assert.NotEqual(first, Common.CScanMousePosition_Raster);
+                Assert.Equal(raw.Skip(12 + 16 * Common.CScanMousePosition_Raster).Take(16).ToArray(), Common.tempAscanData);
             }
         }
 
