@@ -30,17 +30,6 @@ namespace TALTEREX.Tests
             return Process.Start(info);
         }
 
-        static bool WaitFor(Func<bool> condition, int milliseconds)
-        {
-            var watch = Stopwatch.StartNew();
-            while (!condition())
-            {
-                if (watch.ElapsedMilliseconds > milliseconds) return false;
-                Thread.Sleep(100);
-            }
-            return true;
-        }
-
         static void Stop(Process process)
         {
             if (process == null) return;
@@ -66,7 +55,7 @@ namespace TALTEREX.Tests
             {
                 // Main truncates the logs, then creates the licence folder just before it checks
                 // the licence.
-                Assert.True(WaitFor(() => Directory.Exists(LicenceDir), 30000), "the start did not reach the licence check");
+                Assert.True(ScanRunTests.WaitFor(() => Directory.Exists(LicenceDir), 30000), "the start did not reach the licence check");
                 Assert.Equal(0, new FileInfo(Log).Length);
                 Assert.Equal(0, new FileInfo(BufferLoopLog).Length);
 
@@ -90,9 +79,9 @@ namespace TALTEREX.Tests
             try
             {
                 var watch = Stopwatch.StartNew();
-                Assert.True(WaitFor(() => new FileInfo(Log).Length == 0, 30000), "the first instance did not start");
+                Assert.True(ScanRunTests.WaitFor(() => new FileInfo(Log).Length == 0, 30000), "the first instance did not start");
                 long startTime = watch.ElapsedMilliseconds;
-                Assert.True(WaitFor(() => Directory.Exists(LicenceDir), 30000));
+                Assert.True(ScanRunTests.WaitFor(() => Directory.Exists(LicenceDir), 30000));
 
                 File.WriteAllText(Log, "first instance");
                 second = Start();

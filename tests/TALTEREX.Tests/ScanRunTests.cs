@@ -65,7 +65,7 @@ namespace TALTEREX.Tests
             Program.ParentForm.BeginInvoke((MethodInvoker)(() => Click(owner, handler)));
         }
 
-        static bool WaitFor(Func<bool> condition, int milliseconds)
+        internal static bool WaitFor(Func<bool> condition, int milliseconds)
         {
             var watch = Stopwatch.StartNew();
             while (!condition())
