@@ -32,6 +32,8 @@ namespace SOLRITRA
         public static unsafe float* cScanBufferPtr = null;
         public static unsafe double* analysisBufferPtr = null;
         public static unsafe double* analysisBufferPtrHead = null;
+        private static GCHandle analysisBufferHandle;
+        private static GCHandle cScanBufferHandle;
         static private object locker_drawBuffer = new object();
         public static byte[] outputBuffer;
         public static double[] outputBuffer_double;
@@ -237,8 +239,8 @@ namespace SOLRITRA
             Common.Pause_Analyse = true;
             int timeToWait = 0;
 
-            // Waits about 11 ms at most for a running analysis to finish, then goes on even if it
-            // has not.
+            // Waits about 11 ms at most for a running analysis to finish; the rebuild below then
+            // holds the analysis lock, so it also waits for a pass that is still running.
             while (Common.AnalysisInProgress)
             {
                 System.Threading.Thread.Sleep(1);
@@ -253,6 +255,7 @@ namespace SOLRITRA
             QueryPerformanceCounter(ref CPU_Cycle1);
             QueryPerformanceCounter(ref CPU_Cycle2);
 
+            lock (locker_Analysis_Buffer_Pointers)
             try
             {
                 analysisBufferPtr = analysisBufferPtrHead;
@@ -425,11 +428,11 @@ namespace SOLRITRA
                         {
                             // The pointers are aimed at the first cell of the layer shown in 2D,
                             // if that layer exists.
-                            fixed (float* cScanBufferPtrLocal = &cScanBuffer[Common.CurrentCScanLayer_2D][0])
-                            {
-                                cScanBufferPtr = cScanBufferPtrLocal;
-                                cScanBufferPtrHead = cScanBufferPtrLocal;
-                            }
+                            if (cScanBufferHandle.IsAllocated)
+                                cScanBufferHandle.Free();
+                            cScanBufferHandle = GCHandle.Alloc(cScanBuffer[Common.CurrentCScanLayer_2D], GCHandleType.Pinned);
+                            cScanBufferPtr = (float*)cScanBufferHandle.AddrOfPinnedObject().ToPointer();
+                            cScanBufferPtrHead = cScanBufferPtr;
                         }
                     }
                     Common.CScanBufferXPosZERO_Right = 0;
@@ -448,11 +451,11 @@ namespace SOLRITRA
                 DrawBuffer = new byte[(int)UT.UT.Resolution];
 
 
-                fixed (double* anBuf = &analysisBuffer[0])
-                {
-                    analysisBufferPtr = anBuf;
-                    analysisBufferPtrHead = anBuf;
-                }
+                if (analysisBufferHandle.IsAllocated)
+                    analysisBufferHandle.Free();
+                analysisBufferHandle = GCHandle.Alloc(analysisBuffer, GCHandleType.Pinned);
+                analysisBufferPtr = (double*)analysisBufferHandle.AddrOfPinnedObject().ToPointer();
+                analysisBufferPtrHead = analysisBufferPtr;
 
                 // Analysis restarts reading at the head of the capture buffer.
                 UT.UT.CaptureBufferGetDataPtr = UT.UT.CaptureBufferPtrHead_Analysis;
@@ -590,6 +593,10 @@ namespace SOLRITRA
                 Common.LoadedAScanDataUNAVAILABLE = true;
                 return true;
             }
+            finally
+            {
+                CloseAScanFileStream();
+            }
         }
         int TempCountByte = 0;
         long LastAScanWritePosition;
@@ -635,6 +642,7 @@ namespace SOLRITRA
             byte[] buffer = new byte[CommonDevices.UTDevice.setBufferSize];
 
             Common.AnalysisInProgress = true;
+            lock (locker_Analysis_Buffer_Pointers)
             while (Common.AccumalatedCapturesTemp > 0)
             {
                 dataCountFloat = 0;
@@ -978,6 +986,9 @@ namespace SOLRITRA
             }
             if (Common.SaveVersion_Of_CurrentFile >= 2 && Common.SaveVersion_Of_CurrentFile < 7)
             {
+                if (outputBuffer_double.Length != UT.UT.Resolution_Display)
+                    outputBuffer_double = new double[UT.UT.Resolution_Display];
+
                 customRectifierUnsafe_Double_in_Double_out(ref analysisBuffer, UT.UT.Resolution, Common.DCOffset_new, ref outputBuffer_double, 3);
 
                 FilterTest = FIRFilter.ProcessSamples(outputBuffer_double);
@@ -1002,11 +1013,11 @@ namespace SOLRITRA
 
                 customRectifierUnsafe(ref outputBuffer, UT.UT.Resolution, Common.DCOffset_new, ref outputBuffer, CommonDevices.UTDevice.setRectifier);
 
-                // Older files get an eight-fold gain. The byte cast wraps instead of clipping: 40
-                // becomes 320, which is stored as 64.
+                // Older files get an eight-fold gain, limited to 255: 40 becomes 320, which is
+                // stored as 255.
                 for (x_loop = 0; x_loop < outputBuffer.Length; x_loop++)
                 {
-                    outputBuffer[x_loop] = (byte)((outputBuffer[x_loop]) * 8);
+                    outputBuffer[x_loop] = (byte)System.Math.Min((outputBuffer[x_loop]) * 8, 255);
                 }
 
                 switch (CommonDevices.UTDevice.setSmoothingType)
@@ -1826,7 +1837,7 @@ namespace SOLRITRA
                         {
                             CalculatedValue = X2;
                         }
-                        outputBufferTemp[x_loop] = (byte)(CalculatedValue);
+                        outputBufferTemp[x_loop] = X1;
                     }
                     else
                     {
@@ -2960,18 +2971,21 @@ namespace SOLRITRA
                             }
                             break;
                         default:
-                            tempRectifiedValue = bufferPtr[x_loop] + offset;
-                            if (tempRectifiedValue >= 255)
+                            for (x_loop = 0; x_loop < buffer.Length; x_loop++)
                             {
-                                bufferPtr[x_loop] = 255;
-                            }
-                            else if (tempRectifiedValue <= 0)
-                            {
-                                bufferPtr[x_loop] = 0;
-                            }
-                            else
-                            {
-                                bufferPtr[x_loop] = (byte)tempRectifiedValue;
+                                tempRectifiedValue = bufferPtr[x_loop] + offset;
+                                if (tempRectifiedValue >= 255)
+                                {
+                                    bufferPtr[x_loop] = 255;
+                                }
+                                else if (tempRectifiedValue <= 0)
+                                {
+                                    bufferPtr[x_loop] = 0;
+                                }
+                                else
+                                {
+                                    bufferPtr[x_loop] = (byte)tempRectifiedValue;
+                                }
                             }
                             break;
                     }
@@ -3364,7 +3378,7 @@ namespace SOLRITRA
                             maxPositions[GateIndex][maxCount] = dataPositions[0];
 
                             if (MaxPositionBuffer == null)
-                                MaxPositionBuffer = new int[1][];
+                                MaxPositionBuffer = new int[GateIndex + 1][];
 
                             MaxPositionBuffer[GateIndex] = new int[maxCount + 1];
 
@@ -3810,18 +3824,18 @@ namespace SOLRITRA
         int data_loop_x;
         /// <summary>
         /// Mirrors every row of every layer left to right. Example: a row a b c d becomes d c b a.
-        /// The sizes use integer division, so a part cell at the row end is left out.
+        /// The sizes are cut to whole cells, so a part cell at the row end is left out.
         /// </summary>
         public void FlipDataHorizontally()
         {
-            // Integer division: a width of 105 with a step of 10 gives 10 columns.
-            data_width = Common.CScanWidth / (int)Common.CScan_SaveEveryPosition;
-            data_height = Common.CScanLength / (int)Common.CScan_VerticalIncrement;
-
-            data_Row_temp = new float[data_width];
-
             try
             {
+                // A part cell is left out: a width of 105 with a step of 10 gives 10 columns.
+                data_width = (int)(Common.CScanWidth / CheckRemainder(Common.CScan_SaveEveryPosition));
+                data_height = (int)(Common.CScanLength / CheckRemainder(Common.CScan_VerticalIncrement));
+
+                data_Row_temp = new float[data_width];
+
                 for (layer_loop = 0; layer_loop < cScanBuffer.Length; layer_loop++)
                 {
                     for (data_loop_y = 0; data_loop_y < data_height; data_loop_y++)
