@@ -340,6 +340,7 @@ namespace SOLRITRA
             {
                 
             }
+            Microsoft.DirectX.DirectXException.EnableExceptions();
             // Drawing is re-enabled whether or not the save succeeded.
             Common.DrawAscan = true;
             Common.DrawCscan = true;
@@ -2038,9 +2039,8 @@ namespace SOLRITRA
             {
                 case Common.GridType.Time:
                     xGridUnit = (float)(Common.AScanGridRect.Width) / UT.UT.bufferTimePeriod;
-                    // Time uses the pixel difference directly. The distance modes subtract the two
-                    // converted positions, which give the same difference.
-                    gateString = Math.Round((decimal)CalculateGatePosition(X - X_PrimaryGate, xGridUnit), 2).ToString();
+                    // Time, like the distance modes, subtracts the two converted positions.
+                    gateString = Math.Round((decimal)(CalculateGatePosition(X, xGridUnit) - CalculateGatePosition(X_PrimaryGate, xGridUnit)), 2).ToString();
                     gateString += " us";
                     break;
                 case Common.GridType.Distance:

@@ -19,6 +19,9 @@ namespace Microsoft.DirectX
 
         /// <summary>Tells DirectX not to throw for failed calls; nothing to change here.</summary>
         public static void IgnoreExceptions() { }
+
+        /// <summary>Tells DirectX to throw for failed calls again; nothing to change here.</summary>
+        public static void EnableExceptions() { }
     }
 }
 
