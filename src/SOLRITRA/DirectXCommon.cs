@@ -152,8 +152,8 @@ namespace SOLRITRA
                 presentParams.DeviceWindowHandle = this.CurrentControl.Handle;
                 CreateFlags flags;
 
-                // Hardware transform and lighting decide between the hardware device and the
-                // software fallback. MultiThreaded is set because the device may be used from more
+                // Hardware transform and lighting decide between hardware and software vertex
+                // processing. MultiThreaded is set because the device may be used from more
                 // than one thread.
                 if (caps.DeviceCaps.SupportsHardwareTransformAndLight)
                 {
@@ -189,8 +189,8 @@ namespace SOLRITRA
                     try
                     {
                         d3dDevice = new Microsoft.DirectX.Direct3D.Device(0,
-                                                   DeviceType.Software,
-                                                   control, CreateFlags.SoftwareVertexProcessing,
+                                                   DeviceType.Hardware,
+                                                   control, flags,
                                                    new PresentParameters[]
                                                    {
                                                     SetupPresentParameters() // For default parameters
@@ -338,12 +338,12 @@ namespace SOLRITRA
 
                     _fan1[0].X = 0;
                     // The quad is built along the +X axis, centred on Y=0, before rotation. Its
-                    // half-thickness is width/(2*height) in clip units, so the full thickness is
-                    // width/height*2/2; with width 4 and height 600 the strip is about 0.0133 tall
+                    // half-thickness is width/height in clip units, so the full thickness is
+                    // width/height*2; with width 4 and height 600 the strip is about 0.0133 tall
                     // in clip space, which is 4 pixels.
-                    _fan1[0].Y = -(float)width / ((float)this.presentParams.BackBufferHeight * 2);
+                    _fan1[0].Y = -(float)width / (float)this.presentParams.BackBufferHeight;
                     _fan1[1].X = 0;
-                    _fan1[1].Y = ((float)width / (float)(this.presentParams.BackBufferHeight * 2));
+                    _fan1[1].Y = ((float)width / (float)this.presentParams.BackBufferHeight);
                     // Segment length in clip space, so that after rotation the far edge lands on
                     // the second point.
                     _fan1[2].X = (float)Math.Sqrt(Math.Pow(_Line[1].Y - _Line[0].Y, 2) + Math.Pow(_Line[1].X - _Line[0].X, 2));
@@ -508,7 +508,7 @@ namespace SOLRITRA
 
             // A 1x1 dynamic texture.
             fillRectangleTex = new Texture(d3dDevice, 1, 1, 1, Usage.Dynamic,
-                Format.R32F, DataPool);
+                Format.A8R8G8B8, DataPool);
 
         }
 
@@ -536,7 +536,7 @@ namespace SOLRITRA
             // Buffers and the texture are rebuilt for every call and disposed at the end, so each
             // fill pays for creation.
             resetSurfaces(ref d3dDevice, this.CurrentControl, rect);
-
+            setFillRectangleColourOfTexture(ref fillRectangleTex, FillRectangleColour);
 
             d3dDevice.SetTexture(0, fillRectangleTex);
             vBuffer.SetData(fillRectangleSurface, 0, LockFlags.None);

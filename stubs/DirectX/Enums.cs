@@ -4,7 +4,7 @@ using System;
 
 namespace Microsoft.DirectX.Direct3D
 {
-    public enum DeviceType { Hardware = 1, Software = 3 }
+    public enum DeviceType { Hardware = 1 }
 
     [Flags]
     public enum CreateFlags
