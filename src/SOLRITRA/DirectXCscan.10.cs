@@ -107,9 +107,8 @@ namespace SOLRITRA
         {
             Microsoft.DirectX.Direct3D.Font myFont1 = new Microsoft.DirectX.Direct3D.Font(d3dDevice, fontToUseSmall);
 
-            // Gives pixels per stored sample once inverted below. Width uses double division, but
-            // height divides integers first, so a grid taller than the scan width gives zero and
-            // an infinite height.
+            // Gives pixels per stored sample once inverted below. The grid is a RectangleF, so
+            // both divisions are in floating point.
             WidthOfOneData = (float)((double)Common.CScanWidth / (double)SurfaceRectsGrid.Width) / Common.CScan_SaveEveryPosition;
             HeightOfOneData = (float)(Common.CScanWidth / SurfaceRectsGrid.Height) / Common.CScan_VerticalIncrement;
 
@@ -137,14 +136,14 @@ namespace SOLRITRA
 
 
                     lineVectors[0].X = Common.CScanMousePosition.X - (WidthOfOneData * Common.Number_NScan_Lines / 2);
-                    // The Y offset uses the width-based half value, not the height-based one.
-                    lineVectors[0].Y = (int)(Common.CScanMousePosition.Y + WidthOfOneData_half);
+                    // The Y offset uses the height-based half value.
+                    lineVectors[0].Y = (int)(Common.CScanMousePosition.Y + HeightOfOneData_half);
                     lineVectors[1].X = 0;
                     lineVectors[1].Y = lineVectors[0].Y;
                     CommonDirectX.DrawLine(ref d3dDevice, ref lineVectors, ref ColTemp2, 4, DirectXCommon.LineType.Dashed);
 
                     lineVectors[0].X = (Common.CScanMousePosition.X + (WidthOfOneData * Common.Number_NScan_Lines / 2));
-                    lineVectors[0].Y = (int)(Common.CScanMousePosition.Y + WidthOfOneData_half);
+                    lineVectors[0].Y = (int)(Common.CScanMousePosition.Y + HeightOfOneData_half);
                     lineVectors[1].X = ControlWidth;
                     lineVectors[1].Y = lineVectors[0].Y;
                     CommonDirectX.DrawLine(ref d3dDevice, ref lineVectors, ref ColTemp2, 4, DirectXCommon.LineType.Dashed);
@@ -500,7 +499,7 @@ namespace SOLRITRA
                 // reads a complete copy.
                 if (datafiltered == 0)
                 {
-                    if (AnalyseData.cScanBufferFiltered[Common.CurrentCScanLayer_2D].Length != AnalyseData.cScanBuffer[Common.CurrentCScanLayer_2D].Length)
+                    if (AnalyseData.cScanBufferFiltered[Common.CurrentCScanLayer_2D] == null || AnalyseData.cScanBufferFiltered[Common.CurrentCScanLayer_2D].Length != AnalyseData.cScanBuffer[Common.CurrentCScanLayer_2D].Length)
                     {
                         AnalyseData.cScanBufferFiltered[Common.CurrentCScanLayer_2D] = new float[AnalyseData.cScanBuffer[Common.CurrentCScanLayer_2D].Length];
                     }
