@@ -59,6 +59,7 @@ namespace SOLRITRA
             lock (Render_lock)
             {
                 CurrentlyDrawing = true;
+                bool frameTexturesCreated = false;
                 try
                 {
                   // While the device is lost nothing is drawn, and the method still returns true
@@ -74,6 +75,7 @@ namespace SOLRITRA
                     // colour scales, so a scale change shows on the next frame. They are disposed
                     // at the end of this block.
                     ColorTemp_BScan = Common.ColourScale_BScan;
+                    frameTexturesCreated = true;
                     ScaleTex_BScan = new Texture(d3dDevice, ColorTemp_BScan, Usage.None, DataPool);
                     ColorTemp = TALTEREX.Common.ColourScale;
                     ScaleTex = new Texture(d3dDevice, ColorTemp, Usage.None, DataPool);
@@ -582,6 +584,16 @@ namespace SOLRITRA
                     }
                     CurrentlyDrawing = false;
                     return true;
+                }
+                finally
+                {
+                    if (frameTexturesCreated)
+                    {
+                        if (ScaleTex_BScan != null && !ScaleTex_BScan.Disposed)
+                            ScaleTex_BScan.Dispose();
+                        if (ScaleTex != null && !ScaleTex.Disposed)
+                            ScaleTex.Dispose();
+                    }
                 }
             }
         }
