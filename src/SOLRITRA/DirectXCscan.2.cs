@@ -641,7 +641,6 @@ namespace SOLRITRA
                     // also guards against a negative mouse position.
                     if (BScanPtrPosition >= AnalyseData.cScanBuffer[TALTEREX.Common.CurrentCScanLayer_2D - 0].Length || BScanPtrPosition < 0)
                         break;
-                    BScanPtrPosition = 0;
 
                     colour = CalculateColour(AnalyseData.cScanBuffer[TALTEREX.Common.CurrentCScanLayer_2D][BScanPtrPosition], colourScaleFixed);
                     if (double.IsNaN(colour))
@@ -650,7 +649,10 @@ namespace SOLRITRA
 
                     for (BScanTex_loop_y = 0; BScanTex_loop_y < s_BScan.Height; BScanTex_loop_y++)
                     {
-                        ptrDataBScan[BScanTex_loop_y * s_BScan.Width] = colorBackground_uint;
+                        if (BScanTex_loop_y > colour * s_BScan.Height)
+                            ptrDataBScan[BScanTex_loop_y * (pitchBscan / 4)] = colorBackground_uint;
+                        else
+                            ptrDataBScan[BScanTex_loop_y * (pitchBscan / 4)] = (uint)BScan_X_Colour.ToArgb();
                     }
                     ptrDataBScan += 1;
                 }
@@ -683,16 +685,16 @@ namespace SOLRITRA
                 GraphicsStream gs = tex.LockRectangle(0, 0, out pitch);
                 ptrData = (uint*)(gs.InternalData).ToPointer();
                 ptrDataHead = ptrData;
-                RectangleOffset = SurfaceRectangleNumber * textureHeight;
+                RectangleOffset = SurfaceRectangleNumber * textureHeight * textureWidth;
                 // Each surface rectangle owns a block of textureHeight buffer rows, so rectangle n
-                // starts n * textureHeight positions into the layer buffer.
+                // starts n * textureHeight * textureWidth positions into the layer buffer.
                 ptrData += (pitch / 4) * (s.Height - 1);
 
                 for (tex_loop_y = 0; tex_loop_y < s.Height; tex_loop_y++)
                 {
                     // Buffer index = rectangle offset + selected X column + one texture width per
                     // row. For example, with textureWidth 200, column 15 and rectangle 1 of height
-                    // 50: 50 + 15 + 200 * 3 = 665 for row 3.
+                    // 50: 10000 + 15 + 200 * 3 = 10615 for row 3.
                     BScanPtrPositionY = RectangleOffset + TALTEREX.Common.CScanMousePosition_Linear_X + textureWidth * tex_loop_y;
 
                     // Rows past the end of the buffer get the line colour in column 0 and
