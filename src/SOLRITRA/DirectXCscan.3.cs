@@ -93,6 +93,7 @@ namespace SOLRITRA
                     }
                     else if (BScanPtrPosition >= AnalyseData.cScanBufferFiltered[TALTEREX.Common.CurrentCScanLayer_2D].Length || BScanPtrPosition < 0)
                     {
+                        ptrData_Shader++;
                         continue;
                     }
 
@@ -102,6 +103,7 @@ namespace SOLRITRA
                         // Its index must lie in the buffer and stay below the last element.
                         if (BScanPtrPosition + width < 0 || BScanPtrPosition + width >= AnalyseData.cScanBufferFiltered[TALTEREX.Common.CurrentCScanLayer_2D].Length - 1)
                         {
+                            ptrData_Shader++;
                             continue;
                         }
 
@@ -193,10 +195,9 @@ namespace SOLRITRA
                                 // height, not a filled column.
                                 for (tex_loop_y = heightCutOff - 10; tex_loop_y < heightCutOff; tex_loop_y++)
                                 {
-                                    // Rows below zero are skipped. The second test compares the
-                                    // float values stored at the two pointers, not the pointer
-                                    // addresses.
-                                    if ((tex_loop_y >= 0) && (*ptrData_Shader + width * tex_loop_y < *ptrDataHead_Shader + temp))
+                                    // Rows below zero are skipped. The second test keeps the
+                                    // write address inside the texture's texel area.
+                                    if ((tex_loop_y >= 0) && (ptrData_Shader + width * tex_loop_y < ptrDataHead_Shader + temp))
                                     {
                                         ptrData_Shader[width * tex_loop_y] = BScan_X_Colour_float;
                                     }
@@ -206,9 +207,8 @@ namespace SOLRITRA
                         }
                     }
 
-                    // Skipped columns still reach this advance only when they fall through. A
-                    // "continue" above leaves the pointer on the same column, so the following
-                    // columns shift left.
+                    // Skipped columns advance the pointer before their "continue", so each
+                    // column keeps its own texel.
                     ptrData_Shader++;
                 }
                 tex.UnlockRectangle(0);
@@ -561,7 +561,7 @@ namespace SOLRITRA
                             }
                             else
                             {
-                                (ptrDataHead_Shader + width - (tex_loop_x))[width * (height - 1 - tex_loop_y)] = (float)(colour);
+                                (ptrDataHead_Shader + width - 1 - (tex_loop_x))[width * (height - 1 - tex_loop_y)] = (float)(colour);
                             }
                         }
 
