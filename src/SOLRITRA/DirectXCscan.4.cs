@@ -395,7 +395,7 @@ namespace SOLRITRA
             // Starts at the bottom row for the clear pass that follows.
             this.ptrData_Shader += (this.pitch / 4) * (this.s.Height - 1); //move to bottom of Stream
             // ptrDataEnd_Shader marks the start of the last row. The colour-line writes later are
-            // bounded by the head and this pointer, so they can never touch the last row.
+            // bounded by the head and the end of this last row.
             this.ptrDataEnd_Shader = this.ptrData_Shader; //end of data
 
             this.RectangleOffset = SurfaceRectangleNumber * (this.textureWidth * this.s.Height);
@@ -566,12 +566,12 @@ namespace SOLRITRA
                                     {
 
 
-                                        // The write position is shifted 3 cells past the mirrored
-                                        // column. The range check that follows is what keeps the
-                                        // write inside the locked surface.
-                                        tempPtrDataNULL = this.ptrData_Shader + (width - this.tex_loop_x) + 3;
+                                        // The write position is the mirrored column. The range
+                                        // check that follows keeps the write inside the row and
+                                        // the locked surface.
+                                        tempPtrDataNULL = this.ptrData_Shader + (width - 1 - this.tex_loop_x);
 
-                                        if ((tempPtrDataNULL >= this.ptrDataHead_Shader) && (tempPtrDataNULL < this.ptrDataEnd_Shader))
+                                        if ((this.tex_loop_x >= 0) && (this.tex_loop_x < width) && (tempPtrDataNULL >= this.ptrDataHead_Shader) && (tempPtrDataNULL < this.ptrDataEnd_Shader + width))
                                         {
                                             (*tempPtrDataNULL) = this.BScan_Y_Colour_float;
                                         }
@@ -685,6 +685,16 @@ namespace SOLRITRA
                             if (Common.GateList[Common.CurrentCScanLayer_2D + 1].GateType == GateType.Amplitude)
                             {
                                 this.colour = ((float)AnalyseData.cScanBufferFiltered[Common.CurrentCScanLayer_2D][BScanPtrPositionY] * AmplitudeScale) / ((float)Common.MeasurmentColourMax);
+                                if ((BScanPtrPositionY + 1) < AnalyseData.cScanBufferFiltered[Common.CurrentCScanLayer_2D].Length)
+                                    if ((BScanPtrPositionY - 1) > 0)
+                                    {
+                                        this.colour_Above = ((float)AnalyseData.cScanBufferFiltered[Common.CurrentCScanLayer_2D][BScanPtrPositionY + 1] * AmplitudeScale) / ((float)Common.MeasurmentColourMax);
+                                    }
+                                if ((BScanPtrPositionY - 1) < AnalyseData.cScanBufferFiltered[Common.CurrentCScanLayer_2D].Length)
+                                    if ((BScanPtrPositionY - 1) > 0)
+                                    {
+                                        this.colour_Below = ((float)AnalyseData.cScanBufferFiltered[Common.CurrentCScanLayer_2D][BScanPtrPositionY - 1] * AmplitudeScale) / ((float)Common.MeasurmentColourMax);
+                                    }
                             }
                             else
                             {
@@ -850,6 +860,16 @@ namespace SOLRITRA
                             if (Common.GateList[Common.CurrentCScanLayer_2D + 1].GateType == GateType.Amplitude)
                             {
                                 this.colour = ((float)AnalyseData.cScanBufferFiltered[Common.CurrentCScanLayer_2D][BScanPtrPositionY] * AmplitudeScale) / ((float)Common.MeasurmentColourMax);
+                                if ((BScanPtrPositionY + 1) < AnalyseData.cScanBufferFiltered[Common.CurrentCScanLayer_2D].Length)
+                                    if ((BScanPtrPositionY - 1) > 0)
+                                    {
+                                        this.colour_Above = ((float)AnalyseData.cScanBufferFiltered[Common.CurrentCScanLayer_2D][BScanPtrPositionY + 1] * AmplitudeScale) / ((float)Common.MeasurmentColourMax);
+                                    }
+                                if ((BScanPtrPositionY - 1) < AnalyseData.cScanBufferFiltered[Common.CurrentCScanLayer_2D].Length)
+                                    if ((BScanPtrPositionY - 1) > 0)
+                                    {
+                                        this.colour_Below = ((float)AnalyseData.cScanBufferFiltered[Common.CurrentCScanLayer_2D][BScanPtrPositionY - 1] * AmplitudeScale) / ((float)Common.MeasurmentColourMax);
+                                    }
                             }
                             else
                             {
@@ -1079,10 +1099,8 @@ namespace SOLRITRA
 
                 for (this.tex_loop_y = 0; this.tex_loop_y < this.s.Height; this.tex_loop_y++)
                 {
-                    // On the first row tex_loop_x still holds whatever value the last loop left
-                    // behind. On later rows it equals the width after the inner loop, so the line
-                    // colour is written at index width rather than 0.
-                    this.ptrData[this.tex_loop_x] = this.colorLine_uint;
+                    // The first cell of every row gets the line colour.
+                    this.ptrData[0] = this.colorLine_uint;
                     for (this.tex_loop_x = 1; this.tex_loop_x < this.s.Width; this.tex_loop_x++)
                     {
                         this.ptrData[this.tex_loop_x] = this.colorBackground_uint;
