@@ -127,24 +127,24 @@ namespace SOLRITRA
                     {                    
                         ptrData_Shader = (float*)tex.LockRectangle(0, LockFlags.None, out pitch).InternalData.ToPointer();
                         ptrDataHead_Shader = ptrData_Shader;
-                        // For bottom-up drawing, the pointer starts s.Height rows down and then
+                        // For bottom-up drawing, the pointer starts on the last row and then
                         // moves up by one row after each line.
                         if (StartBottomUp)
                         {
                             // Pitch is in bytes and each texel is a 4-byte float, so pitch / 4 is
                             // the number of texels per row, including any padding the driver adds
                             // at the end of a row.
-                            ptrData_Shader += s.Height * (pitch / 4);
+                            ptrData_Shader += (s.Height - 1) * (pitch / 4);
                         }
                         // DataOffset decides which data line is read first. The data index uses
-                        // CScanWidth as the stride, while the texture rows use pitch.
+                        // the saved line length as the stride, while the texture rows use pitch.
                         tex_loop_y = DataOffset;
-                        while (tex_loop_y <= s.Height)
+                        while (tex_loop_y < s.Height)
                         {
                             tex_loop_x = 0;
                             while (tex_loop_x < s.Width)
                             {
-                                ptrPosition = tex_loop_y * Common.CScanWidth + tex_loop_x;
+                                ptrPosition = tex_loop_y * (int)((double)Common.CScanWidth / Common.CScan_SaveEveryPosition) + tex_loop_x;
 
                                 if (AnalyseData.cScanBufferFiltered[Common.CurrentCScanLayer_2D] != null)
                                 {
@@ -356,6 +356,7 @@ namespace SOLRITRA
                         colour = 0;
                         // Returning false makes the incremental loop in DrawGrid stop drawing
                         // further lines in this frame.
+                        tex.UnlockRectangle(0);
                         return false;
                     }
 
@@ -1069,14 +1070,20 @@ namespace SOLRITRA
                                 CurrentTexture = (int)((double)texture_loop_Yaxis / (double)textureHeight);
                                 LineInTexture = texture_loop_Yaxis - (CurrentTexture * textureHeight);
                                 currentTextureToGetGridTex = (int)((float)(gridSurface.Length / (float)VertexPerRectangle) - (float)CurrentTexture - 1);
-                                ColourToTextureUpdatePerRow(ref gridTex[currentTextureToGetGridTex], true, LineInTexture, CurrentTexture);
+                                if (currentTextureToGetGridTex >= 0 && currentTextureToGetGridTex < gridTex.Length)
+                                {
+                                    ColourToTextureUpdatePerRow(ref gridTex[currentTextureToGetGridTex], true, LineInTexture, CurrentTexture);
+                                }
                             }
                             else
                             {
                                 CurrentTexture = (int)((double)texture_loop_Yaxis / (double)textureHeight);
                                 LineInTexture = texture_loop_Yaxis - (CurrentTexture * textureHeight);                                
                                 currentTextureToGetGridTex = numberOfRectangles - 1 - (int)((float)(gridSurface.Length / (float)VertexPerRectangle) - (float)CurrentTexture - 1);
-                                ColourToTextureUpdatePerRow(ref gridTex[currentTextureToGetGridTex], false, LineInTexture, CurrentTexture);
+                                if (currentTextureToGetGridTex >= 0 && currentTextureToGetGridTex < gridTex.Length)
+                                {
+                                    ColourToTextureUpdatePerRow(ref gridTex[currentTextureToGetGridTex], false, LineInTexture, CurrentTexture);
+                                }
                             }
                             texture_loop_Yaxis++;
                         }
