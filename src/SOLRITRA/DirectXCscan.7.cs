@@ -42,9 +42,9 @@ namespace SOLRITRA
 
                 // With no texture, or a disposed one, the stream is already bound but nothing is
                 // drawn, and the call still counts as a success.
-                if (xBScanTex == null) return true;
+                if (xBScanTex == null) { vBuffer.Dispose(); return true; }
 
-                if (xBScanTex.Disposed) return true;
+                if (xBScanTex.Disposed) { vBuffer.Dispose(); return true; }
 
 
                 if (Common.Show_BScan_Rainbow)
@@ -165,6 +165,7 @@ namespace SOLRITRA
             }
             catch (Exception ex)
             {
+                if (vBuffer != null && !vBuffer.Disposed) vBuffer.Dispose();
 
                 MessageBox.Show(ex.ToString());
                 return false;
@@ -336,7 +337,7 @@ namespace SOLRITRA
             }
             else
             {
-                int CScanMousePosition_Y = (int)(((int)Pt.Y) / Common.CScan_VerticalIncrement);
+                int CScanMousePosition_Y = (int)(Pt.Y / Common.CScan_VerticalIncrement);
                 float CScanMousePosition_Raster = (CScanMousePosition_Y * Common.CScanLinearWidth);
                 float CScanMousePosition_X = 0.0f;
                 if (BScanOrientation == BScan_Direction.Horizontal)
@@ -603,7 +604,7 @@ namespace SOLRITRA
                     if (SaveAScan_Version == 1)
                     {
                         UT.UT.Resolution = (uint)SaveAScan_LengthOfBuffer;
-                        SaveAScan_BufferPosition = CScanAScanBufferPosition * SaveAScan_LengthOfBuffer + 8; //Point to start of ascan in file
+                        SaveAScan_BufferPosition = (long)CScanAScanBufferPosition * SaveAScan_LengthOfBuffer + 8; //Point to start of ascan in file
                     }
                     else
                     {
@@ -702,7 +703,7 @@ namespace SOLRITRA
                 if (SaveAScan_Version == 1)
                 {
                     UT.UT.Resolution = (uint)SaveAScan_LengthOfBuffer;
-                    SaveAScan_BufferPosition = CScanAScanBufferPosition * SaveAScan_LengthOfBuffer + 8; //Point to start of ascan in file
+                    SaveAScan_BufferPosition = (long)CScanAScanBufferPosition * SaveAScan_LengthOfBuffer + 8; //Point to start of ascan in file
                 }
                 else
                 {
@@ -863,7 +864,7 @@ namespace SOLRITRA
                     if (SaveAScan_Version == 1)
                     {
                         UT.UT.Resolution = (uint)SaveAScan_LengthOfBuffer;
-                        SaveAScan_BufferPosition = CScanAScanBufferPosition * UT.UT.Resolution_Display + 8; //Point to start of ascan in file
+                        SaveAScan_BufferPosition = (long)CScanAScanBufferPosition * SaveAScan_LengthOfBuffer + 8; //Point to start of ascan in file
                     }
                     else
                     {
