@@ -55,7 +55,7 @@ namespace SOLRITRA
                             // Version 1 header is two Int32s (version, buffer length), so records
                             // start at byte 8. Example: raster 10, buffer 512 gives offset
                             // 10*512+8 = 5128.
-                            SaveAScan_BufferPosition = CScanPositionInLinearArray * SaveAScan_LengthOfBuffer + 8;
+                            SaveAScan_BufferPosition = (long)CScanPositionInLinearArray * SaveAScan_LengthOfBuffer + 8;
                             break;
                         default:
                             UTDevice.setBufferSize = SaveAScan_LengthOfBuffer;
@@ -63,15 +63,21 @@ namespace SOLRITRA
                             UT.UT.Resolution_Display = (uint)AScanBinaryReader.ReadInt32();
                             // Later versions add a third Int32 (display resolution), so records
                             // start at byte 12. Example: raster 10, buffer 512 gives 5132. The
-                            // product is int here, so very large raster times buffer values
-                            // overflow before the add.
-                            SaveAScan_BufferPosition = CScanPositionInLinearArray * SaveAScan_LengthOfBuffer + 12;
+                            // product is taken as long, so very large raster times buffer values
+                            // do not overflow int.
+                            SaveAScan_BufferPosition = (long)CScanPositionInLinearArray * SaveAScan_LengthOfBuffer + 12;
                             break;
                     }
                     // The header reader is closed before a second view is opened on the same map
                     // at the record offset.
                     AScanBinaryReader.Close();
                     System.IO.FileInfo AScanFileInfo = new System.IO.FileInfo(Common.SaveAScanData_TempFile);
+                    if (SaveAScan_BufferPosition >= AScanFileInfo.Length)
+                    {
+                        Common.LoadedAScanDataUNAVAILABLE = true;
+                        CloseAScanFileStream();
+                        return 0;
+                    }
                     AScanBinaryReader = new System.IO.BinaryReader(AScanStream_Mem_Map.CreateViewStream(SaveAScan_BufferPosition, SaveAScan_LengthOfBuffer));
                     if (SaveAScan_BufferPosition < AScanFileInfo.Length)
                     {
@@ -183,11 +189,15 @@ namespace SOLRITRA
                                 UT.UT.Resolution = (uint)SaveAScan_LengthOfBuffer;
                                 // The raster index comes from CScanMousePosition_Raster, not from
                                 // the PositionInMM argument.
-                                SaveAScan_BufferPosition = Common.CScanMousePosition_Raster * SaveAScan_LengthOfBuffer + 8;
+                                SaveAScan_BufferPosition = (long)Common.CScanMousePosition_Raster * SaveAScan_LengthOfBuffer + 8;
                                 if (SaveAScan_BufferPosition < AScanBinaryReader.BaseStream.Length)
                                 {
                                     AScanBinaryReader.BaseStream.Seek(SaveAScan_BufferPosition, System.IO.SeekOrigin.Begin);
                                     Common.tempAscanData = AScanBinaryReader.ReadBytes(SaveAScan_LengthOfBuffer);
+                                }
+                                else
+                                {
+                                    Common.LoadedAScanDataUNAVAILABLE = true;
                                 }
                                 // Two bytes or fewer counts as no usable waveform.
                                 if (Common.tempAscanData.Length <= 2)
@@ -308,24 +318,24 @@ namespace SOLRITRA
                         {
                             case 1:
                                 UT.UT.Resolution = (uint)SaveAScan_LengthOfBuffer;
-                                SaveAScan_BufferPosition = Common.CScanMousePosition_Raster * SaveAScan_LengthOfBuffer + 8;
+                                SaveAScan_BufferPosition = (long)Common.CScanMousePosition_Raster * SaveAScan_LengthOfBuffer + 8;
                                 break;
                             case 2:
                                 UTDevice.setBufferSize = SaveAScan_LengthOfBuffer;
                                 UTDevice.applyBufferLength();
                                 UT.UT.Resolution_Display = (uint)AScanBinaryReader.ReadInt32();
-                                SaveAScan_BufferPosition = Common.CScanMousePosition_Raster * SaveAScan_LengthOfBuffer + 12;
+                                SaveAScan_BufferPosition = (long)Common.CScanMousePosition_Raster * SaveAScan_LengthOfBuffer + 12;
                                 break;
                             case 3:
                                 UTDevice.setBufferSize = SaveAScan_LengthOfBuffer;
                                 UTDevice.applyBufferLength();
                                 UT.UT.Resolution_Display = (uint)AScanBinaryReader.ReadInt32();
-                                SaveAScan_BufferPosition = Common.CScanMousePosition_Raster * SaveAScan_LengthOfBuffer + 12;
+                                SaveAScan_BufferPosition = (long)Common.CScanMousePosition_Raster * SaveAScan_LengthOfBuffer + 12;
                                 break;
                             default:
                                 // Unknown versions still assume the 12-byte header but leave the
                                 // buffer settings as they are.
-                                SaveAScan_BufferPosition = Common.CScanMousePosition_Raster * SaveAScan_LengthOfBuffer + 12;
+                                SaveAScan_BufferPosition = (long)Common.CScanMousePosition_Raster * SaveAScan_LengthOfBuffer + 12;
                                 break;
                         }
                         if (SaveAScan_BufferPosition < AScanBinaryReader.BaseStream.Length)
@@ -502,7 +512,7 @@ namespace SOLRITRA
                                     {
                                         case 1:
                                             UT.UT.Resolution = (uint)SaveAScan_LengthOfBuffer;
-                                            SaveAScan_BufferPosition = Common.CScanMousePosition_Raster * SaveAScan_LengthOfBuffer + 8;
+                                            SaveAScan_BufferPosition = (long)Common.CScanMousePosition_Raster * SaveAScan_LengthOfBuffer + 8;
                                             break;
                                         default:
                                             UTDevice.setBufferSize = SaveAScan_LengthOfBuffer;
@@ -511,11 +521,11 @@ namespace SOLRITRA
                                             // The display resolution is also kept in
                                             // setBufferSizeTEMP for later use.
                                             UTDevice.setBufferSizeTEMP = (int)UT.UT.Resolution_Display;
-                                            // Both factors are cast to long so the offset of a far
-                                            // raster in a large file does not overflow int.
+                                            // The first factor is cast to long, so the offset of a
+                                            // far raster in a large file does not overflow int.
                                             // Example: raster 5,000,000 with buffer 1024 is
                                             // 5,120,000,012, beyond int range.
-                                            SaveAScan_BufferPosition = (long)Common.CScanMousePosition_Raster * (long)SaveAScan_LengthOfBuffer + 12;
+                                            SaveAScan_BufferPosition = (long)Common.CScanMousePosition_Raster * SaveAScan_LengthOfBuffer + 12;
                                             break;
                                     }
                                     // Each view is closed and the map released before the file is
@@ -526,10 +536,10 @@ namespace SOLRITRA
 
                                     System.IO.FileInfo AScanFileInfo = new System.IO.FileInfo(Common.SaveAScanData_TempFile);
                                   
-                                    // An offset past the end of the file means this raster was
+                                    // An offset at or past the end of the file means this raster was
                                     // never written; stop before a view is created beyond the
                                     // mapped size.
-                                    if (SaveAScan_BufferPosition > AScanFileInfo.Length)
+                                    if (SaveAScan_BufferPosition >= AScanFileInfo.Length)
                                     {
                                         Common.LoadedAScanDataUNAVAILABLE = true;
                                         AScanFileInfo = null;
