@@ -699,8 +699,11 @@ namespace SOLRITRA
                     if (d3dDevice.Disposed)
                         throw new DeviceNotResetException();
 
-                    if (!d3dDevice.CheckCooperativeLevel())
+                    int cooperativeResult;
+                    if (!d3dDevice.CheckCooperativeLevel(out cooperativeResult))
                     {
+                        if (cooperativeResult == (int)ResultCode.DeviceLost)
+                            throw new DeviceLostException();
                         throw new DeviceNotResetException();
                     }
                 }

@@ -303,6 +303,13 @@ namespace Microsoft.DirectX.Direct3D
             return !disposed;
         }
 
+        /// <summary>As above, with the result code: a device is never lost here, only disposed.</summary>
+        public bool CheckCooperativeLevel(out int result)
+        {
+            result = disposed ? (int)ResultCode.DeviceNotReset : (int)ResultCode.Success;
+            return !disposed;
+        }
+
         /// <summary>Resets the device with new presentation parameters.</summary>
         public void Reset(params PresentParameters[] presentationParameters)
         {

@@ -6,6 +6,8 @@ namespace Microsoft.DirectX.Direct3D
 {
     public enum DeviceType { Hardware = 1 }
 
+    public enum ResultCode { Success = 0, DeviceLost = unchecked((int)0x88760868), DeviceNotReset = unchecked((int)0x88760869) }
+
     [Flags]
     public enum CreateFlags
     {
