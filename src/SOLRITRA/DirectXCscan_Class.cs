@@ -130,10 +130,10 @@ namespace SOLRITRA
                         decimal n_decimal = Length * (offsetCounter + 1) / conversion;
                         DifferenceFromDouble = (n_decimal - (decimal)n) * conversion;
 
-                    // The vertical tick count covers all strips: Length / increment *
+                    // The vertical tick count covers all strips, since Length already includes
                     // NumberOfRectangles. Ticks past the rectangle are dropped only in the
                     // minor-tick loop.
-                    loopLimit = (Length / increment)*NumberOfRectangles;
+                    loopLimit = (Length / increment);
                     // The minor ticks are ten times as many as the major ticks.
                     loopLimit_smallScale=loopLimit*SmallScaleultiplier;
                     DifferenceFromDouble = 0;
@@ -567,7 +567,7 @@ namespace SOLRITRA
                         if (StartLabelValue != 0)//i.e. not on first scan
                         {
                             CommonDirectX.Text2D(OutlineRectangle.X, (int)(OutlineRectangle.Y + (float)gap + (float)StartOfMarkings) - 2,
-                            (StartLabelValue + Length).ToString() , Color.Black, localFont, currentControl, false);
+                            (Metric == TALTEREX.Common.Measurment.Inches ? String.Format("{0:0.###}", Math.Round(TALTEREX.Utilities.mmToInches(Convert.ToDecimal(StartLabelValue + Length)), 3)) : Math.Round(StartLabelValue + Length, 0).ToString()), Color.Black, localFont, currentControl, false);
                         }
                     }
                     
@@ -732,14 +732,14 @@ namespace SOLRITRA
                                     VerticalLabel -= (int)DifferenceFromDoubleForText * (numberOfRectangles - (RectangleNumber + 1));
                                     CommonDirectX.Text2D(
                                         OutlineRectangle.X, (int)(gap - ((decimal)fontToUseScale.Height / 2)) + OutlineRectangle.Y,
-                                        Math.Round(VerticalLabel, 0).ToString(), TALTEREX.Common.ColourText, localFont, currentControl, false);
+                                        Math.Round(TALTEREX.Utilities.mmToInches(Convert.ToDecimal(VerticalLabel)), 3).ToString(), TALTEREX.Common.ColourText, localFont, currentControl, false);
                                 }
                                 else
                                 {
                                     VerticalLabel = StartLabelValue + (StartLabelOffset * (numberOfRectangles - RectangleNumber)) + (x_loop * increment);
 
                                     CommonDirectX.Text2D(OutlineRectangle.X, (int)(gap - ((decimal)fontToUseScale.Height / 2)) + OutlineRectangle.Y,
-                                        Math.Round(VerticalLabel, 0).ToString(), TALTEREX.Common.ColourText, localFont, currentControl, false);
+                                        Math.Round(TALTEREX.Utilities.mmToInches(Convert.ToDecimal(VerticalLabel)), 3).ToString(), TALTEREX.Common.ColourText, localFont, currentControl, false);
                                 }
                             }
                         }
@@ -832,12 +832,12 @@ namespace SOLRITRA
                             CommonDirectX.Text2D(
                             OutlineRectangle.X,
                             (int)(gap + OutlineRectangle.Y),
-                            (StartLabelValue + Length).ToString(), TALTEREX.Common.ColourText, localFont, currentControl, false);
+                            String.Format("{0:0.###}", Math.Round(TALTEREX.Utilities.mmToInches(Convert.ToDecimal(StartLabelValue + Length)), 3)), TALTEREX.Common.ColourText, localFont, currentControl, false);
                         }
                         else
                         {
                             CommonDirectX.Text2D(OutlineRectangle.X, (int)(gap + OutlineRectangle.Y),
-                            (StartLabelValue + Length).ToString(), TALTEREX.Common.ColourText, localFont, currentControl, false);
+                            String.Format("{0:0.###}", Math.Round(TALTEREX.Utilities.mmToInches(Convert.ToDecimal(StartLabelValue + Length)), 3)), TALTEREX.Common.ColourText, localFont, currentControl, false);
                         }
                     }
                 }
