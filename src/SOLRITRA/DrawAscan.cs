@@ -1008,6 +1008,7 @@ namespace SOLRITRA
                                 // Version 0 is treated as having no usable data, and the replay
                                 // flags are reset before returning.
                                 case 0:
+                                    file.Close();
                                     Common.LockOnThisAScan = false;
                                     System.Windows.Forms.Cursor.Current = System.Windows.Forms.Cursors.Default;
                                     Common.ReplayAScanCalculations = false;
@@ -1037,6 +1038,7 @@ namespace SOLRITRA
                         }
                         else
                         {
+                            file.Close();
                             MessageBox.Show("No A-Scan data found", Common.ApplicationName + ": ", MessageBoxButtons.OK, MessageBoxIcon.Warning);
                             Common.LockOnThisAScan = false;
                             System.Windows.Forms.Cursor.Current = System.Windows.Forms.Cursors.Default;
@@ -1105,6 +1107,8 @@ namespace SOLRITRA
 
                     FileInfo Last_AScan_Data_FileInfo = new FileInfo(Common.SaveAScanData_TempFile);
 
+                    try
+                    {
                     while (bufferPositionCount < TotalNumberOfReadings)
                     {
                         if (Common.CancelReplay)
@@ -1199,6 +1203,12 @@ namespace SOLRITRA
                             // AScanStream.Position is never read to the end of a stream to determine when the end of the buffer is reached.
                             break;
                         }
+                    }
+                    }
+                    catch (Exception)
+                    {
+                        file.Close();
+                        throw;
                     }
                     Common.AnalysisComplete = true;
                     Common.AnalysisInProgress = false;
