@@ -692,6 +692,8 @@ namespace SOLRITRA
                             tempChar = "_(" + (tempList.Count - 1).ToString() + ")_" + splitChar2[1];
                         }
 
+                        string latestTempFile = tempChar;
+
                         //delete original temp file
                         try
                         {
@@ -702,7 +704,7 @@ namespace SOLRITRA
                         }
 
                         //delete all others
-                        for (int i = 1; i < tempList.Count; i++)
+                        for (int i = 1; i < tempList.Count - 1; i++)
                         {
                             tempChar = TALTEREX.Common.SaveAScanData_TempFile;
 
@@ -714,6 +716,8 @@ namespace SOLRITRA
 
                             System.IO.File.Delete(tempChar);
                         }
+
+                        System.IO.File.Move(latestTempFile, TALTEREX.Common.SaveAScanData_TempFile_Original);
 
                         TALTEREX.Common.SaveAScanData_TempFile = TALTEREX.Common.SaveAScanData_TempFile_Original;
                     }
