@@ -700,15 +700,14 @@ namespace SOLRITRA
                 scrollControl_Gain.textBoxApply1.Text = Math.Round(CommonDevices.UTDevice.calcIndextoGain(scrollControl_Gain.trackBar1.Value), 1).ToString("N1");
                 //Set the gain to use during FFT analysis mode
                 UT.UT.CurrentGain = CommonDevices.UTDevice.calcIndextoGain(scrollControl_Gain.trackBar1.Value);
-                // UT.UT.CurrentGain is capped at 80 dB, but setGain below is taken straight from
-                // the index and is not capped.
+                // UT.UT.CurrentGain is capped at 80 dB, and setGain below is capped the same way.
                 if (UT.UT.CurrentGain > 80.0f)
                 {
                     UT.UT.CurrentGain = 80.0f;
                     scrollControl_Gain.textBoxApply1.Text = "80.0";
                 }
                 //Set the value in the UT class
-                CommonDevices.UTDevice.setGain = CommonDevices.UTDevice.calcIndextoGain(scrollControl_Gain.trackBar1.Value);
+                CommonDevices.UTDevice.setGain = Math.Min(CommonDevices.UTDevice.calcIndextoGain(scrollControl_Gain.trackBar1.Value), 80.0f);
                  //Apply these settings to device
                 Common.ApplyTheseSettings(true, false, false, false);
                 UpdateAScan();
