@@ -344,7 +344,7 @@ namespace SOLRITRA
                     b = new Bitmap(Background, new Size(Width, Height));
                 }
                 Graphics g = Graphics.FromImage(b);
-                Graphics p = CreateGraphics();
+                Graphics p = paintGraphics != null ? paintGraphics : CreateGraphics();
                 if (JoystickMode == JoystickModeType.DualAxis)
                 {
                     joystickPanelBar(this, g, Joystick_DrawPointPosition.X, BarSide.Left);
@@ -376,7 +376,7 @@ namespace SOLRITRA
                 p.DrawImage(b, 0, 0);
                 
                 g.Dispose();
-                p.Dispose();
+                if (p != paintGraphics) p.Dispose();
                 b.Dispose();
             }
             
@@ -556,10 +556,10 @@ namespace SOLRITRA
             int controlCentreHorizontal = 0;
             int controlCentreVertical = 0;
             controlCentre(thisPanel, ref controlCentreHorizontal, ref controlCentreVertical);
-            // The band width is 2*Width/deadZoneSize. A deadZoneSize of 0 makes 1.0f/0 infinite,
+            // The band width is 2*Width/horizontalDeadZoneSize. A horizontalDeadZoneSize of 0 makes 1.0f/0 infinite,
             // and the int cast does not give a usable size.
-            half_size_deadZone_Width = (int)((float)(thisPanel.Width) * (1.0f / deadZoneSize));
-            half_size_deadZone_Height = (int)((float)(thisPanel.Height) * (1.0f / deadZoneSize));
+            half_size_deadZone_Width = (int)((float)(thisPanel.Width) * (1.0f / horizontalDeadZoneSize));
+            half_size_deadZone_Height = (int)((float)(thisPanel.Height) * (1.0f / horizontalDeadZoneSize));
             deadZoneRect.X = (controlCentreHorizontal) - half_size_deadZone_Width;
             deadZoneRect.Y = -10000;
             deadZoneRect.Width = half_size_deadZone_Width * 2;
@@ -969,9 +969,21 @@ namespace SOLRITRA
             }
             catch (Exception) { }
         }
+        Graphics paintGraphics;
         private void joystickPanel_Paint(object sender, PaintEventArgs e)
         {
-            joystickPanelDraw(currentPosition.X, currentPosition.Y, true);
+            lock (DrawLock)
+            {
+                paintGraphics = e.Graphics;
+                try
+                {
+                    joystickPanelDraw(currentPosition.X, currentPosition.Y, true);
+                }
+                finally
+                {
+                    paintGraphics = null;
+                }
+            }
         }
         private void joystickPanel_Resize(object sender, EventArgs e)
         {
