@@ -34,14 +34,14 @@ namespace ShellLib
         int BindToObject(
             [In] IntPtr pidl,
             [In] IntPtr pbc,
-            [In] Guid riid,  // REFIID
+            [In, MarshalAs(UnmanagedType.LPStruct)] Guid riid,  // REFIID
             [Out] out IntPtr ppv);
 
         [MethodImpl(MethodImplOptions.PreserveSig)]
         int BindToStorage(
             [In] IntPtr pidl,
             [In] IntPtr pbc,
-            [In] Guid riid,
+            [In, MarshalAs(UnmanagedType.LPStruct)] Guid riid,
             [Out] out IntPtr ppv);
 
         [MethodImpl(MethodImplOptions.PreserveSig)]
@@ -53,7 +53,7 @@ namespace ShellLib
         [MethodImpl(MethodImplOptions.PreserveSig)]
         int CreateViewObject(
             [In] IntPtr hwndOwner,
-            [In] Guid riid,
+            [In, MarshalAs(UnmanagedType.LPStruct)] Guid riid,
             [Out] out IntPtr ppv);
 
         /// <summary>
@@ -71,7 +71,7 @@ namespace ShellLib
             [In] IntPtr hwndOwner,
             [In] uint cidl,
             [In] IntPtr[] apidl,
-            [In] Guid riid,
+            [In, MarshalAs(UnmanagedType.LPStruct)] Guid riid,
             [In, Out] ref uint rgfReserved,
             [Out] out IntPtr ppv);
 
