@@ -138,13 +138,14 @@ namespace TALTEREX
                 return;
             }
 
-            // MaximumValues is not cleared here; it is only cleared when a new maximum is found
-            // further down.
+            // Both result lists start empty on every call.
             MinimumValues.Clear();
+            MaximumValues.Clear();
 
             // Must run first: it sets Area_TL.Y as a flat element offset (row times DataWidth) and
             // the element counts the loops below rely on.
             NormalisePositionalIndormation(AreaRectangle_Start, AreaRectangle_End, DataWidth);
+            x_loop = 0;
 
             // MINVAL acts as "no minimum found yet"; it is tested again at the end to detect an
             // area with no accepted values.
@@ -172,9 +173,8 @@ namespace TALTEREX
             // before scaling to the vertical position.
             StartY = ((Area_TL.Y / DataWidth) * Common.CScan_VerticalIncrement);
 
-            // This single-row branch is taken only when NumberOfElements_Y equals y_loop as left
-            // over from the previous call, not necessarily when the selection is one row high.
-            if (NumberOfElements_Y == y_loop)
+            // This single-row branch is taken when the selection is one row high.
+            if (NumberOfElements_Y == 0)
             {
                 PointerOffset = Area_TL.Y + Area_TL.X;
                 
@@ -199,26 +199,26 @@ namespace TALTEREX
                     else
                     {
                         //only 1 element of data here.
-                        if (AverageOfOneScanLine > 0)
+                        if ((AverageOfOneScanLine > 0) && ((CScanBufferLayer[PointerOffset] * InversionFactor) >= Common.CScan_Minimum_Lower_Threshold) && ((CScanBufferLayer[PointerOffset] * InversionFactor) <= Common.CScan_Maximum_Higher_Threshold))
                         {
 
-                            MinimumValue.Value = CScanBufferLayer[PointerOffset];
+                            MinimumValue.Value = CScanBufferLayer[PointerOffset] * InversionFactor;
                             MinimumValue.X = TempX;
                             MinimumValue.Y = TempY;
                             MinimumValues.Add(MinimumValue);
 
-                            MaximumValue.Value = CScanBufferLayer[PointerOffset];
+                            MaximumValue.Value = CScanBufferLayer[PointerOffset] * InversionFactor;
                             MaximumValue.X = TempX;
                             MaximumValue.Y = TempY;
                             MaximumValues.Add(MaximumValue);
 
-                            // In this single-element path the stored min and max keep the unscaled
-                            // value, while the threshold check uses the scaled one.
+                            // In this single-element path the stored min and max use the scaled
+                            // value, as the threshold check does.
                             if (((CScanBufferLayer[PointerOffset + x_loop] * InversionFactor) >= Common.CScan_Minimum_Lower_Threshold) && ((CScanBufferLayer[PointerOffset + x_loop] * InversionFactor) <= Common.CScan_Maximum_Higher_Threshold))
                             {
                                 AverageValue.X = TempX;
                                 AverageValue.Y = TempY;
-                                AverageValue.Value += CScanBufferLayer[PointerOffset];
+                                AverageValue.Value += CScanBufferLayer[PointerOffset] * InversionFactor;
                                 if (CScanBufferLayer[PointerOffset] != 0)
                                 {
                                     AverageCount++;
