@@ -618,7 +618,7 @@ namespace TALTEREX
                 // The right edge is clamped to one pixel inside the parent's right margin. For
                 // example, with parent width 1000, margin 0 and Left 700, the width is capped at
                 // 299, so Right is 999.
-                if ((Right + e.X) > Parent.Width - Parent.Margin.Right - 1)
+                if ((Parent != null) && (Right + e.X) > Parent.Width - Parent.Margin.Right - 1)
                 {
                     tempX = Parent.Width - Left - Parent.Margin.Right - 1;
                 }
@@ -629,7 +629,7 @@ namespace TALTEREX
 
                 //---------------------------------------
 
-                if ((Bottom + e.Y) > Parent.Height - Parent.Margin.Right - 1)
+                if ((Parent != null) && (Bottom + e.Y) > Parent.Height - Parent.Margin.Right - 1)
                 {
                     tempY = Parent.Height - Top - Parent.Margin.Right - 1;
                 }
