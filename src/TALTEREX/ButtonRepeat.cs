@@ -75,8 +75,8 @@ namespace TALTEREX {
         private void tim_Tick(object sender, EventArgs e) {
             // Shortens the period by 5 ms per tick; for example, going from 200 down to 50 takes
             // 30 ticks.
-            if (tim.Interval != Minimum_Interval_in_ms) {
-                tim.Interval -= 5;
+            if (tim.Interval > Minimum_Interval_in_ms) {
+                tim.Interval = Math.Max(tim.Interval - 5, Minimum_Interval_in_ms);
             }
             // Runs on the UI thread, after the interval has changed.
             this.RepeatingFunction();
