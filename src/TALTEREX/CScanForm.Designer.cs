@@ -3336,6 +3336,8 @@ namespace TALTEREX
         private void StartLineSelection()
         {
             FinishAreaSelection();
+            Common.Line_Start = new Point();
+            Common.Line_End = new Point();
             FinishLineSelection();
             Common.ShowLineSelection = true;
             TempShowSelectedArea = Common.ShowLineSelection;
@@ -3351,8 +3353,11 @@ namespace TALTEREX
                 Common.SelectLine = false;
                 this.button26.Text = "Add Line";
                 this.button26.ForeColor = System.Drawing.SystemColors.ControlText;
-                Common.LineStart_List.Add(Common.Line_Start);
-                Common.LineEnd_List.Add(Common.Line_End);
+                if (Common.Line_Start != Common.Line_End)
+                {
+                    Common.LineStart_List.Add(Common.Line_Start);
+                    Common.LineEnd_List.Add(Common.Line_End);
+                }
             }
             catch (Exception)
             {
