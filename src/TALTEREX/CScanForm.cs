@@ -1027,8 +1027,8 @@ namespace TALTEREX
             drawCscan1.d3devCScan.Animate_StartPosition.Y = (float)drawCscan1.d3devCScan.YGridOffsetScroll;
             // The step per tick uses integer division before scaling by zoom. For example, a width
             // of 820 gives 820 / 50 = 16, and at zoom 2.25 that is 36 grid units per tick.
-            incrementX = (int)(drawCscan1.Width / 50 * drawCscan1.d3devCScan.zoomFactor);
-            incrementY = (int)(drawCscan1.Height / 50 * drawCscan1.d3devCScan.zoomFactor);
+            incrementX = Math.Max(1, (int)(drawCscan1.Width / 50 * drawCscan1.d3devCScan.zoomFactor));
+            incrementY = Math.Max(1, (int)(drawCscan1.Height / 50 * drawCscan1.d3devCScan.zoomFactor));
             Common.DrawCScanCentreGuideLine = true;
             
             

@@ -4,6 +4,7 @@ using System.Drawing;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Threading.Tasks;
 using System.Windows.Forms;
 using Microsoft.DirectX;
 using Microsoft.DirectX.Direct3D;
@@ -303,6 +304,16 @@ namespace TALTEREX.Tests
                 SmallScan.Raise(form, "button23_Click");
                 Assert.False(Common.LockOnThisAScan);
                 Assert.Equal("Lock A-Scan on these co-ordinates", App.Run(() => form.button23.Text));
+
+                // Fully zoomed out, the move to a position still ends there.
+                App.Run(() => form.trackBar1.Value = form.trackBar1.Minimum);
+                SmallScan.Raise(form, "trackBar1_Scroll");
+                App.Run(() => ((TextBox)SmallScan.Get(form, "textBoxApply2")).Text = "15");
+                bool ended = Task.Run(() => SmallScan.Enter(form, "textBoxApply3_KeyUp")).Wait(10000);
+                Common.CScan_AnimationInProgress = false;   // frees the window if the move never ends
+                Assert.True(ended);
+                Assert.Equal(new PointF(15, 12), scan.View.tempCScanMouseOverPosition);
+                SmallScan.Raise(form, "button2_Click");
             }
         }
 
