@@ -597,10 +597,10 @@ namespace TALTEREX
             try
             {
                 StopAnimation();
-                Common.StopResetingDirectXDuringInitialisation = true;
-                Common.StopResetingDirectXDuringInitialisation3D = true;
                 if (!Common.CriticalDataCaptureInProgress)
                 {
+                    Common.StopResetingDirectXDuringInitialisation = true;
+                    Common.StopResetingDirectXDuringInitialisation3D = true;
                     Common.CscanViewModeCurrent = Common.CScanViewMode._2D_and_3D;
                     Splitter.SendToBack();
 
@@ -678,6 +678,7 @@ namespace TALTEREX
             SplitterGraphics.DrawString(SplitterString2, SplitterFont, SplitterBrush, 0, 0, StringFormat.GenericDefault);
 
             SplitterGradientBrush.Dispose();
+            SplitterGraphics.Dispose();
         }
 
         private void CScanForm_SizeChanged(object sender, EventArgs e)
