@@ -273,7 +273,7 @@ namespace TALTEREX
             value = (decimal)Common.MeasurmentColourMin;
             if (value > numericUpDown3.Maximum) { value = numericUpDown3.Maximum; }
             if (value < numericUpDown3.Minimum) { value = numericUpDown3.Minimum; }
-            numericUpDown1.Value = Utilities.DisplayMesurment((decimal)Common.ColourScaleDivisor, true);
+            ColourScaleDivisorUpdate();
             numericUpDown3.Value = Utilities.DisplayMesurment(Convert.ToDecimal(value), true);
         }
 
@@ -660,6 +660,7 @@ Color currentColour(int currentEdge)
 						{
 							ColorBarRatio = 1;
 						}
+						meaurmentTemp = Math.Round((decimal)ColorBarRatio * (decimal)Common.MeasurmentColourMax, 2);
 						SetThreshold(false);
 						
 						return;
@@ -683,15 +684,15 @@ Color currentColour(int currentEdge)
 					}
 
 					// The colour lookup runs on a separate thread that is only started when a
-					// button is down. The Join(1) further down waits at most 1 ms, so
-					// HoverOverColour may still hold the previous sample when the label is
-					// updated.
+					// button is down. It is joined straight away, so the zone list is not
+					// changed below while the lookup reads it.
 					t = new System.Threading.Thread(new System.Threading.ThreadStart(getColourThread));
 					t.Name = "getColourThread";
 					t.Priority = ThreadPriority.Lowest;
 					if (e.Button != MouseButtons.None)
 					{
 						t.Start();
+						t.Join();
 					}
 					colourSelectorGraphicsPath = null;
 					if ((OverEdge == true) && (currentEdge != -1))
@@ -925,8 +926,8 @@ Color currentColour(int currentEdge)
 
 				// Min and max sit a font height inside the top and bottom edges so their text is
 				// not clipped.
-				g.DrawString(Utilities.DisplayMesurment(Convert.ToDecimal(Common.MeasurmentColourMax), true).ToString(), fontToUseScale, Brushes.Black, x2, y + (float)(Common.MeasurmentColourMax - Common.MeasurmentColourMin) * ScaleTextGap - fontToUseScale.Height);
-                g.DrawString("100%", fontToUseScale, Brushes.Black, this.Width - g.MeasureString("100%", fontToUseScale).Width, y + (float)(Common.MeasurmentColourMax - Common.MeasurmentColourMin) * ScaleTextGap - (2*fontToUseScale.Height));
+				g.DrawString(Utilities.DisplayMesurment(Convert.ToDecimal(Common.MeasurmentColourMax), true).ToString(), fontToUseScale, Brushes.Black, x2, y + (trueMax - f) * ScaleTextGap - fontToUseScale.Height);
+                g.DrawString("100%", fontToUseScale, Brushes.Black, this.Width - g.MeasureString("100%", fontToUseScale).Width, y + (trueMax - f) * ScaleTextGap - (2*fontToUseScale.Height));
 
 
 			}
