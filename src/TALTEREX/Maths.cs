@@ -14,10 +14,9 @@ namespace TALTEREX {
             // makes the divisor 0 and the result NaN.
             double angle = Math.Acos(dotp / (Hyp1 * Hyp2));
 
-            // Only the sign of bx sets the direction, not the cross product. For example a=(1,0),
-            // b=(0,1) gives +pi/2, and b=(0,-1) gives -pi/2 only because bx is not negative there
-            // either, so it stays +pi/2.
-            if (bx < 0) angle *= -1.0;
+            // The sign of the cross product sets the direction. For example a=(1,0),
+            // b=(0,1) gives +pi/2, and b=(0,-1) gives -pi/2 because the turn is clockwise.
+            if (ax * by - ay * bx < 0) angle *= -1.0;
 
             // 360/(2*pi) converts radians to degrees, so pi becomes 180.
             if (return_Degrees) angle *= (360.0 / (2.0 * Math.PI));
@@ -34,10 +33,10 @@ namespace TALTEREX {
             double Hyp2 = Math.Sqrt(Math.Pow(bx, 2.0) + Math.Pow(by, 2.0));
 
             // The body matches the Z_Y version, so it follows the same rules: NaN for a zero
-            // vector, with the sign taken from bx.
+            // vector, with the sign taken from the cross product.
             double angle = Math.Acos(dotp / (Hyp1 * Hyp2));
 
-            if (bx < 0) angle *= -1.0;
+            if (ax * by - ay * bx < 0) angle *= -1.0;
 
             if (return_Degrees) angle *= (360.0 / (2.0 * Math.PI));
 
