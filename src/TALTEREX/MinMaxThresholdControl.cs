@@ -110,9 +110,8 @@ namespace TALTEREX
                 // RemoveAlphaCharacters strips the unit suffix first, so "12.5 mm" parses as 12.5.
                 double TempPos = Convert.ToDouble(RemoveAlphaCharacters(textBoxMinimum.Text));
                 // This maps the shown value back to pixels. For example, with a value of 50,
-                // MaximumPercentage 1, a range max of 100 and a width of 300, the x position is
-                // 150.
-                setAdjustLeft((int)(TempPos / MaximumPercentage / RangeOfMeasurmentMax * Width), true);
+                // a range max of 100 and a width of 300, the x position is 150.
+                setAdjustLeft((int)(TempPos / RangeOfMeasurmentMax * Width), true);
             }
             else {
                 setAdjustLeft((int)(Width * MinimumPercentage), false);
@@ -123,7 +122,7 @@ namespace TALTEREX
                 double TempPos = Convert.ToDouble(RemoveAlphaCharacters(textBoxMaximum.Text));
                 // The +1 matches SetNewMaximum, so that a resize computes the same pixel as
                 // typing.
-                setAdjustRight((int)(TempPos / MaximumPercentage / RangeOfMeasurmentMax * Width) + 1, true);
+                setAdjustRight((int)(TempPos / RangeOfMeasurmentMax * Width) + 1, true);
             }
             else {
                 setAdjustRight((int)(Width * MaximumPercentage), false);
@@ -499,7 +498,7 @@ namespace TALTEREX
         {
             // Drawing goes directly to the panel's window, not the PaintEventArgs graphics, so
             // every panel is redrawn from any one panel's Paint. The Graphics and brush made here
-            // are not disposed.
+            // are disposed after drawing.
             g = Graphics.FromHwndInternal(ctrl.Handle);
 
             try
@@ -516,6 +515,11 @@ namespace TALTEREX
             catch (Exception)
             {
 
+            }
+            finally
+            {
+                if (GradientBrush != null) GradientBrush.Dispose();
+                g.Dispose();
             }
 
         }
