@@ -90,7 +90,8 @@ namespace TALTEREX
 			destRect.Y = 0;
             // The whole source image is scaled to fill the control, so the picture stretches to
             // whatever size the panel is anchored to.
-            g.DrawImage(Image.FromStream(a_stream), destRect, 0, 0, Image.FromStream(a_stream).Width, Image.FromStream(a_stream).Height, GraphicsUnit.Pixel, ia);
+            using (Image img = Image.FromStream(a_stream))
+                g.DrawImage(img, destRect, 0, 0, img.Width, img.Height, GraphicsUnit.Pixel, ia);
 
             g.Dispose();
             a_stream.Dispose();
