@@ -87,6 +87,7 @@ namespace TALTEREX {
             // Flushing after each line keeps the log complete even though shutdown ends with
             // Process.Kill, which runs no finalizers.
             lock (lock_writeDebugLine) {
+                if (BufferLoopWriter == null) return;
                 BufferLoopWriter.WriteLine(str);
                 BufferLoopWriter.Flush();
             }
@@ -100,6 +101,7 @@ namespace TALTEREX {
             // Takes the same lock as writeDebugLine, so partial text and whole lines never
             // interleave in the file.
             lock (lock_writeDebugLine) {
+                if (BufferLoopWriter == null) return;
                 BufferLoopWriter.Write(str);
                 BufferLoopWriter.Flush();
             }
@@ -408,9 +410,9 @@ namespace TALTEREX {
                             break;
                         default:
                             ParentForm = new MDIParent1();
-                            ParentForm.Dispose();
                             Settings.LoadSettings();
                             Application.Run(ParentForm);
+                            ParentForm.Dispose();
                             break;
                     }
                 } catch (Exception ex) {
