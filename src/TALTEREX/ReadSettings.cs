@@ -50,9 +50,9 @@ namespace TALTEREX
             try
             {
                 int Test;
-                // Row must be a string; any other type fails the cast and returns TempInt32.
+                // Row is read as text; a value that does not parse as an integer returns Var.
                 // Example: "42" gives 42, while "4.2" returns Var unchanged.
-                if (!Int32.TryParse((string)Row, out Test)) {
+                if (!Int32.TryParse(Convert.ToString(Row), out Test)) {
                     return Var;
                 }
                 if (Row != DBNull.Value)
@@ -79,8 +79,7 @@ namespace TALTEREX
         {
             try
             {
-                // For DBNull this returns TempDouble, the Var of the last call with a non-null
-                // Row.
+                // For DBNull this returns the Var passed in.
                 if (Row != DBNull.Value)
                 {
                     TempDouble = Var;
@@ -89,8 +88,7 @@ namespace TALTEREX
                 }
                 else
                 {
-                    Var = TempDouble; //restore previous value
-                    return Var;
+                    return Var; //keep this call's default
                 }
             }
             catch (Exception)
