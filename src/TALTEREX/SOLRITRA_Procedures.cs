@@ -284,12 +284,12 @@ namespace TALTEREX
             {
 
                 Common.StopTractors = false;
-                // The Y difference is multiplied by MotorCalibration_MotorRatio here.
-                // SOLRITRA_Drive_Tractor multiplies by the ratio again, so the ratio is applied twice
-                // on this path.
+                // The Y difference is multiplied by MotorCalibration_MotorRatio here for the wait below.
+                // SOLRITRA_Drive_Tractor applies the ratio itself, so it is given the unscaled Y
+                // difference.
                 float Distance = (float)(moveToDifferenceFromCurrentPosition.Y * Common.MotorCalibration_MotorRatio);
 
-                CommonDevices.SOLRITRAProcedures.SOLRITRA_Drive_Tractor(Distance, SOLRITRA_Direction,false);
+                CommonDevices.SOLRITRAProcedures.SOLRITRA_Drive_Tractor((float)moveToDifferenceFromCurrentPosition.Y, SOLRITRA_Direction,false);
                 // StopTractors is set to true right after the drive starts, because
                 // SOLRITRA_Drive_Tractor is called with WaitReady false and does not block.
                 Common.StopTractors = true;
