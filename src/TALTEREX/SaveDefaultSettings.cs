@@ -426,9 +426,9 @@ namespace TALTEREX
 
                         try
                         {
-                            // This reads Common, not the loaded row, so the saved directory
-                            // columns are never applied back. The check only keeps a directory
-                            // that already exists.
+                            // Only the scan results folder, which a save changes, is read back
+                            // from the loaded row; the others keep the folders beside the program.
+                            // The check only keeps a directory that already exists.
                             String DefDir = Common.DefaultDirectory_AutoSave;
 
                             if (System.IO.Directory.Exists(DefDir))
@@ -456,7 +456,7 @@ namespace TALTEREX
 
                         try
                         {
-                            String DefDir = Common.DefaultDirectory_ScanResults;
+                            String DefDir = System.Convert.ToString(Row["DefaultDirectory_ScanResults"]);
 
                             if (System.IO.Directory.Exists(DefDir))
                             {
