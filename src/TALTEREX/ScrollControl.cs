@@ -58,7 +58,7 @@ namespace TALTEREX
                 textBoxApply1.Visible = value;
 
                 // Resizing to avoid space where text box used to be
-                if (!textBoxApply1.Visible)
+                if (!value)
                 {
                     panelbutton2_OriginalPosition = panelButton2.Left;
                     scrollPanel_OriginalWidth = trackBar1.Width;
