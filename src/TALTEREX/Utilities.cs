@@ -81,7 +81,7 @@ namespace TALTEREX
             for (int i = 0; i < InputImages.Length; i++)
             {
                 FileStream tempImageFile = new FileStream(FilenamesForTempFiles[i], FileMode.Open);
-                InputImages[i] = Image.FromStream(tempImageFile);
+                using (Image loadedImage = Image.FromStream(tempImageFile)) InputImages[i] = new Bitmap(loadedImage);
                 tempImageFile.Close();
             }
             Image OutputImage = MergeImages(InputImages);
@@ -109,7 +109,8 @@ namespace TALTEREX
             //Write Pixels from one image to bitmap
             for (int i = 0; i < ScanSections.Length; i++)
             {
-                int ScanSectionOffset = ((Image)ScanSections[i]).Height * i;
+                int ScanSectionOffset = 0;
+                for (int k = 0; k < i; k++) ScanSectionOffset += ((Image)ScanSections[k]).Height;
                 Bitmap bt_Loop = new Bitmap(ScanSections[i]);
                 for (int y = 0; y < ((Image)ScanSections[i]).Width; y++)
                 {
@@ -516,7 +517,7 @@ namespace TALTEREX
                 ETA = ETA.Add(ElapsedPeriod);
                 //Padding for Latency
                 ElapsedPeriod_OFFSET = new TimeSpan(0, 0, 0, LatencyInSeconds, 0);
-                ETA = ETA.Subtract(ElapsedPeriod_OFFSET);
+                ETA = ETA.Ticks > ElapsedPeriod_OFFSET.Ticks ? ETA.Subtract(ElapsedPeriod_OFFSET) : new DateTime();
                 return Utilities.FormatTime(ETA, TimeOutputFormat.Textual);
              
             }
@@ -546,7 +547,7 @@ namespace TALTEREX
                 ETA = ETA.Add(ElapsedPeriod);
                 //Padding for Latency
                 ElapsedPeriod_OFFSET = new TimeSpan(0, 0, 0, LatencyInSeconds, 0);
-                ETA = ETA.Subtract(ElapsedPeriod_OFFSET);
+                ETA = ETA.Ticks > ElapsedPeriod_OFFSET.Ticks ? ETA.Subtract(ElapsedPeriod_OFFSET) : new DateTime();
                 return ETA;
 
             }
