@@ -134,6 +134,7 @@ namespace TALTEREX
                     DsError.ThrowExceptionForHR(hr);
 
                     hr = captureGraphBuilder.RenderStream(PinCategory.Preview, MediaType.Video, capFilter, null, null);
+                    DsError.ThrowExceptionForHR(hr);
                     // The modal format dialog opens during start-up, before the stream runs.
                     // Settings chosen there apply to the first frames shown.
                     ShowCapPinDialog(ref captureGraphBuilder, ref capFilter, ref Handle);
@@ -368,7 +369,7 @@ namespace TALTEREX
                 // A SelectedIndex of -1, when the dialog was closed without a choice, is caught
                 // above. Here the index is always valid.
                 Vid.InitializeVideo(Available_Devices[red.listBox1.SelectedIndex], panel1, 0, false, ref ownerHandle);
-                return true;
+                return Vid.videoStarted;
             }
         }
 
