@@ -351,9 +351,6 @@ namespace UT400
                     InputArrayInt[i] = (byte)ScaledOutputFloat;
                 }
             }
-            // Replaces the caller's array with the unscaled filter output, so the clipped values
-            // written above are discarded.
-            InputArrayInt = OutputArray;
 
         }
 
