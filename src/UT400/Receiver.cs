@@ -42,8 +42,8 @@ namespace UT400
             Filter = 0;
             ISSIN = false;
             SINFreq = 1;
-            // This must run before any decimation, because it allocates the shared buffer whose
-            // Length DecimateAScan reads first.
+            // This must run before any decimation, because it allocates this receiver's buffer,
+            // whose Length DecimateAScan reads first.
             DecimatedAScanLength = 10;
             // This goes through the Ascan setter and leaves ascan non-null. The sine path and both
             // decimation methods read Ascan.Length.

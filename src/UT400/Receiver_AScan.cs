@@ -103,14 +103,14 @@ namespace UT400
                     }
                     //zero out imaginary, compute real , copy in original waveform
                     ffter.Length = 1024;
-                    // The FFT length is the power of two just below the sample count, but only
-                    // when the count lies strictly between two powers from 2 to 2048. 1000 samples
-                    // give 512, while exactly 512, 2 or more than 2048 keep 1024.
+                    // The FFT length is the largest power of two not above the sample count, for
+                    // counts from 2 up to but not including 2048. 1000 samples give 512, exactly
+                    // 512 gives 512, while 2048 or more keep 1024.
                     for (i = 1; i <= 10; ++i)
                     {
                         double min = Math.Pow(2.0, (double)i);
                         double max = Math.Pow(2.0, (double)(i+1));
-                        if (value.Length < max && value.Length > min)
+                        if (value.Length < max && value.Length >= min)
                         {
                             ffter.Length = (int)min;
                             break;
@@ -179,12 +179,12 @@ namespace UT400
             }
         }
         /// <summary>
-        /// This field is static, so one buffer is shared by every Receiver, and each read of
-        /// DecimatedAScan overwrites the array any other channel received.
+        /// Each Receiver holds its own buffer, so a read of DecimatedAScan on one channel does
+        /// not overwrite the array another channel received.
         /// </summary>
-        private static int[] decimatedAscan;
+        private int[] decimatedAscan;
         /// <summary>
-        /// When Ascan is not longer than the requested length, the shared buffer becomes this
+        /// When Ascan is not longer than the requested length, the buffer becomes this
         /// receiver's Ascan array itself, and its length then follows Ascan.Length.
         /// </summary>
         private void DecimateAScan(int length)
@@ -192,19 +192,19 @@ namespace UT400
             if (decimatedAscan.Length != length)
                 DecimatedAScanLength = length;
 
-            // This is a peak-hold reduction: bin i takes the largest sample from start to
-            // i*Ascan.Length/length. With 1000 samples into 10 bins, bin 0 is sample 0, bin 1
-            // covers 0..100 and bin 2 covers 100..200. Bins start at 0, so negative samples give
-            // 0.
+            // This is a peak-hold reduction: bin i takes the largest sample from start up to,
+            // but not including, (i+1)*Ascan.Length/length. With 1000 samples into 10 bins, bin 0
+            // covers 0..99, bin 1 covers 100..199 and bin 9 covers 900..999. Bins start at 0, so
+            // negative samples give 0.
             if (Ascan.Length > length)
             {
                 int start = 0;
                 for (int i = 0; i <= length - 1; i++)
                 {
-                    double fLine = (((float)i / length) * Ascan.Length);
+                    double fLine = (((float)(i + 1) / length) * Ascan.Length);
                     int line = (int)fLine;
                     decimatedAscan[i] = 0;
-                    for (int x = start; x <= line; x++)
+                    for (int x = start; x < line; x++)
                     {
                         if (Ascan[x] > decimatedAscan[i])
                             decimatedAscan[i] = Ascan[x];

@@ -124,6 +124,11 @@ namespace TALTEREX.Tests
             Assert.Equal(32, peak);
             Assert.Equal(256, spectrum[32]);
             Assert.Equal(0, spectrum[600 - 1]);
+
+            // 512 samples fill a 512-point FFT exactly.
+            receiver.Ascan = Sine(512, 32.0 / 512, 100);
+            Assert.Equal(512, receiver.FFTLength);
+            Assert.Equal(256, receiver.Ascan[32]);
         }
 
         [Fact]

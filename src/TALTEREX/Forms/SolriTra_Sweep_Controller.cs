@@ -216,8 +216,6 @@ namespace TALTEREX.Forms
                 g.Clear(Color.Black);
                 foreach (Receiver receiver in SectorScanControl.receiverList)
                 {
-                    // DecimatedAScan is one buffer shared by all receivers, so each is drawn as
-                    // soon as it is read.
                     receiver.DecimatedAScanLength = width;
                     int[] trace = receiver.DecimatedAScan;
                     if (trace.Length < 2)
