@@ -28,27 +28,23 @@ namespace UT400
             for (int i = 0; i < InputArrayInt.Length; i++)//loop Input data for each sample
             {
                 AutoCorrOutput[i] = 0;//initialize autocorr data
-                // Zero samples are skipped, so their lag value stays 0.
-                if (InputArrayInt[i] != 0)
+                for (int j = 0; j < InputArrayInt.Length; j++)//loop entire data for autocorr
                 {
-                    for (int j = 0; j < InputArrayInt.Length; j++)//loop entire data for autocorr
-                    {
-                        // Wrap-around indexing makes the correlation circular over the whole scan.
-                        // The cost is O(N²).
-                        AutoCorrOutput[i] += InputArrayInt[i] * InputArrayInt[(i + j) % InputArrayInt.Length];
-                    }
-                    if (Max < AutoCorrOutput[i])
-                    {
-                        Max = AutoCorrOutput[i];
-                    }
+                    // Wrap-around indexing makes the correlation circular over the whole scan.
+                    // The cost is O(N²).
+                    AutoCorrOutput[i] += InputArrayInt[j] * InputArrayInt[(i + j) % InputArrayInt.Length];
+                }
+                if (Max < AutoCorrOutput[i])
+                {
+                    Max = AutoCorrOutput[i];
                 }
             }
             //normalize data back
             for (int i = 0; i < InputArrayInt.Length; i++)
             {
-                // Scales the peak to about 512 above 128. If Max is below 512, Max >> 9 is 0 and
-                // the division throws.
-                InputArrayInt[i] = (int)(AutoCorrOutput[i] / (Max >> 9)) + 128;
+                // Scales the peak to about 512 above 128. If Max is below 512, the divisor is
+                // held at 1.
+                InputArrayInt[i] = (int)(AutoCorrOutput[i] / System.Math.Max(1L, Max >> 9)) + 128;
             }
             
         }
@@ -132,6 +128,10 @@ namespace UT400
         /// <param name="smoothingLevel">Smoothing factor. 0 - no smoothing, 1, 2, 3,...</param>
         public void SmoothData(ref byte[] InputArrayInt, int smoothingLevel)
         {
+            if (smoothingLevel == 0)
+            {
+                return;
+            }
             // The running-max pass reads from this copy, so results it has already written do not
             // feed back into it.
             int[] InputArrayIntTemp = new int[InputArrayInt.Length];
@@ -184,6 +184,10 @@ namespace UT400
         /// <param name="smoothingLevel">Smoothing factor. 0 - no smoothing, 1, 2, 3,...</param>
         public void SmoothData(ref int[] InputArrayInt, int smoothingLevel)
         {
+            if (smoothingLevel == 0)
+            {
+                return;
+            }
             int[] InputArrayIntTemp = new int[InputArrayInt.Length];
 
             for (int i = 0; i < InputArrayInt.Length; i++)

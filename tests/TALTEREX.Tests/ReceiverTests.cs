@@ -69,6 +69,11 @@ namespace TALTEREX.Tests
             r.SmoothData(ref scan, 2);
             // the running max holds the echo for two more samples, the average then spreads it
             Assert.Equal(new[] { 0, 30, 60, 60, 30, 0, 0 }, scan.Skip(9).Take(7).ToArray());
+
+            // Level 0 is no smoothing: the scan is left as it is.
+            int[] unsmoothed = { 0, 90, 0 };
+            r.SmoothData(ref unsmoothed, 0);
+            Assert.Equal(new[] { 0, 90, 0 }, unsmoothed);
         }
 
         [Fact]
