@@ -226,6 +226,9 @@ namespace UT400
             }
 
             OnUSBConnectionChanged();//check for USB device
+
+            if (SSC == null)
+                SSC = this;
         }
 
         public void Run()
@@ -1096,7 +1099,8 @@ namespace UT400
         public static float zPlaneCoordinate = 0;
 
         /// <summary>
-        /// Lazily created shared instance used by the static ReadZScanInterface.
+        /// Shared instance used by the static ReadZScanInterface: the first instance constructed,
+        /// or one created lazily if none exists yet.
         /// </summary>
         private static SectorScanControl SSC; 
 
@@ -1756,11 +1760,15 @@ namespace UT400
 
         public static void LoadBScan(string FileName)
         {
-            // Reads up to 20,000,000 bytes into sectorScanData. FileMode.OpenOrCreate creates an
-            // empty file if none exists.
+            // Reads up to 20,000,000 bytes into sectorScanData and clears the rest of that span.
+            // The file must already exist.
             int SizeOfCapture = 20 * 1000 * 1000;
-            FileStream fs = new FileStream(FileName, FileMode.OpenOrCreate);
-            fs.Read(sectorScanData, 0, SizeOfCapture);
+            FileStream fs = new FileStream(FileName, FileMode.Open);
+            int BytesRead = 0;
+            int n;
+            while (BytesRead < SizeOfCapture && (n = fs.Read(sectorScanData, BytesRead, SizeOfCapture - BytesRead)) > 0)
+                BytesRead += n;
+            Array.Clear(sectorScanData, BytesRead, SizeOfCapture - BytesRead);
             fs.Close();
         }
 
@@ -1816,8 +1824,10 @@ namespace UT400
             {
                 byte[] cmd = new byte[1];
                 m_quickusb.ReadPort(Port.E, out cmd, 1);
-                // Sets the FIFO reset bit by read-modify-write, leaving the other port E bits as
-                // they were.
+                // Pulses the FIFO reset bit low then high by read-modify-write, leaving the other
+                // port E bits as they were.
+                cmd[0] = (byte)(Bit_Operations.SetBits(cmd[0], FIFOReset, false));
+                m_quickusb.WritePort(Port.E, cmd, 1);
                 cmd[0] = (byte)(Bit_Operations.SetBits(cmd[0], FIFOReset, true));
                 m_quickusb.WritePort(Port.E, cmd, 1);
             }
