@@ -410,9 +410,9 @@ namespace SOLRITRA
                     FilterZeroData(AnalyseData.cScanBuffer, AnalyseData.cScanBufferFiltered);	// use filtered data for testing
 
                     int shift = 0;
-                    // Integer division happens before the float conversion, so a width of 1001
-                    // with a step of 2 gives 500, not 500.5.
-                    float CScanWidthHolz = Common.CScanWidth / Common.CScan_SaveEveryPosition;
+                    // The step is a float, so the division is not truncated: a width of 1001
+                    // with a step of 2 gives 500.5.
+                    float CScanWidthSubdiv = Common.CScanWidth / Common.CScan_SaveEveryPosition;
                     float CScanLengthSubdiv = Common.CScanLength / Common.CScan_VerticalIncrement;
                     int CScanWidthInt = (int)(Common.CScanWidth / (double)Common.CScan_SaveEveryPosition);
 
@@ -421,7 +421,7 @@ namespace SOLRITRA
                     for (int j = 0; j < CScanLengthSubdiv; j++)	// j = y axis
                     {
                         SumOfLine = 0;
-                        for (int i = 0; i < CScanWidthHolz; i++)	// i = x axis
+                        for (int i = 0; i < CScanWidthSubdiv; i++)	// i = x axis
                         {
                             // Row stride is CScanWidthInt, so a sample at (i, j) sits at i +
                             // j*stride; for example, with a stride of 500 the sample at (3, 2) is

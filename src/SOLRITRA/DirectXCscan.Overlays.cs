@@ -18,7 +18,7 @@ namespace SOLRITRA
         public void DrawCrossHairOnSelectedPosition(PointF pt_in_mm, Color Col, string Name)
         {
             // A new font is created on each call and disposed at the end of this method.
-            Microsoft.DirectX.Direct3D.Font line20 =  new Microsoft.DirectX.Direct3D.Font(d3dDevice, fontToUseSmall);
+            Microsoft.DirectX.Direct3D.Font nameFont =  new Microsoft.DirectX.Direct3D.Font(d3dDevice, fontToUseSmall);
             setupGraphElements();
 
             // The grid offset is refreshed first, because PositionOfGridCentre below must reflect
@@ -145,11 +145,11 @@ namespace SOLRITRA
             {
                 // The name is drawn at the left edge of the control, one small-font height above
                 // the horizontal arm.
-                line20.DrawText(null, Name, 2, (int)(ClickPoint.Y - fontToUseSmall.Height), Col);
+                nameFont.DrawText(null, Name, 2, (int)(ClickPoint.Y - fontToUseSmall.Height), Col);
             }
 
             // Dispose of the Font use to write X shape name.
-            line20.Dispose();
+            nameFont.Dispose();
         }
 
         /// <summary>
@@ -249,7 +249,7 @@ namespace SOLRITRA
         /// <param name="Col"></param>
         private void DrawMeasureLine(Point Start, Point End, Color Col)
         {
-            Microsoft.DirectX.Direct3D.Font lineOmesure = new Microsoft.DirectX.Direct3D.Font(d3dDevice, localFontMouse);
+            Microsoft.DirectX.Direct3D.Font measureFont = new Microsoft.DirectX.Direct3D.Font(d3dDevice, localFontMouse);
 
             int ArrowLength = 10;
             int ArrowAngle = 45;
@@ -276,7 +276,7 @@ namespace SOLRITRA
             // font is disposed here because this path skips the dispose at the end.
             if (Meas == 0)
             {
-                lineOmesure.Dispose();
+                measureFont.Dispose();
                 return;
             }
 
@@ -289,7 +289,7 @@ namespace SOLRITRA
 
             d3dDevice.Transform.World = Matrix.Identity;
 
-            PointF test2;
+            PointF labelPosition;
 
             // The label sits just beyond the end point, offset by its own size to the left and
             // above when the line runs that way, so the text doesn't cover the line.
@@ -298,22 +298,22 @@ namespace SOLRITRA
 
                 if (TALTEREX.Common.SelectedPointStart_Draw.X <= TALTEREX.Common.SelectedPointEnd_Draw.X)
                 {
-                    test2 = new PointF(TALTEREX.Common.SelectedPointEnd_Draw.X + 6, TALTEREX.Common.SelectedPointEnd_Draw.Y + 6);
+                    labelPosition = new PointF(TALTEREX.Common.SelectedPointEnd_Draw.X + 6, TALTEREX.Common.SelectedPointEnd_Draw.Y + 6);
                 }
                 else
                 {
-                    test2 = new PointF(TALTEREX.Common.SelectedPointEnd_Draw.X - 2 - size.Width, TALTEREX.Common.SelectedPointEnd_Draw.Y - size.Height - 2);
+                    labelPosition = new PointF(TALTEREX.Common.SelectedPointEnd_Draw.X - 2 - size.Width, TALTEREX.Common.SelectedPointEnd_Draw.Y - size.Height - 2);
                 }
             }
             else
             {
                 if (TALTEREX.Common.SelectedPointStart_Draw.X >= TALTEREX.Common.SelectedPointEnd_Draw.X)
                 {
-                    test2 = new PointF(TALTEREX.Common.SelectedPointEnd_Draw.X - 2 - size.Width, TALTEREX.Common.SelectedPointEnd_Draw.Y - size.Height - 2);
+                    labelPosition = new PointF(TALTEREX.Common.SelectedPointEnd_Draw.X - 2 - size.Width, TALTEREX.Common.SelectedPointEnd_Draw.Y - size.Height - 2);
                 }
                 else
                 {
-                    test2 = new PointF(TALTEREX.Common.SelectedPointEnd_Draw.X + 6, TALTEREX.Common.SelectedPointEnd_Draw.Y + 6);
+                    labelPosition = new PointF(TALTEREX.Common.SelectedPointEnd_Draw.X + 6, TALTEREX.Common.SelectedPointEnd_Draw.Y + 6);
                 }
             }
 
@@ -321,11 +321,11 @@ namespace SOLRITRA
 
             // The white box is padded by the margin on the top and left so the text has a clear
             // background. The black outline below uses the same rectangle.
-            CommonDirectX.FillRectangle_PS(ref d3dDevice, currentControl, new Rectangle(new Point((int)(test2.X - margin), (int)(test2.Y - margin)), new Size((int)(size.Width + margin), (int)(size.Height + margin))), Color.White);
+            CommonDirectX.FillRectangle_PS(ref d3dDevice, currentControl, new Rectangle(new Point((int)(labelPosition.X - margin), (int)(labelPosition.Y - margin)), new Size((int)(size.Width + margin), (int)(size.Height + margin))), Color.White);
 
-            CommonDirectX.DrawRectangle(ref d3dDevice, new Rectangle(new Point((int)(test2.X - margin), (int)(test2.Y - margin)), new Size((int)(size.Width + margin), (int)(size.Height + margin))), Color.Black, 1, DirectXCommon.LineType.Solid);
+            CommonDirectX.DrawRectangle(ref d3dDevice, new Rectangle(new Point((int)(labelPosition.X - margin), (int)(labelPosition.Y - margin)), new Size((int)(size.Width + margin), (int)(size.Height + margin))), Color.Black, 1, DirectXCommon.LineType.Solid);
 
-            CommonDirectX.Text2D((int)(test2.X), (int)(test2.Y), Strline, Color.Black, lineOmesure, currentControl, false);
+            CommonDirectX.Text2D((int)(labelPosition.X), (int)(labelPosition.Y), Strline, Color.Black, measureFont, currentControl, false);
 
             d3dDevice.Transform.World = Matrix.Identity;
             //change to degrees from radians
@@ -371,7 +371,7 @@ namespace SOLRITRA
 
             CommonDirectX.DrawLine(ref d3dDevice, ref lineVectors, ref Col, LineThickness, DirectXCommon.LineType.Solid);
 
-            lineOmesure.Dispose();
+            measureFont.Dispose();
         }
 
         /// <summary>
@@ -581,13 +581,13 @@ namespace SOLRITRA
 
         public void Draw_AreaDimensions(float AreaWidth, float AreaHeight)
         {
-            Microsoft.DirectX.Direct3D.Font lineOmesure = new Microsoft.DirectX.Direct3D.Font(d3dDevice, localFontMouse);
+            Microsoft.DirectX.Direct3D.Font measureFont = new Microsoft.DirectX.Direct3D.Font(d3dDevice, localFontMouse);
 
             // When both dimensions are zero there is nothing to label. The font is disposed on
             // this early exit too.
             if (AreaWidth == 0 && AreaHeight == 0)
             {
-                lineOmesure.Dispose();
+                measureFont.Dispose();
                 return;
             }
 
@@ -598,7 +598,7 @@ namespace SOLRITRA
             // fontHeight is 1.5 times the font height. The dimension lines sit one third of it,
             // and the end ticks 0.66 of it, in from the box edges. For example, a 12 px font gives
             // offsets of 6 and about 12 px.
-            float fontHeight = lineOmesure.Description.Height * 1.5f;
+            float fontHeight = measureFont.Description.Height * 1.5f;
 
             // Bottom Line
             lineVectors[0].X = TALTEREX.Common.SelectedAreaRectangle_Draw.X;
@@ -642,7 +642,7 @@ namespace SOLRITRA
 
             CommonDirectX.DrawRectangle(ref d3dDevice, new Rectangle(new Point(x1, y1), new Size(w, h)), Color.Black, 1, DirectXCommon.LineType.Solid);
 
-            CommonDirectX.Text2D(x2, y2, XString, Color.Black, lineOmesure, currentControl, false);
+            CommonDirectX.Text2D(x2, y2, XString, Color.Black, measureFont, currentControl, false);
 
             // Left Line
             lineVectors[0].X = TALTEREX.Common.SelectedAreaRectangle_Draw.X + fontHeight / 3;
@@ -685,9 +685,9 @@ namespace SOLRITRA
 
             CommonDirectX.DrawRectangle(ref d3dDevice, new Rectangle(new Point(x1, y1), new Size(w, h)), Color.Black, 1, DirectXCommon.LineType.Solid);
 
-            CommonDirectX.Text2D(x2, y2, YString, Color.Black, lineOmesure, currentControl, false);
+            CommonDirectX.Text2D(x2, y2, YString, Color.Black, measureFont, currentControl, false);
 
-            lineOmesure.Dispose();
+            measureFont.Dispose();
         }
 
         /// <summary>

@@ -29,7 +29,7 @@ namespace SOLRITRA
             {
                 return 0;
             }
-            long num1 = 0L;
+            long dataIndex = 0L;
             bool AmplitudeOfAllPosData = false;
             // Records the cursor position this profile was drawn for before the texture is
             // touched.
@@ -39,10 +39,9 @@ namespace SOLRITRA
             int width = this.s.Width;
             // Samples per texture column. With 4096 samples and a width of 512 this is 8; it is
             // recomputed later from the rainbow buffer before use.
-            int num4 = (int)(((float)Common.tempAscanData.Length) / ((float)width));
-            int num5 = 0;
-            int num6 = 0;
-            int num7 = 0;
+            int samplesPerColumn = (int)(((float)Common.tempAscanData.Length) / ((float)width));
+            int peakAmplitude = 0;
+            int sampleOffset = 0;
             // Treats the locked surface as 32-bit floats, so a pitch in bytes divided by 4 gives
             // the float stride of one row.
             Microsoft.DirectX.Direct3D.GraphicsStream stm = tex.LockRectangle(0, Microsoft.DirectX.Direct3D.LockFlags.None, out this.pitch);
@@ -88,7 +87,7 @@ namespace SOLRITRA
                         //Scan in the X direction
                         for (this.tex_loop_y = 0; this.tex_loop_y < this.s.Height; this.tex_loop_y++)
                         {
-                            num6 = 0;
+                            sampleOffset = 0;
 
                             // Each texture row starts Resolution_Display samples further into the
                             // batch buffer.
@@ -102,53 +101,53 @@ namespace SOLRITRA
 
                                 if (res != 0)
                                 {
-                                    num5 = 0;
-                                    num6 = 0;
+                                    peakAmplitude = 0;
+                                    sampleOffset = 0;
                                     // Takes the peak absolute value over BScanWindowScalar
                                     // consecutive samples for each column. The loop stops early at
                                     // the end of the buffer, so trailing columns use only the
                                     // samples that exist.
-                                    while (num6 < this.BScanWindowScalar)
+                                    while (sampleOffset < this.BScanWindowScalar)
                                     {
                                         if (AmplitudeOfAllPosData)
                                         {
-                                            num1 = (long)(((this.tex_loop_x) * this.BScanWindowScalar) + num6);
+                                            dataIndex = (long)(((this.tex_loop_x) * this.BScanWindowScalar) + sampleOffset);
                                         }
                                         else
                                         {
-                                            num1 = (long)(((temp + (this.tex_loop_x) * this.BScanWindowScalar) + num6));
+                                            dataIndex = (long)(((temp + (this.tex_loop_x) * this.BScanWindowScalar) + sampleOffset));
                                         }
-                                        if (num1 >= 0)
+                                        if (dataIndex >= 0)
                                         {
-                                            if (num1 >= Common.tempAscanData_Rainbow.Length)
+                                            if (dataIndex >= Common.tempAscanData_Rainbow.Length)
                                             {
                                                 break;
                                             }
                                             // The sample is cast to short, its absolute value is
                                             // taken, and the result is truncated to byte.
                                             // Magnitudes above 255 wrap rather than saturate.
-                                            if (((byte)Math.Abs((short)Common.tempAscanData_Rainbow[(int)num1])) > num5)
+                                            if (((byte)Math.Abs((short)Common.tempAscanData_Rainbow[(int)dataIndex])) > peakAmplitude)
                                             {
-                                                num5 = (byte)Math.Abs((short)Common.tempAscanData_Rainbow[(int)num1]);
+                                                peakAmplitude = (byte)Math.Abs((short)Common.tempAscanData_Rainbow[(int)dataIndex]);
                                             }
                                         }
-                                        num6++;
+                                        sampleOffset++;
                                     }
 
-                                    // num5 is an integer, so this NaN test can never succeed. The
+                                    // peakAmplitude is an integer, so this NaN test can never succeed. The
                                     // floor of 2 on the next check is what takes effect.
-                                    if (double.IsNaN((double)num5))
+                                    if (double.IsNaN((double)peakAmplitude))
                                     {
-                                        num5 = 2;
+                                        peakAmplitude = 2;
                                     }
                                     // Keeps every drawn cell at a value of at least 2, so a drawn
                                     // cell with no signal is still distinguishable from a cleared
                                     // cell at 0.
-                                    if (num5 <= 2)
+                                    if (peakAmplitude <= 2)
                                     {
-                                        num5 = 2;
+                                        peakAmplitude = 2;
                                     }
-                                    this.colour = num5;
+                                    this.colour = peakAmplitude;
                                     this.ptrData_Shader[this.tex_loop_x] = this.colour;
                                 }
 
@@ -184,32 +183,32 @@ namespace SOLRITRA
                         {
                             // The bin size is the sample count divided by the width, using integer
                             // truncation. Leftover samples at the buffer's start are never read.
-                            num4 = (int)(((float)Common.tempAscanData_Rainbow.Length) / ((float)width));
-                            num5 = 0;
-                            num6 = 0;
+                            samplesPerColumn = (int)(((float)Common.tempAscanData_Rainbow.Length) / ((float)width));
+                            peakAmplitude = 0;
+                            sampleOffset = 0;
                             for (this.tex_loop_x = 0; this.tex_loop_x < width; this.tex_loop_x++)
                             {
-                                num5 = 0;
-                                num6 = 0;
-                                while (num6 < num4)
+                                peakAmplitude = 0;
+                                sampleOffset = 0;
+                                while (sampleOffset < samplesPerColumn)
                                 {
                                     // Reads the samples from the end of the buffer backward, so
                                     // column 0 takes the last bin.
-                                    if (num5 < Common.tempAscanData_Rainbow[(Common.tempAscanData_Rainbow.Length - 1) - ((this.tex_loop_x * num4) + num6)])
+                                    if (peakAmplitude < Common.tempAscanData_Rainbow[(Common.tempAscanData_Rainbow.Length - 1) - ((this.tex_loop_x * samplesPerColumn) + sampleOffset)])
                                     {
-                                        num5 = Common.tempAscanData_Rainbow[(Common.tempAscanData_Rainbow.Length - 1) - ((this.tex_loop_x * num4) + num6)];
+                                        peakAmplitude = Common.tempAscanData_Rainbow[(Common.tempAscanData_Rainbow.Length - 1) - ((this.tex_loop_x * samplesPerColumn) + sampleOffset)];
                                     }
-                                    num6++;
+                                    sampleOffset++;
                                 }
-                                if (double.IsNaN((double)num5))
+                                if (double.IsNaN((double)peakAmplitude))
                                 {
-                                    num5 = 2;
+                                    peakAmplitude = 2;
                                 }
-                                if (num5 <= 2)
+                                if (peakAmplitude <= 2)
                                 {
-                                    num5 = 2;
+                                    peakAmplitude = 2;
                                 }
-                                this.colour = num5;
+                                this.colour = peakAmplitude;
                                 // Writes the columns mirrored, so the last bin lands in the
                                 // rightmost cell.
                                 this.ptrData_Shader[width - 1 - this.tex_loop_x] = this.colour;
@@ -249,7 +248,7 @@ namespace SOLRITRA
                     //Scan in the X direction
                     for (this.tex_loop_y = 0; this.tex_loop_y < this.s.Height; this.tex_loop_y++)
                     {
-                        num6 = 0;
+                        sampleOffset = 0;
 
                         UInt32 temp = (UInt32)((this.tex_loop_y) * UT.UT.Resolution_Display);
 
@@ -261,39 +260,39 @@ namespace SOLRITRA
 
                             if (res != 0)
                             {
-                                num5 = 0;
-                                num6 = 0;
-                                while (num6 < this.BScanWindowScalar)
+                                peakAmplitude = 0;
+                                sampleOffset = 0;
+                                while (sampleOffset < this.BScanWindowScalar)
                                 {
                                     // The index is built from the UInt32 row base, so a negative
                                     // value never occurs and the check that follows always passes.
-                                    num1 = (temp + ((this.tex_loop_x) * this.BScanWindowScalar)) + num6;
+                                    dataIndex = (temp + ((this.tex_loop_x) * this.BScanWindowScalar)) + sampleOffset;
 
-                                    if (num1 >= 0)
+                                    if (dataIndex >= 0)
                                     {
-                                        if (num1 >= Common.tempAscanData_Rainbow.Length)
+                                        if (dataIndex >= Common.tempAscanData_Rainbow.Length)
                                         {
                                             break;
                                         }
-                                        if ((byte)Math.Abs((short)Common.tempAscanData_Rainbow[(int)num1]) > num5)
+                                        if ((byte)Math.Abs((short)Common.tempAscanData_Rainbow[(int)dataIndex]) > peakAmplitude)
                                         {
-                                            num5 = (byte)Math.Abs((short)Common.tempAscanData_Rainbow[(int)num1]);
+                                            peakAmplitude = (byte)Math.Abs((short)Common.tempAscanData_Rainbow[(int)dataIndex]);
 
                                         }
                                     }
-                                    num6++;
+                                    sampleOffset++;
                                 }
 
 
-                                if (double.IsNaN((double)num5))
+                                if (double.IsNaN((double)peakAmplitude))
                                 {
-                                    num5 = 2;
+                                    peakAmplitude = 2;
                                 }
-                                if (num5 <= 2)
+                                if (peakAmplitude <= 2)
                                 {
-                                    num5 = 2;
+                                    peakAmplitude = 2;
                                 }
-                                this.colour = num5;
+                                this.colour = peakAmplitude;
                                 this.ptrData_Shader[this.tex_loop_x] = this.colour;
                             }
 
@@ -321,30 +320,30 @@ namespace SOLRITRA
                     // raster position lies inside the buffer.
                     if ((this.RasterPosition <= this.cScanBufferLength) && ((0 != this.GetAScan(tempP1, false, BScan_Direction.Vertical))))
                     {
-                        num4 = (int)(((float)Common.tempAscanData_Rainbow.Length) / ((float)width));
-                        num5 = 0;
-                        num6 = 0;
+                        samplesPerColumn = (int)(((float)Common.tempAscanData_Rainbow.Length) / ((float)width));
+                        peakAmplitude = 0;
+                        sampleOffset = 0;
                         for (this.tex_loop_x = 0; this.tex_loop_x < width; this.tex_loop_x++)
                         {
-                            num5 = 0;
-                            num6 = 0;
-                            while (num6 < num4)
+                            peakAmplitude = 0;
+                            sampleOffset = 0;
+                            while (sampleOffset < samplesPerColumn)
                             {
-                                if (num5 < Common.tempAscanData_Rainbow[(Common.tempAscanData_Rainbow.Length - 1) - ((this.tex_loop_x * num4) + num6)])
+                                if (peakAmplitude < Common.tempAscanData_Rainbow[(Common.tempAscanData_Rainbow.Length - 1) - ((this.tex_loop_x * samplesPerColumn) + sampleOffset)])
                                 {
-                                    num5 = Common.tempAscanData_Rainbow[(Common.tempAscanData_Rainbow.Length - 1) - ((this.tex_loop_x * num4) + num6)];
+                                    peakAmplitude = Common.tempAscanData_Rainbow[(Common.tempAscanData_Rainbow.Length - 1) - ((this.tex_loop_x * samplesPerColumn) + sampleOffset)];
                                 }
-                                num6++;
+                                sampleOffset++;
                             }
-                            if (double.IsNaN((double)num5))
+                            if (double.IsNaN((double)peakAmplitude))
                             {
-                                num5 = 2;
+                                peakAmplitude = 2;
                             }
-                            if (num5 <= 2)
+                            if (peakAmplitude <= 2)
                             {
-                                num5 = 2;
+                                peakAmplitude = 2;
                             }
-                            this.colour = num5;
+                            this.colour = peakAmplitude;
                             this.ptrData_Shader[width - 1 - this.tex_loop_x] = this.colour;
                         }
 

@@ -655,7 +655,7 @@ namespace SOLRITRA
         {
             try
             {
-                string tempChar = TALTEREX.Common.SaveAScanData_TempFile_Original;
+                string tempFileName = TALTEREX.Common.SaveAScanData_TempFile_Original;
                 List<string> tempList = new List<string>();
 
                 // Candidate names are the base name for i = 0, and "_(i)_" plus the text after the
@@ -663,17 +663,17 @@ namespace SOLRITRA
                 // outer catch abandons the whole cleanup.
                 for (int i = 0; i < 100; i++)
                 {
-                    tempChar = TALTEREX.Common.SaveAScanData_TempFile;
+                    tempFileName = TALTEREX.Common.SaveAScanData_TempFile;
 
                     if (i > 0)
                     {
-                        string[] splitChar2 = tempChar.Split('/');
-                        tempChar = "_(" + i.ToString() + ")_" + splitChar2[1];
+                        string[] splitChar2 = tempFileName.Split('/');
+                        tempFileName = "_(" + i.ToString() + ")_" + splitChar2[1];
                     }
 
-                    if (System.IO.File.Exists(tempChar))
+                    if (System.IO.File.Exists(tempFileName))
                     {
-                        tempList.Add(tempChar);
+                        tempList.Add(tempFileName);
                     }
                 }
 
@@ -682,17 +682,17 @@ namespace SOLRITRA
                     try
                     {
                         //get most recent temp file
-                        tempChar = TALTEREX.Common.SaveAScanData_TempFile;
+                        tempFileName = TALTEREX.Common.SaveAScanData_TempFile;
 
                         // The newest copy is taken to be the highest index, tempList.Count - 1.
                         // That holds only when the existing copies are numbered without gaps.
                         if ((tempList.Count - 1) > 0)
                         {
-                            string[] splitChar2 = tempChar.Split('/');
-                            tempChar = "_(" + (tempList.Count - 1).ToString() + ")_" + splitChar2[1];
+                            string[] splitChar2 = tempFileName.Split('/');
+                            tempFileName = "_(" + (tempList.Count - 1).ToString() + ")_" + splitChar2[1];
                         }
 
-                        string latestTempFile = tempChar;
+                        string latestTempFile = tempFileName;
 
                         //delete original temp file
                         try
@@ -706,15 +706,15 @@ namespace SOLRITRA
                         //delete all others
                         for (int i = 1; i < tempList.Count - 1; i++)
                         {
-                            tempChar = TALTEREX.Common.SaveAScanData_TempFile;
+                            tempFileName = TALTEREX.Common.SaveAScanData_TempFile;
 
                             if (i > 0)
                             {
-                                string[] splitChar2 = tempChar.Split('/');
-                                tempChar = "_(" + i.ToString() + ")_" + splitChar2[1];
+                                string[] splitChar2 = tempFileName.Split('/');
+                                tempFileName = "_(" + i.ToString() + ")_" + splitChar2[1];
                             }
 
-                            System.IO.File.Delete(tempChar);
+                            System.IO.File.Delete(tempFileName);
                         }
 
                         System.IO.File.Move(latestTempFile, TALTEREX.Common.SaveAScanData_TempFile_Original);
@@ -1435,7 +1435,7 @@ namespace SOLRITRA
                 if (StartScanSweep(LargerRangeAsPercent_X, true))
                 {
 
-                    float Percent1 = TALTEREX.Common.PeriodIn_ms;
+                    float periodMs = TALTEREX.Common.PeriodIn_ms;
                     bool RestartTheMotorMotion = false;
                     bool InResetMotion = false;
                     bool ReduceSpeed = true;
@@ -1483,12 +1483,12 @@ namespace SOLRITRA
                                 if (TimeoutCount > 0)
                                 {
                                     InResetMotion = false;
-                                    Percent1 = TALTEREX.Common.PeriodIn_ms * 5;
+                                    periodMs = TALTEREX.Common.PeriodIn_ms * 5;
                                 }
                                 else
                                 {
                                     InResetMotion = true;
-                                    Percent1 = TALTEREX.Common.PeriodIn_ms;
+                                    periodMs = TALTEREX.Common.PeriodIn_ms;
                                     TimeoutCount = TimeoutInTicks;
                                 }
 
@@ -1500,26 +1500,26 @@ namespace SOLRITRA
                             {
 
                                 InResetMotion = true;
-                                Percent1 = (TALTEREX.Common.PeriodIn_ms) / 5;
+                                periodMs = (TALTEREX.Common.PeriodIn_ms) / 5;
                             }
                             else
                             {
                                 InResetMotion = true;
-                                Percent1 = TALTEREX.Common.PeriodIn_ms;
+                                periodMs = TALTEREX.Common.PeriodIn_ms;
                             }
                         }
                         else
                         {
                             // Firmware below 6 always uses three times the period and always runs
                             // in reset-motion mode.
-                            Percent1 = TALTEREX.Common.PeriodIn_ms * 3;
+                            periodMs = TALTEREX.Common.PeriodIn_ms * 3;
                             InResetMotion = true;
                         }
 
 
                         BufferLengthFromData = 0;
 
-                        BufferLengthFromData = TALTEREX.CommonDevices.UTDevice.getDataByPointer2_WORKING(false, ReduceSpeed, InResetMotion, Percent1);
+                        BufferLengthFromData = TALTEREX.CommonDevices.UTDevice.getDataByPointer2_WORKING(false, ReduceSpeed, InResetMotion, periodMs);
 
                         // A length above 10 counts as a real capture and moves X by one saved
                         // position. A negative length means the sweep failed. A length from 1 to

@@ -516,11 +516,11 @@ namespace SOLRITRA
         private void ScrollTriggerDelay()
         {
             //Set the delay
-            int type = scrollControl_TriggerDelay.trackBar1.Value;
+            int triggerDelay = scrollControl_TriggerDelay.trackBar1.Value;
 
-            scrollControl_TriggerDelay.textBoxApply1.Text = type.ToString();
+            scrollControl_TriggerDelay.textBoxApply1.Text = triggerDelay.ToString();
             //Set the value in the UT class
-            CommonDevices.UTDevice.setTriggerDelay = type;
+            CommonDevices.UTDevice.setTriggerDelay = triggerDelay;
             //Apply these settings to device
             Common.ApplyTheseSettings(true, false, false, false);
             UpdateAScan();
@@ -614,13 +614,13 @@ namespace SOLRITRA
         private void ScrollPulseWidth()
         {
             //Set the Pulse Width gain
-            int type = scrollControl_PulseWidth.trackBar1.Value;
-            float PulseFreq = (float)Math.Round((float)CommonDevices.UTDevice.calcPulseWidthToFrequency(CommonDevices.UTDevice.calcIndextoPulseWidth(type)),2);
+            int pulseWidthIndex = scrollControl_PulseWidth.trackBar1.Value;
+            float PulseFreq = (float)Math.Round((float)CommonDevices.UTDevice.calcPulseWidthToFrequency(CommonDevices.UTDevice.calcIndextoPulseWidth(pulseWidthIndex)),2);
             // The displayed width is taken back from the frequency, which has been rounded to 2
             // decimals, so it can differ slightly from the exact width at this index.
             scrollControl_PulseWidth.textBoxApply1.Text = CommonDevices.UTDevice.calcFrequencyToPulseWidth(PulseFreq).ToString();
             //Set the value in the UT class
-            CommonDevices.UTDevice.setPulseWidth = type;
+            CommonDevices.UTDevice.setPulseWidth = pulseWidthIndex;
             //Apply these settings to device
             Common.ApplyTheseSettings(true, false, false, false);
             UpdateAScan();

@@ -31,7 +31,7 @@ namespace UT400
             int n3 =512;
             int i2 =0;
             int j2 =0;
-            double test = 0;
+            double ln2 = 0;
             float factor = 0;
             float tr = 0;
             float ti =0;
@@ -104,12 +104,12 @@ namespace UT400
 
             }
 
-            test = Math.Log(2, Math.E);
+            ln2 = Math.Log(2, Math.E);
             for (i2 = 1; i2 <= m3; i2++)
             {
                 // 2^(stage-1) and 2^(m3-stage) are computed through exp(x·ln2) and rounded.
-                ii = (int)Math.Round((Math.Exp((i2 - 1) * (test))));
-                jj = (int)Math.Round((Math.Exp((m3 - i2) * (test))));
+                ii = (int)Math.Round((Math.Exp((i2 - 1) * (ln2))));
+                jj = (int)Math.Round((Math.Exp((m3 - i2) * (ln2))));
                 for (k = 1; k <= jj; k++)
                 {
                     try
