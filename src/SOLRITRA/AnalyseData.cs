@@ -736,7 +736,7 @@ namespace SOLRITRA
                 // second half fill a second block of Resolution pairs with the value 128. So
                 // analysisBuffer must hold at least 4 × Resolution doubles, which means
                 // AnalysisBufferSize must be 4 or more.
-                for (x_loop_float = 0; x_loop_float < CommonDevices.UTDevice.setBufferSize * (int)2; x_loop_float += increment)
+                for (x_loop_float = 0; x_loop_float < CommonDevices.UTDevice.setBufferSize * 2; x_loop_float += increment)
                 {
                     if (dataCountFloat < CommonDevices.UTDevice.setBufferSize)
                     {
@@ -803,8 +803,8 @@ namespace SOLRITRA
 
             if (CommonDevices.UTDevice.setSoftwareFilterOn == 0)
             {
-                f_H = (float)25;
-                f_L = (float)0f;
+                f_H = 25f;
+                f_L = 0f;
             }
             else
             {

@@ -1279,7 +1279,7 @@ namespace SOLRITRA
                 //Fill the indices
                 index = 0;
                 widthIndex = 2;
-                initialDatumPositionIndex = (int)((float)0);
+                initialDatumPositionIndex = 0;
 
 
 
@@ -1333,7 +1333,7 @@ namespace SOLRITRA
                 //Fill the indices
                 index = 0;
                 widthIndex = 2;
-                initialDatumPositionIndex = (int)((float)0);
+                initialDatumPositionIndex = 0;
 
                 #region Surface indexes
 

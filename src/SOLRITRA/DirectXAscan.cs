@@ -1173,7 +1173,7 @@ namespace SOLRITRA
                     TempAxisDecimal_ZeroPosition = Math.Round(-(decimal)CalculateGatePosition(CalcXPositionToOnScreenFromBuffer(Common.GateList[0].CurrentIndexPositionOnAScanScreen), xGridUnit), 2);
                     fontGrid.DrawText(null, Utilities.DisplayMesurment((decimal)TempAxisDecimal_ZeroPosition, true, false).ToString() + " " + Common.MeasurmentCurrentString, Common.AScanGridRect.Left, Common.AScanGridRect.Bottom + 5 + fontToUse.Height + fontToUse.Height, ColourText);
                     //Update to include convert to distance
-                    TempAxisDecimal = (decimal)UT.UT.calcDistanceToTime((float)(float)TempAxisDecimal_ZeroPosition);
+                    TempAxisDecimal = (decimal)UT.UT.calcDistanceToTime((float)TempAxisDecimal_ZeroPosition);
                     TempAxisDecimal_ZeroPosition = (decimal)CalculateGatePosition(CalcXPositionToOnScreenFromBuffer(Common.GateList[0].CurrentIndexPositionOnAScanScreen), xGridUnit);
                     // The right label is the buffer distance minus that same offset.
                     TempAxisDecimal_ZeroPosition = (decimal)UT.UT.bufferDistance - TempAxisDecimal_ZeroPosition;
@@ -1197,7 +1197,7 @@ namespace SOLRITRA
                     TempAxisDecimal_ZeroPosition = Math.Round(-(decimal)CalculateGatePosition(CalcXPositionToOnScreenFromBuffer(Common.GateList[0].CurrentIndexPositionOnAScanScreen), xGridUnit), 2);
                     fontGrid.DrawText(null, Utilities.DisplayMesurment((decimal)TempAxisDecimal_ZeroPosition, true, false).ToString() + " " + Common.MeasurmentCurrentString, Common.AScanGridRect.Left, Common.AScanGridRect.Bottom + 5 + fontToUse.Height + fontToUse.Height, ColourText);
                     //Update to include convert to distance
-                    TempAxisDecimal = (decimal)UT.UT.calcDistanceToTime((float)(float)TempAxisDecimal_ZeroPosition);
+                    TempAxisDecimal = (decimal)UT.UT.calcDistanceToTime((float)TempAxisDecimal_ZeroPosition);
                     TempAxisDecimal_ZeroPosition = (decimal)CalculateGatePosition(CalcXPositionToOnScreenFromBuffer(Common.GateList[0].CurrentIndexPositionOnAScanScreen), xGridUnit);
                     TempAxisDecimal_ZeroPosition = (decimal)UT.UT.bufferDistance - TempAxisDecimal_ZeroPosition;
                     TempAxisText = Utilities.DisplayMesurment((decimal)TempAxisDecimal_ZeroPosition, true, false).ToString() + " " + Common.MeasurmentCurrentString;

@@ -690,7 +690,7 @@ namespace SOLRITRA
                     CommonDirectX.MeasureString("AA" + messageToDraw, fontToUseLarge);
                     int borderSize = 2;
 
-                    tempRect.X = (int)0;
+                    tempRect.X = 0;
                     tempRect.Y = 0;
                     // The banner is six lines of the normal font high, across the full control
                     // width. Integer division makes borderSize / 2 equal 1.

@@ -130,7 +130,6 @@ namespace SOLRITRA
                 // versus non-zero matters for the tile count, but the sign picks the offset
                 // formula further down.
                 double rem = Math.IEEERemainder(TALTEREX.Common.CScanLength, TALTEREX.Common.CScanWidth);                
-                double IEEEremainder = rem;
 
                 int AmountOfBitmaps = 0;
                 // This is a ceiling division. A length of 250 with width 100 gives 2 + 1 = 3
@@ -232,11 +231,11 @@ namespace SOLRITRA
                     {
                         if (rem > 0)
                         {
-                            yGridOffsetScroll -= (u * TALTEREX.Common.CScanWidth) - (TALTEREX.Common.CScanWidth - (int)IEEEremainder);
+                            yGridOffsetScroll -= (u * TALTEREX.Common.CScanWidth) - (TALTEREX.Common.CScanWidth - (int)rem);
                         }
                         else
                         {
-                            yGridOffsetScroll -= (u * TALTEREX.Common.CScanWidth) + (int)IEEEremainder;
+                            yGridOffsetScroll -= (u * TALTEREX.Common.CScanWidth) + (int)rem;
                         }
                     }
                     else

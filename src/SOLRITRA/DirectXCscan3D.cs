@@ -702,7 +702,7 @@ namespace SOLRITRA
             d3dDevice.Transform.Projection = Matrix.PerspectiveFovLH(
                 (float)Math.PI / 4.0f,                           // 45 degree fov
                 (float)AxisViewPort.Width / (float)AxisViewPort.Height, // aspect ratio from display
-                (float)1.0f,                                  // near plane
+                1.0f,                                // near plane
                 1000.0f);                                    // far plane
 
 
