@@ -531,9 +531,9 @@ namespace SOLRITRA
             int controlCentreHorizontal = 0;
             int controlCentreVertical = 0;
             controlCentre(thisPanel, ref controlCentreHorizontal, ref controlCentreVertical);
-            // Casting to int before multiplying by 2 rounds the value down to an even number of
-            // pixels. With the default size of 6 and a height of 272, this gives (int)(272/12)*2 =
-            // 44, so the band is 88 pixels tall.
+            // The width is cast to int before multiplying by 2, which rounds it down to an even
+            // number of pixels; the height is cast after. With the default size of 6 and a height
+            // of 272, this gives (int)(272/12*2) = 45, so the band is 90 pixels tall.
             half_size_deadZone_Width = (int)((float)(thisPanel.Width) * ((1.0f / deadZoneSize)/2.0f)) * 2;
             half_size_deadZone_Height = (int)(((float)(thisPanel.Height) * ((1.0f / deadZoneSize)/2.0f)) * 2);
             deadZoneRect.Y = (controlCentreVertical) - half_size_deadZone_Height;
