@@ -181,10 +181,10 @@ namespace TALTEREX
                 AverageOfOneScanLine = CheckAverageOfOneScanLine(ref CScanBufferLayer, Area_TL.Y);
                 AreaCoordinates_TL.X = ((Area_TL.X + x_loop) * Common.CScan_SaveEveryPosition);
                 AreaCoordinates_TL.Y = (float)(StartY + Common.CScan_VerticalIncrement);
-                AreaCoordinates_BR.Y = (float)StartY;
-                AreaCoordinates_BR.X = (((Area_TL.X + x_loop) * Common.CScan_SaveEveryPosition) + (int)(float)Common.CScan_SaveEveryPosition);
+                AreaCoordinates_BR.Y = StartY;
+                AreaCoordinates_BR.X = (((Area_TL.X + x_loop) * Common.CScan_SaveEveryPosition) + (int)Common.CScan_SaveEveryPosition);
 
-                TempY = (float)StartY;
+                TempY = StartY;
                 TempX = Area_TL.X * Common.CScan_SaveEveryPosition;
 
 
@@ -229,9 +229,9 @@ namespace TALTEREX
                 }
                 else
                 {
-                    TempY = (float)StartY;
+                    TempY = StartY;
                     AreaCoordinates_TL.X = (((Area_TL.X + x_loop) * Common.CScan_SaveEveryPosition));
-                    AreaCoordinates_TL.Y = (StartY + (int)(float)Common.CScan_VerticalIncrement);
+                    AreaCoordinates_TL.Y = (StartY + (int)Common.CScan_VerticalIncrement);
                     AreaCoordinates_BR.Y = ((int)StartY);
 
                     x_loop = 0;

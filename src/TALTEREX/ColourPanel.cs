@@ -749,7 +749,7 @@ Color currentColour(int currentEdge)
 					// Example: ratio 0.25 with min 0 and max 30 gives 7.5. The amplitude line
 					// shows the same ratio as a percentage, here 25.0.
 					meaurmentTemp = (decimal)Math.Round(((decimal)ColorBarRatio * ((decimal)Common.MeasurmentColourMax - (decimal)Common.MeasurmentColourMin)) + Utilities.ConvertMesurmentToMM((object)(decimal)Common.MeasurmentColourMin, false), 2);
-					meaurmentTempAmplitude = (decimal)Math.Round(((decimal)((float)ColorBarRatio * 100)), 1);
+					meaurmentTempAmplitude = Math.Round((decimal)(ColorBarRatio * 100), 1);
 					ColourARGBString = "A:" + (HoverOverColour.A).ToString() + " R:" + (HoverOverColour.R).ToString() + " G:" + (HoverOverColour.G).ToString() + " B:" + (HoverOverColour.B).ToString();
                     if (ShowMeasure == true)
                     {
@@ -878,7 +878,7 @@ Color currentColour(int currentEdge)
 				// Pixels per display unit. Example: a 277 px panel with a range of 30 gives about
 				// 9.23 px per unit. A zero range gives a division by zero, and the surrounding
 				// catch then skips the labels.
-				ScaleTextGap = (float)control.Height / (float)(float)Utilities.DisplayMesurment(Convert.ToDecimal(Common.MeasurmentColourMax - Common.MeasurmentColourMin),false);
+				ScaleTextGap = (float)control.Height / (float)Utilities.DisplayMesurment(Convert.ToDecimal(Common.MeasurmentColourMax - Common.MeasurmentColourMin),false);
 
 				string text = Common.MeasurmentColourMin.ToString();
 
@@ -890,14 +890,14 @@ Color currentColour(int currentEdge)
                 {
                     dp = 3;
                 }
-				float f = (float)(float)Utilities.DisplayMesurment(Convert.ToDecimal(Common.MeasurmentColourMin), false);
+				float f = (float)Utilities.DisplayMesurment(Convert.ToDecimal(Common.MeasurmentColourMin), false);
                 g.DrawString(Utilities.DisplayMesurment(Convert.ToDecimal(Common.MeasurmentColourMin), true).ToString() + " " + Common.MeasurmentCurrentString, fontToUseScale, Brushes.Black, x2, y);
                 g.DrawString("0%", fontToUseScale, Brushes.Black, this.Width - g.MeasureString("0%", fontToUseScale).Width, y + fontToUseScale.Height);
 
 
                 //Draw increment points
 				float step = (float)Utilities.DisplayMesurment(Convert.ToDecimal(Common.ColourScaleDivisor), false);
-				float trueMax = (float)(float)Utilities.DisplayMesurment(Convert.ToDecimal(Common.MeasurmentColourMax), false);
+				float trueMax = (float)Utilities.DisplayMesurment(Convert.ToDecimal(Common.MeasurmentColourMax), false);
 				string passStr;
 
 				// In millimetres, intermediate ticks within 0.4 of the max are skipped so they do
@@ -1104,7 +1104,7 @@ Color currentColour(int currentEdge)
 
 		float CalcUnitPerDivision(float NumberDivisions, float Height)
 		{
-			return ((float)((float)(Height) / (float)(NumberDivisions)));
+			return Height / NumberDivisions;
 		}
 
 		#region UserControl Events
@@ -1542,7 +1542,7 @@ Color currentColour(int currentEdge)
                 }
 
 
-                Common.ColourScaleDivisor = (float)(float)Utilities.ConvertMesurmentToMM((object)(double)numericUpDown1.Value, false);
+                Common.ColourScaleDivisor = (float)Utilities.ConvertMesurmentToMM((object)(double)numericUpDown1.Value, false);
                 if ((Common.MeasurmentDisplayType == Common.Measurment.Millimeters) && (Common.ColourScaleDivisor <= 1))
                 {
                     Common.ColourScaleDivisor = 1;
@@ -1930,26 +1930,26 @@ Color currentColour(int currentEdge)
         /// </summary>
         public void InverseColours()
         {
-            ColourGradient cg = new ColourGradient();
-            cg = Gates.DeepClone<ColourGradient>(CommonDevices.ColourClass);
+            ColourGradient original = new ColourGradient();
+            original = Gates.DeepClone<ColourGradient>(CommonDevices.ColourClass);
 
-            ColourGradient cg1 = new ColourGradient();
-            cg1 = Gates.DeepClone<ColourGradient>(CommonDevices.ColourClass);
+            ColourGradient inverted = new ColourGradient();
+            inverted = Gates.DeepClone<ColourGradient>(CommonDevices.ColourClass);
 
-            for (int i = 0; i < cg.ColourZones.Count; i++)
+            for (int i = 0; i < original.ColourZones.Count; i++)
             {
-                ColourGradient.ColorZone cg11 = (ColourGradient.ColorZone)cg.ColourZones[cg.ColourZones.Count - 1 - i];
-                ColourGradient.ColorZone myZone1;
-                myZone1 = new ColourGradient.ColorZone();
-                myZone1.ColourEnd = cg11.ColourStart;
-                myZone1.ColourStart = cg11.ColourEnd;
-                myZone1.startRatio = 1-cg11.endRatio;
-                myZone1.endRatio = 1 - cg11.startRatio;
+                ColourGradient.ColorZone originalZone = (ColourGradient.ColorZone)original.ColourZones[original.ColourZones.Count - 1 - i];
+                ColourGradient.ColorZone invertedZone;
+                invertedZone = new ColourGradient.ColorZone();
+                invertedZone.ColourEnd = originalZone.ColourStart;
+                invertedZone.ColourStart = originalZone.ColourEnd;
+                invertedZone.startRatio = 1-originalZone.endRatio;
+                invertedZone.endRatio = 1 - originalZone.startRatio;
 
-                cg1.ColourZones[i] = myZone1;
+                inverted.ColourZones[i] = invertedZone;
             }
 
-            CommonDevices.ColourClass = Gates.DeepClone<ColourGradient>(cg1);
+            CommonDevices.ColourClass = Gates.DeepClone<ColourGradient>(inverted);
             InitializeZones2(panel1, false);
             paintColours(panel1);
             ColourScaleBitmapRefresh(true);

@@ -40,7 +40,7 @@ namespace TALTEREX {
         {                    
             // This is the scale against InchesTomm(48) passed through the same conversion. A
             // diameter equal to that reference gives 1.
-            float Operator = (float)(float)Utilities.ConvertMesurmentToMM(Convert.ToDouble(Common.PipeDiameter), false) / (float)(float)Utilities.ConvertMesurmentToMM(Convert.ToDouble(Utilities.InchesTomm(48)), false);
+            float Operator = (float)Utilities.ConvertMesurmentToMM(Convert.ToDouble(Common.PipeDiameter), false) / (float)Utilities.ConvertMesurmentToMM(Convert.ToDouble(Utilities.InchesTomm(48)), false);
             float SweepAngle = (float)Common.PipeScanAngle;
          
             // based on the sizes clear the old stuff and draw a new image
@@ -49,10 +49,10 @@ namespace TALTEREX {
             // The arc image goes first so the black and white discs paint over its inner part.
             DrawArcOnPipe(ref g, Border, (float)(Common.PipeStartScanAngle + Arc_36_48_Offset), this.ODratio * Operator, Centre);
             FillCircle(ref g, Border, Color.Black, this.ODratio * Operator);
-            FillCircle(ref g, Border, Color.White, (float)this.IDratio * Operator);
+            FillCircle(ref g, Border, Color.White, this.IDratio * Operator);
 
             //to draw the arrows on the circle
-            RectangleF ArrowRectangle = this.GetPipe(Border, (float)this.ODratio * Operator);
+            RectangleF ArrowRectangle = this.GetPipe(Border, this.ODratio * Operator);
 
             PointF ArrowEnd = new PointF(Centre.X, Centre.Y - Border.Height / 2 + 2);
             // With 45, both barbs fall below the head, giving an upward marker at 0°.

@@ -218,11 +218,11 @@ namespace TALTEREX
 
         private void GateMath(ref Byte[] AScanSignal, ref CommonEnums.Gate[] Gates)
         {
-            double Tempesp = 0;
+            double measurement = 0;
 
             for (int i = 0; i < Gates.Length; i++)
             {
-                Tempesp = Gates[i].CurrentMeasurment;
+                measurement = Gates[i].CurrentMeasurment;
                 // subtracting one gate measurment from the other
                 if (Gates[i].IndexofGateToSubtract != 0)
                 {
@@ -235,7 +235,7 @@ namespace TALTEREX
                             Gates[i].IndexofGateToSubtract = Gates.Length - 1;
                         }
 
-                        Tempesp -= Gates[Gates[i].IndexofGateToSubtract].CurrentMeasurment;
+                        measurement -= Gates[Gates[i].IndexofGateToSubtract].CurrentMeasurment;
                     }
                     catch (Exception)
                     { }
@@ -248,7 +248,7 @@ namespace TALTEREX
                         {
                             Gates[i].IndexofGateToAdd = Gates.Length - 1;
                         }
-                        Tempesp += Gates[Gates[i].IndexofGateToAdd].CurrentMeasurment;
+                        measurement += Gates[Gates[i].IndexofGateToAdd].CurrentMeasurment;
                     }
                     catch (Exception)
                     { }
@@ -258,7 +258,7 @@ namespace TALTEREX
                 {
                     try
                     {
-                        Tempesp += Gates[i].MathOperationOffset;
+                        measurement += Gates[i].MathOperationOffset;
                     }
                     catch (Exception)
                     { }
@@ -276,13 +276,13 @@ namespace TALTEREX
 
                         // Compare-min treats 0 as no reading. A zero result is replaced, and a
                         // zero from the other gate never wins.
-                        if (Tempesp == 0)
+                        if (measurement == 0)
                         {
-                            Tempesp = Gates[Gates[i].IndexOfGateToCompareMin].CurrentMeasurment;
+                            measurement = Gates[Gates[i].IndexOfGateToCompareMin].CurrentMeasurment;
                         }
-                        else if (Tempesp > Gates[Gates[i].IndexOfGateToCompareMin].CurrentMeasurment && Gates[Gates[i].IndexOfGateToCompareMin].CurrentMeasurment != 0)
+                        else if (measurement > Gates[Gates[i].IndexOfGateToCompareMin].CurrentMeasurment && Gates[Gates[i].IndexOfGateToCompareMin].CurrentMeasurment != 0)
                         {
-                            Tempesp = Gates[Gates[i].IndexOfGateToCompareMin].CurrentMeasurment;
+                            measurement = Gates[Gates[i].IndexOfGateToCompareMin].CurrentMeasurment;
                         }
                     }
                     catch (Exception)
@@ -300,13 +300,13 @@ namespace TALTEREX
 
                         // Compare-max uses the same rule as compare-min: 0 counts as no reading on
                         // either side.
-                        if (Tempesp == 0)
+                        if (measurement == 0)
                         {
-                            Tempesp = Gates[Gates[i].IndexOfGateToCompareMax].CurrentMeasurment;
+                            measurement = Gates[Gates[i].IndexOfGateToCompareMax].CurrentMeasurment;
                         }
-                        else if (Tempesp < Gates[Gates[i].IndexOfGateToCompareMax].CurrentMeasurment && Gates[Gates[i].IndexOfGateToCompareMax].CurrentMeasurment != 0)
+                        else if (measurement < Gates[Gates[i].IndexOfGateToCompareMax].CurrentMeasurment && Gates[Gates[i].IndexOfGateToCompareMax].CurrentMeasurment != 0)
                         {
-                            Tempesp = Gates[Gates[i].IndexOfGateToCompareMax].CurrentMeasurment;
+                            measurement = Gates[Gates[i].IndexOfGateToCompareMax].CurrentMeasurment;
                         }
                     }
                     catch (Exception)
@@ -320,14 +320,14 @@ namespace TALTEREX
                         // The result is scaled to 50 times the absolute ratio, so equal
                         // measurements give 50. Dividing a double by zero does not throw, and this
                         // step also turns the gate into an Amplitude gate from then on.
-                        Tempesp = Math.Abs(Tempesp / (Gates[Gates[i].IndexOfGateToRatio].CurrentMeasurment) * 50);
+                        measurement = Math.Abs(measurement / (Gates[Gates[i].IndexOfGateToRatio].CurrentMeasurment) * 50);
                         Gates[i].GateType = GateType.Amplitude;
                     }
                     catch (Exception)
                     {
                     }
                 }
-                Gates[i].CurrentMeasurment = Tempesp;
+                Gates[i].CurrentMeasurment = measurement;
 
             }
 
@@ -765,7 +765,7 @@ namespace TALTEREX
             {
                 int indexat = FindMaxAmplitudeInBuffer_Thresholded(ref AScan, ref Gate, GateIndex, UseDynamicPeakSelection);
                 Gate.MeasureIndex = indexat;
-                return (int)indexat;
+                return indexat;
             }
         }
 
@@ -1094,7 +1094,7 @@ namespace TALTEREX
                 {
                     if (MaxPositionBuffer != null)
                     {
-                        int toCopy = (int)maxPositions[GateIndex].Length;
+                        int toCopy = maxPositions[GateIndex].Length;
                         MaxPositionBuffer[GateIndex] = new int[toCopy];
                         Array.ConstrainedCopy(maxPositions[GateIndex], 0, MaxPositionBuffer[GateIndex], 0, toCopy);
                     }
@@ -1120,7 +1120,7 @@ namespace TALTEREX
             }
 
             indexat = FindMaxAmplitudeInBuffer_Thresholded(ref AScan, ref Gate, GateIndex, UseDynamicPeakSelection);
-            return (int)indexat;
+            return indexat;
         }
 
 

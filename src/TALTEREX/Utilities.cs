@@ -98,11 +98,11 @@ namespace TALTEREX
         {
             if (ScanSections.Length < 1) return null;
             //Get image size
-            int widthPixels = ((Image)ScanSections[0]).Width;
+            int widthPixels = ScanSections[0].Width;
             int heightPixels = 0;
             for (int i = 0; i < ScanSections.Length; i++)
             {
-                heightPixels += ((Image)ScanSections[i]).Height;
+                heightPixels += ScanSections[i].Height;
             }
             //Create Bitmap
             Bitmap bt = new Bitmap(widthPixels, heightPixels);
@@ -110,13 +110,13 @@ namespace TALTEREX
             for (int i = 0; i < ScanSections.Length; i++)
             {
                 int ScanSectionOffset = 0;
-                for (int k = 0; k < i; k++) ScanSectionOffset += ((Image)ScanSections[k]).Height;
+                for (int k = 0; k < i; k++) ScanSectionOffset += ScanSections[k].Height;
                 Bitmap bt_Loop = new Bitmap(ScanSections[i]);
-                for (int y = 0; y < ((Image)ScanSections[i]).Width; y++)
+                for (int x = 0; x < ScanSections[i].Width; x++)
                 {
-                    for (int x = 0; x < ((Image)ScanSections[i]).Height; x++)
+                    for (int y = 0; y < ScanSections[i].Height; y++)
                     {
-                        bt.SetPixel(y, ScanSectionOffset + x, bt_Loop.GetPixel(y, x));
+                        bt.SetPixel(x, ScanSectionOffset + y, bt_Loop.GetPixel(x, y));
                     }
                 }
             }
@@ -505,7 +505,7 @@ namespace TALTEREX
             // ElapsedDistance is floored at 1, which avoids a division by zero before the first
             // reading.
             if (ElapsedDistance < 1) ElapsedDistance = 1;
-            TotalNumberOfSeconds = ElapsedPeriod.TotalSeconds * (double)((double)ScanLength / ElapsedDistance);
+            TotalNumberOfSeconds = ElapsedPeriod.TotalSeconds * ((double)ScanLength / ElapsedDistance);
             // Zero elapsed time means nothing can be extrapolated yet, so an empty string is
             // returned.
             if (ElapsedPeriod.TotalSeconds > 0)
@@ -538,7 +538,7 @@ namespace TALTEREX
             ElapsedPeriod = Now - StartedScan;
             ElapsedPeriod = ElapsedPeriod.Duration();
             if (ElapsedDistance < 1) ElapsedDistance = 1;
-            TotalNumberOfSeconds = ElapsedPeriod.TotalSeconds * (double)((double)ScanLength / ElapsedDistance);
+            TotalNumberOfSeconds = ElapsedPeriod.TotalSeconds * ((double)ScanLength / ElapsedDistance);
             if (ElapsedPeriod.TotalSeconds > 0)
             {
                 ElapsedPeriod = new TimeSpan(0, 0, 0, (int)TotalNumberOfSeconds, 0);
@@ -1028,9 +1028,9 @@ namespace TALTEREX
         /// </summary>
         public void ScreenSaverToggle()
         {
-            bool qq = true;
-            SystemParametersInfo(SPI_GETSCREENSAVEACTIVE, 0, ref qq, 0);
-            if (qq)
+            bool screenSaverActive = true;
+            SystemParametersInfo(SPI_GETSCREENSAVEACTIVE, 0, ref screenSaverActive, 0);
+            if (screenSaverActive)
             {
                 SystemParametersInfo(SPI_SETSCREENSAVEACTIVE, false, 0, 0);
             }

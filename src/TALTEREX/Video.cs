@@ -12,7 +12,7 @@ namespace TALTEREX
 {
     public class Video
     {
-        private int D;
+        private int WM_APP;
         private int WM_GRAPHNOTIFY;
 
         //directshowlib variables
@@ -48,8 +48,8 @@ namespace TALTEREX
         {
             // The hex string parses to 32768, so WM_GRAPHNOTIFY is 32769. That value is the
             // message id handed to SetNotifyWindow.
-            D = Convert.ToInt32("0X8000", 16) + 0;
-            WM_GRAPHNOTIFY = D + 1;
+            WM_APP = Convert.ToInt32("0X8000", 16) + 0;
+            WM_GRAPHNOTIFY = WM_APP + 1;
         }
 
         public void releaseVideo()
@@ -349,17 +349,17 @@ namespace TALTEREX
             // The list box is filled in the same order as this array. The selected index therefore
             // maps straight back to a device.
             Available_Devices = Vid.FindDevices(FilterCategory.VideoInputDevice);
-            VideoSelectionForm red = new VideoSelectionForm();
+            VideoSelectionForm selectionForm = new VideoSelectionForm();
             //loop throug all devices and load them in listbox
             foreach (DsDevice thisDevice in Available_Devices)
             {
-                red.listBox1.Items.Add(thisDevice.Name);
+                selectionForm.listBox1.Items.Add(thisDevice.Name);
             }
-            red.ShowDialog();
+            selectionForm.ShowDialog();
 
             //ok user has selected a device so load the device
 
-            if (red.listBox1.SelectedIndex < 0)
+            if (selectionForm.listBox1.SelectedIndex < 0)
             {
                 //return false to indicate that the user didnt select video input
                 return false;
@@ -368,7 +368,7 @@ namespace TALTEREX
             {
                 // A SelectedIndex of -1, when the dialog was closed without a choice, is caught
                 // above. Here the index is always valid.
-                Vid.InitializeVideo(Available_Devices[red.listBox1.SelectedIndex], panel1, 0, false, ref ownerHandle);
+                Vid.InitializeVideo(Available_Devices[selectionForm.listBox1.SelectedIndex], panel1, 0, false, ref ownerHandle);
                 return Vid.videoStarted;
             }
         }
