@@ -13,7 +13,7 @@ namespace TALTEREX
     {
         public PointF GoToPositionByUser;
         /// <summary>
-        /// Last Y that parsed, used to restore GoToPositionByUser.Y after bad input.
+        /// Last value that parsed on each axis, used to restore GoToPositionByUser after bad input.
         /// </summary>
         PointF GoToPositionByUserPrevious;
         /// <summary>
@@ -1073,7 +1073,7 @@ namespace TALTEREX
             Common.CScanHeadPositionX = 0;
             Common.CScanHeadPositionY = 0;
             Common.CScanBufferXPos = 0;
-            Common.SaveVersion_Of_CurrentFile = 8;
+            Common.SaveVersion_Of_CurrentFile = Common.SaveVersion;
 
             QueryPerformanceCounter(ref CPU_Cycle2);
             CPU_Time_Calculation = (CPU_Cycle2 - CPU_Cycle1) / (double)CPU_Frequency;

@@ -639,7 +639,7 @@ namespace TALTEREX
         /// This is const, so it stays 2 even after BufferLengthOfCaptures is changed at runtime.
         /// </summary>
         public const int BufferLengthOfCaptures_DEFAULT = 2;
-        public static int BufferLengthOfCaptures = 2;
+        public static int BufferLengthOfCaptures = BufferLengthOfCaptures_DEFAULT;
         public static bool BufferCaptureComplete = false;
         public static int NumberOfAnalysisTotal = 0;
         public static long NumberOfCapturesTotal = 0;

@@ -688,7 +688,7 @@ namespace TALTEREX
                                 // This must stay in step with the highest case handled by
                                 // LoadPreambleOnly and LoadCScan. A higher number would make the
                                 // loader fall back to a single layer.
-                                DataRow1["SaveVersion"] = 8;
+                                DataRow1["SaveVersion"] = Common.SaveVersion;
                                 DataRow1["Scan_Width"] = Common.CScanWidth;
                                 DataRow1["Scan_Height"] = Common.CScanLength;
                                 DataRow1["Scan_Verical_Increment"] = Common.CScan_VerticalIncrement;
