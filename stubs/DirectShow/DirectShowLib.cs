@@ -1,6 +1,6 @@
 // Stand-in for DirectShowLib (the .NET wrapper of Windows DirectShow) and a camera: neither can be
-// had here. One capture device is listed; a filter graph builds, runs and stops, keeps what its
-// video window is told, and shows nothing. The COM classes are plain classes.
+// had here. One capture device is listed; a filter graph builds, runs and stops, keeps its video
+// window's message drain, and shows nothing. The COM classes are plain classes.
 using System;
 using System.Runtime.InteropServices;
 using System.Runtime.InteropServices.ComTypes;
@@ -164,7 +164,6 @@ namespace DirectShowLib
     public class FilterGraph : IFilterGraph2, IVideoWindow, IMediaControl, IMediaEventEx
     {
         internal CaptureFilter Source;
-        private bool running;
         private IntPtr messageDrain;
 
         public int AddSourceFilterForMoniker(IMoniker pMoniker, IBindCtx pCtx, string lpcwstrFilterName, out IBaseFilter ppFilter)
@@ -176,13 +175,11 @@ namespace DirectShowLib
 
         public int Run()
         {
-            running = true;
             return 0;
         }
 
         public int Stop()
         {
-            running = false;
             return 0;
         }
 

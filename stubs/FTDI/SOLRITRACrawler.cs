@@ -24,8 +24,6 @@ namespace FTDI_USB
         private int headPosition;
         private int tractorPosition;
         private bool leftToRight = true;
-        private int bridgeHighTime;
-        private int bridgeLowTime;
         private int tractorPeriodUs;
         private bool useLimitSwitches = true;
         private bool scanDataValid;
@@ -87,7 +85,6 @@ namespace FTDI_USB
 
         public bool SetBridgeSpeed(int highTime)
         {
-            lock (locker) { bridgeHighTime = highTime; }
             return true;
         }
 
@@ -141,8 +138,6 @@ namespace FTDI_USB
         {
             lock (locker)
             {
-                bridgeHighTime = highTime;
-                bridgeLowTime = lowTime;
                 this.leftToRight = leftToRight;
                 int pulses = amountToMove * PulsesPerMM + offsetQuarterMm * PulsesPerMM / 4;
                 MoveHead(leftToRight ? pulses : -pulses, useLimitSwitches && !disengageSensors);

@@ -1,9 +1,8 @@
 // Stand-in for the QuickUSB module and its .NET wrapper (BitwiseSystems.QuickUsb.CSQuickUsb, Port):
-// the device can't be had here. One module is attached; its ports and settings keep what is
-// written. The digitiser behind it is powered: its power line (port A, bit 7) reads high. Nothing
+// the device can't be had here. One module is attached; its ports keep what is written.
+// The digitiser behind it is powered: its power line (port A, bit 7) reads high. Nothing
 // else drives the module: other input pins read 0 and data reads return a silent A-scan (every
 // sample at the mid level 128).
-using System.Collections.Generic;
 
 namespace BitwiseSystems.QuickUsb
 {
@@ -30,7 +29,6 @@ namespace BitwiseSystems.QuickUsb
         private string openModule;
         private readonly byte[] portValues = new byte[5];
         private readonly byte[] portDirections = new byte[5];
-        private readonly Dictionary<int, int> settings = new Dictionary<int, int>();
 
         public bool IsOpen
         {
@@ -69,7 +67,6 @@ namespace BitwiseSystems.QuickUsb
                 {
                     return false;
                 }
-                settings[address] = value;
                 return true;
             }
         }
