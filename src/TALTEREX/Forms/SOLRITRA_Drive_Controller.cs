@@ -110,7 +110,7 @@ namespace TALTEREX.Forms
 
         private void button_NudgeLeft_Click(object sender, EventArgs e)
         {
-            // A move of 1 is a single nudge; the speed argument is only used by longer moves.
+            // A move of 1 is a single nudge; the nudge does not use the speed argument.
             CommonDevices.SOLRITRAProcedures.SOLRITRA_NudgeScanHead(Common.Motor_Low_speed_value, 1, Common.ScanDirection.RightToLeft, false);
         }
 
