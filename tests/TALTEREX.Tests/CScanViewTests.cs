@@ -430,7 +430,7 @@ namespace TALTEREX.Tests
         static string WriteAScanFile(int cells)
         {
             int samples = CommonDevices.UTDevice.setBufferSize;
-            string file = Path.Combine(Path.GetTempPath(), "j810-view.AScan");
+            string file = Path.Combine(Path.GetTempPath(), "TALTEREX.Tests-view.AScan");
             using (var writer = new BinaryWriter(File.Create(file)))
             {
                 writer.Write(8);
@@ -540,7 +540,7 @@ namespace TALTEREX.Tests
 
                     // The depth (rainbow) B-scan needs the loaded scan's A-scan file: without one
                     // its note is shown instead.
-                    Common.SaveAScanData_Loaded = Path.Combine(Path.GetTempPath(), "j810-none.AScan");
+                    Common.SaveAScanData_Loaded = Path.Combine(Path.GetTempPath(), "TALTEREX.Tests-none.AScan");
                     SmallScan.ShowTab(form, "_2D_BScan_Tab");
                     App.Run(() => ((RadioButton)SmallScan.Get(form, "radioButton5")).Checked = true);
                     Assert.False(Common.Show_BScan_Rainbow);

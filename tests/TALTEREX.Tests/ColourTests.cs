@@ -157,7 +157,7 @@ namespace TALTEREX.Tests
         public void APaletteIsSavedLoadedAndChosenFromTheColoursFolder()
         {
             Directory.CreateDirectory(Common.DefaultDirectory_Colours);
-            string file = Path.Combine(Common.DefaultDirectory_Colours, "j810 palette" + Common.ColourSettingsState);
+            string file = Path.Combine(Common.DefaultDirectory_Colours, "test palette" + Common.ColourSettingsState);
             File.Delete(file);
             Divisions(3);
             ColourGradient.ColorZone[] saved = Zones();
@@ -175,15 +175,15 @@ namespace TALTEREX.Tests
             Divisions(5);
             ComboBox choice = window.comboBox_colourSelect;
             SmallScan.Raise(window, "comboBox_colourSelect_DropDown");
-            Assert.Contains("j810 palette", App.Run(() => choice.Items.Cast<string>().ToArray()));
-            App.Run(() => choice.SelectedItem = "j810 palette");
+            Assert.Contains("test palette", App.Run(() => choice.Items.Cast<string>().ToArray()));
+            App.Run(() => choice.SelectedItem = "test palette");
             SmallScan.Raise(window, "comboBox_colourSelect_SelectionChangeCommitted");
 
             Assert.Equal(3, CommonDevices.ColourClass.NumberOfColourDivisions);
             Assert.Equal(3, App.Run(() => panel.trackBar1.Value));
             Assert.Equal(saved.Select(z => Math.Round(z.startRatio, 5)), Zones().Select(z => Math.Round(z.startRatio, 5)));
             Assert.Equal(saved.Select(z => z.ColourEnd.ToArgb()), Zones().Select(z => z.ColourEnd.ToArgb()));
-            Assert.Equal("j810 palette", App.Run(() => choice.Text));
+            Assert.Equal("test palette", App.Run(() => choice.Text));
             File.Delete(file);
         }
 
@@ -198,7 +198,7 @@ namespace TALTEREX.Tests
 
             Divisions(2);
             ColourGradient.ColorZone[] zones = Zones();
-            App.Run(() => { window.comboBox_colourSelect.Items.Add("j810 gone"); window.comboBox_colourSelect.SelectedItem = "j810 gone"; });
+            App.Run(() => { window.comboBox_colourSelect.Items.Add("missing palette"); window.comboBox_colourSelect.SelectedItem = "missing palette"; });
             SmallScan.Raise(window, "comboBox_colourSelect_SelectionChangeCommitted");
             Assert.Equal(zones, Zones());
         }

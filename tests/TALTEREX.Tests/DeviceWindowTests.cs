@@ -270,7 +270,7 @@ namespace TALTEREX.Tests
         [Fact]
         public void ProbeWindowEditsSavesAndShowsALoadedMultichannelConfiguration()
         {
-            string dir = Path.Combine(Path.GetTempPath(), "j1213-mcconfig");
+            string dir = Path.Combine(Path.GetTempPath(), "TALTEREX.Tests-mcconfig");
             Directory.CreateDirectory(dir);
             string file = Path.Combine(dir, "probe" + Common.MultiChannelState);
             File.Delete(file);

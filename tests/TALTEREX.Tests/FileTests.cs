@@ -27,7 +27,7 @@ namespace TALTEREX.Tests
 
         static string NewFolder(string name)
         {
-            string dir = Path.Combine(Path.GetTempPath(), "j11-" + name);
+            string dir = Path.Combine(Path.GetTempPath(), "TALTEREX.Tests-files-" + name);
             if (Directory.Exists(dir)) Directory.Delete(dir, true);
             Directory.CreateDirectory(dir);
             return dir;
@@ -56,7 +56,7 @@ namespace TALTEREX.Tests
         /// A small scan as a new scan sets it up: three gates (two C-scan layers), 10 mm by 20 mm
         /// at 1 mm steps, each cell holding a known value.
         /// </summary>
-        static void SmallScan()
+        static void SetUpKnownScan()
         {
             App.Run(() =>
             {
@@ -145,7 +145,7 @@ namespace TALTEREX.Tests
             string work = NewFolder("scan-work");
             using (new Saved())
             {
-                SmallScan();
+                SetUpKnownScan();
                 Common.CScanProjectName = "";
                 Common.InspectionDetails.User = "Inspector A";
                 CommonDevices.UTDevice.setGain = 33.5f;
@@ -196,14 +196,14 @@ namespace TALTEREX.Tests
                 Assert.Equal(Path.Combine(dir, "plate.AScan"), Common.SaveAScanData_TempFile);
                 Assert.Equal(Path.Combine(dir, "plate.AScan.Processed"), Common.SaveAScanReProcessedData_TempFile);
                 SOLRITRA.DrawCscan view = cscan.drawCscan1;
-                Tests.SmallScan.Raise(view, "DrawCscan_MouseEnter");
-                Tests.SmallScan.Mouse(view, "DrawCscan_MouseMove", 200, 150, MouseButtons.None);
+                SmallScan.Raise(view, "DrawCscan_MouseEnter");
+                SmallScan.Mouse(view, "DrawCscan_MouseMove", 200, 150, MouseButtons.None);
                 Assert.InRange(Common.CScanMousePosition_Raster, 0, 199);
                 Assert.Equal(raw.Skip(12 + 16 * Common.CScanMousePosition_Raster).Take(16).ToArray(), Common.tempAscanData);
                 // After the window is resized, moving over another point shows that point's A-scan.
                 int first = Common.CScanMousePosition_Raster;
                 App.Run(() => cscan.Size = new Size(cscan.Width - 40, cscan.Height - 30));
-                Tests.SmallScan.Mouse(view, "DrawCscan_MouseMove", 120, 90, MouseButtons.None);
+                SmallScan.Mouse(view, "DrawCscan_MouseMove", 120, 90, MouseButtons.None);
                 Assert.NotEqual(first, Common.CScanMousePosition_Raster);
                 Assert.Equal(raw.Skip(12 + 16 * Common.CScanMousePosition_Raster).Take(16).ToArray(), Common.tempAscanData);
             }
@@ -216,7 +216,7 @@ namespace TALTEREX.Tests
             string dir = NewFolder("bad");
             using (new Saved())
             {
-                SmallScan();
+                SetUpKnownScan();
                 int messages = App.MessageCount();
 
                 // Cancelling the save dialog (it opens in the results folder) writes nothing.
@@ -245,7 +245,7 @@ namespace TALTEREX.Tests
             string file = Path.Combine(NewFolder("csv"), "layer.csv");
             using (new Saved())
             {
-                SmallScan();
+                SetUpKnownScan();
 
                 Assert.True(App.WithFileDialog(file, Handler(main, "exportCScanToCSVToolStripMenuItem_Click")));
 
@@ -266,7 +266,7 @@ namespace TALTEREX.Tests
             string dir = NewFolder("area");
             using (new Saved())
             {
-                SmallScan();
+                SetUpKnownScan();
                 // The area dragged on the 2D view, from its lower right corner to the origin.
                 Common.AreaRectangle_Start = new Point(3, 2);
                 Common.AreaRectangle_End = new Point(0, 0);
@@ -295,7 +295,7 @@ namespace TALTEREX.Tests
             string shots = NewFolder("shots");
             using (new Saved())
             {
-                SmallScan();
+                SetUpKnownScan();
                 // The dialogs open in a folder without pictures (Mono's dialog would make thumbnails).
                 Common.DefaultDirectory_ScanResults = Common.DefaultDirectory_Colours = NewFolder("shots-dialog");
                 App.Pump(300);

@@ -40,17 +40,17 @@ namespace TALTEREX.Tests
             Assert.Equal(new[] { "Gate 0", "Gate 1" }, App.Run(() => form.listBox1.Items.Cast<string>().ToArray()));
             GateTests.Capture();
 
-            Assert.Equal(100, Common.GateList[0].CurrentIndexPositionOnAScanScreen);
-            Assert.Equal(340, Common.GateList[1].CurrentIndexPositionOnAScanScreen);
+            Assert.Equal(USBUT.UTBox.FrontWallSample, Common.GateList[0].CurrentIndexPositionOnAScanScreen);
+            Assert.Equal(USBUT.UTBox.BackWallSample, Common.GateList[1].CurrentIndexPositionOnAScanScreen);
             Assert.Equal(GateTests.WallThickness, Common.GateList[1].CurrentMeasurment, 3);
 
             // Stopped: gate 1 as a flank gate finds the rise of the back-wall echo in the same
             // A-scan, and at half the velocity reads half the wall.
             App.Run(() => { form.listBox1.SelectedIndex = 1; type.SelectedItem = GateType.Flank; });
-            Assert.Equal(100, Common.GateList[0].CurrentIndexPositionOnAScanScreen);
+            Assert.Equal(USBUT.UTBox.FrontWallSample, Common.GateList[0].CurrentIndexPositionOnAScanScreen);
             Assert.Equal(335, Common.GateList[1].CurrentIndexPositionOnAScanScreen);
             App.Run(() => { type.SelectedItem = GateType.Peak; velocity.Value = 2.98m; });
-            Assert.Equal(340, Common.GateList[1].CurrentIndexPositionOnAScanScreen);
+            Assert.Equal(USBUT.UTBox.BackWallSample, Common.GateList[1].CurrentIndexPositionOnAScanScreen);
             Assert.Equal(GateTests.WallThickness / 2, Common.GateList[1].CurrentMeasurment, 3);
             Assert.Empty(App.MessagesSince(messages));
         }

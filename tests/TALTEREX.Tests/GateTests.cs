@@ -19,7 +19,7 @@ namespace TALTEREX.Tests
         const BindingFlags Any = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Static;
 
         /// <summary>Thickness between the stand-in's echoes (samples 100 and 340) at 50 MHz and 5.96 mm/us.</summary>
-        internal const double WallThickness = 240 / 50.0 * 5.96 / 2;
+        internal const double WallThickness = (USBUT.UTBox.BackWallSample - USBUT.UTBox.FrontWallSample) / 50.0 * 5.96 / 2;
 
         internal static AScanForm AScanWindow
         {
@@ -42,7 +42,7 @@ namespace TALTEREX.Tests
 
         internal static string NewFolder(string name)
         {
-            string dir = Path.Combine(Path.GetTempPath(), "j67-" + name);
+            string dir = Path.Combine(Path.GetTempPath(), "TALTEREX.Tests-gates-" + name);
             if (Directory.Exists(dir)) Directory.Delete(dir, true);
             Directory.CreateDirectory(dir);
             return dir;
@@ -136,8 +136,8 @@ namespace TALTEREX.Tests
 
             // Peak: gate 0 finds the front wall, gate 1 the back wall; the thickness is their distance.
             var peak = Measure(ascan, gate0, BackWallGate(GateType.Peak));
-            Assert.Equal(100, peak[0].CurrentIndexPositionOnAScanScreen);
-            Assert.Equal(340, peak[1].CurrentIndexPositionOnAScanScreen);
+            Assert.Equal(USBUT.UTBox.FrontWallSample, peak[0].CurrentIndexPositionOnAScanScreen);
+            Assert.Equal(USBUT.UTBox.BackWallSample, peak[1].CurrentIndexPositionOnAScanScreen);
             Assert.Equal(WallThickness, peak[1].CurrentMeasurment, 3);
             // The gate's own velocity converts the distance.
             var slow = BackWallGate(GateType.Peak);
@@ -164,8 +164,8 @@ namespace TALTEREX.Tests
 
             // Amplitude: the back-wall peak as a percentage of full scale (255).
             var amplitude = Measure(ascan, gate0, BackWallGate(GateType.Amplitude))[1];
-            Assert.Equal(340, amplitude.CurrentIndexPositionOnAScanScreen);
-            Assert.Equal(ascan[340] / 255.0 * 100, amplitude.CurrentMeasurment, 3);
+            Assert.Equal(USBUT.UTBox.BackWallSample, amplitude.CurrentIndexPositionOnAScanScreen);
+            Assert.Equal(ascan[USBUT.UTBox.BackWallSample] / 255.0 * 100, amplitude.CurrentMeasurment, 3);
         }
 
         [Fact]

@@ -146,7 +146,7 @@ namespace TALTEREX.Tests
             Func<string, Program.StringDelegate> writer = name => (Program.StringDelegate)Delegate.CreateDelegate(
                 typeof(Program.StringDelegate), typeof(Program).GetMethod(name, BindingFlags.NonPublic | BindingFlags.Static));
             Program.StringDelegate line = writer("writeDebugLine"), text = writer("writeDebugText");
-            string file = Path.Combine(Path.GetTempPath(), "j12-LOG_BufferLoop.txt");
+            string file = Path.Combine(Path.GetTempPath(), "TALTEREX.Tests-LOG_BufferLoop.txt");
             TextWriter saved = Program.BufferLoopWriter;
             try
             {

@@ -97,8 +97,8 @@ namespace TALTEREX.Tests
         }
 
         /// <summary>
-        /// Sets a peak gate on the A-scan (sample indexes, threshold level 200 of 255), as the gate
-        /// settings hold it after it was dragged there: gate 1 follows gate 0's peak.
+        /// Sets a peak gate on the A-scan (sample indexes, at Y 200: a threshold level of 27.5), as
+        /// the gate settings hold it after it was dragged there: gate 1 follows gate 0's peak.
         /// </summary>
         static void SetGate(int index, int start, int end, int referencePeak)
         {

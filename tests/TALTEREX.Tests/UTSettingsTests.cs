@@ -164,7 +164,6 @@ namespace TALTEREX.Tests
         public void SignalSettingsShapeTheAnalysedTrace()
         {
             var panel = Panel;
-            Func<byte[]> trace = () => StandInTrace();
             var rectifier = App.Run(() => Field<ComboBox>(panel, "comboBox1"));
             var smoothing = App.Run(() => Field<ComboBox>(panel, "comboBox_SmoothType"));
             var probe = App.Run(() => Field<ComboBox>(panel, "comboBox3"));
@@ -173,11 +172,11 @@ namespace TALTEREX.Tests
             {
                 // Full-wave rectified: the silence is 0 and the echo above it; RF: the silence is
                 // the mid level and the echo swings both ways.
-                byte[] full = trace();
+                byte[] full = StandInTrace();
                 Assert.True(full[500] <= 1 && full[100] > 60);
                 App.Run(() => rectifier.SelectedIndex = 3);
                 Assert.Equal(3, Device.setRectifier);
-                byte[] rf = trace();
+                byte[] rf = StandInTrace();
                 Assert.InRange(rf[500], 126, 128);
                 Assert.True(rf[100] > 200 && rf.Skip(90).Take(20).Min() < 80);
                 App.Run(() => rectifier.SelectedIndex = 0);
@@ -185,7 +184,7 @@ namespace TALTEREX.Tests
                 // No smoothing leaves the rectified RF as it is.
                 App.Run(() => smoothing.SelectedIndex = (int)SmoothingType.None);
                 Assert.Equal(SmoothingType.None, Device.setSmoothingType);
-                Assert.NotEqual(full, trace());
+                Assert.NotEqual(full, StandInTrace());
                 App.Run(() => smoothing.SelectedIndex = (int)SmoothingType.Peak_Average);
 
                 // A 10 MHz probe brings its filter band; the filters are off until "disable" is
@@ -200,11 +199,11 @@ namespace TALTEREX.Tests
                 App.Run(() => Type(Field<TextBox>(panel, "textBoxApply2"), "15000"));
                 Assert.Equal(15000, Device.set_f_H);
                 Assert.Equal(15000, UT.UT.LowPassFreq[4]);
-                Assert.NotEqual(full, trace());
+                Assert.NotEqual(full, StandInTrace());
                 App.Run(() => disable.Checked = true);
                 Assert.Equal(25000, Device.set_f_H);
                 Assert.Equal(0, Device.set_f_L);
-                Assert.Equal(full, trace());
+                Assert.Equal(full, StandInTrace());
                 App.Run(() => disable.Checked = false);
                 Assert.Equal(15000, Device.set_f_H);
             }

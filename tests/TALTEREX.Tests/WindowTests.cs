@@ -172,7 +172,7 @@ namespace TALTEREX.Tests
         public void SavedLayoutIsChosenFromTheLayoutsMenu()
         {
             var main = App.Main;
-            string file = Path.Combine(Common.DefaultDirectory_WindowLayouts.Replace('\\', '/'), "j12 layout" + Common.ApplicationStatePreference);
+            string file = Path.Combine(Common.DefaultDirectory_WindowLayouts.Replace('\\', '/'), "test layout" + Common.ApplicationStatePreference);
             File.Delete(file);
             BaseChildForm form = ShowInspectionDetails(main, new Rectangle(50, 60, 280, 260));
             try
@@ -190,7 +190,7 @@ namespace TALTEREX.Tests
 
                 var layouts = Field<ToolStripDropDownButton>(main, "toolStripSelectApplicationState");
                 Click(main, "toolStripSelectApplicationState_DropDownOpening", layouts);
-                ToolStripItem entry = App.Run(() => layouts.DropDownItems.Cast<ToolStripItem>().Single(i => i.Text == "j12 layout"));
+                ToolStripItem entry = App.Run(() => layouts.DropDownItems.Cast<ToolStripItem>().Single(i => i.Text == "test layout"));
                 Click(main, "toolStripSelectApplicationState_DropDownItemClicked", layouts, new ToolStripItemClickedEventArgs(entry));
 
                 Assert.True(App.Run(() => form.Visible));
