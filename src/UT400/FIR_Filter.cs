@@ -69,11 +69,12 @@ namespace UT400
             // half-length filter uses.
             sum_half = sum;
 
-            // Mirrors the right half onto the left to give symmetric, linear-phase taps. The loop
-            // starts at the centre tap, so sum also takes in A0 and the right half a second time.
-            for (k = CenterTap; k < Order; k++)
+            // Mirrors the right half onto the left about the centre tap to give symmetric,
+            // linear-phase taps. The loop starts at the centre tap, so sum also takes in A0 and
+            // the right half a second time. With an even order the last tap has no mirror.
+            for (k = CenterTap; k <= 2 * CenterTap; k++)
             {
-                CoEffArray[Order - 1 - k] = CoEffArray[k];
+                CoEffArray[2 * CenterTap - k] = CoEffArray[k];
                 sum = sum + Math.Abs(CoEffArray[k]);
             }
 

@@ -42,9 +42,10 @@ namespace UT400
             Filter = 0;
             ISSIN = false;
             SINFreq = 1;
-            // This must run before any decimation, because it allocates this receiver's buffer,
-            // whose Length DecimateAScan reads first.
+            // These must run before any decimation, because they allocate the buffers whose
+            // Length DecimateAScan and DecimateBScan read first.
             DecimatedAScanLength = 10;
+            DecimatedBScanLength = 10;
             // This goes through the Ascan setter and leaves ascan non-null. The sine path and both
             // decimation methods read Ascan.Length.
             Ascan = new int[10];

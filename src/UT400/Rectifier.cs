@@ -166,8 +166,8 @@ namespace UT400
                     sum = sum + InputArrayInt[i - j];
                 }
 
-                // With level 2 and previous values 90 and 60, this stores round(150/3) = 50.
-                InputArrayIntTemp[i - 1] = (int) System.Math.Round((float)sum / (float)(smoothingLevel + 1));
+                // With level 2 and previous values 90 and 60, this stores round(150/2) = 75.
+                InputArrayIntTemp[i - 1] = (int) System.Math.Round((float)sum / (float)(smoothingLevel));
             }
 
             for (int i = 0; i < InputArrayInt.Length; i++)
@@ -217,7 +217,7 @@ namespace UT400
                 {
                     sum = sum + InputArrayInt[i - j];
                 }
-                InputArrayIntTemp[i - 1] = (int)System.Math.Round((float)sum / (float)(smoothingLevel + 1));
+                InputArrayIntTemp[i - 1] = (int)System.Math.Round((float)sum / (float)(smoothingLevel));
             }
 
             for (int i = 0; i < InputArrayInt.Length; i++)

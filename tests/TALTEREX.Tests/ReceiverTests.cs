@@ -19,6 +19,7 @@ namespace TALTEREX.Tests
         public void AScanRunsThroughRectifierSuppressionAndAgc()
         {
             var receiver = new Receiver();
+            Assert.Equal(10, receiver.DecimatedBScan.Length);   // readable before any length is set
             receiver.Rectify = true;
             receiver.RectifyOption = Rectifier.RecifyType.PositiveHalf;
             receiver.Suppression = 20;
@@ -67,8 +68,8 @@ namespace TALTEREX.Tests
             int[] scan = new int[20];
             scan[10] = 90;
             r.SmoothData(ref scan, 2);
-            // the running max holds the echo for two more samples, the average then spreads it
-            Assert.Equal(new[] { 0, 30, 60, 60, 30, 0, 0 }, scan.Skip(9).Take(7).ToArray());
+            // the running max holds the echo for two more samples, the average of two then spreads it
+            Assert.Equal(new[] { 0, 45, 90, 90, 45, 0, 0 }, scan.Skip(9).Take(7).ToArray());
 
             // Level 0 is no smoothing: the scan is left as it is.
             int[] unsmoothed = { 0, 90, 0 };
@@ -93,6 +94,11 @@ namespace TALTEREX.Tests
             double inBand = Swing(5), lowOut = Swing(0.3), highOut = Swing(20);
             Assert.True(inBand > 3 * lowOut, $"in {inBand} low {lowOut}");
             Assert.True(inBand > 3 * highOut, $"in {inBand} high {highOut}");
+
+            // An even order keeps the taps it applies symmetric about the centre tap.
+            filter.FIR_Filter_Design(7f, 3f, 30, 1f, 50000000);
+            float[] taps = filter.CoEffArray.Take(29).ToArray();
+            Assert.Equal(taps.Reverse(), taps);
         }
 
         [Fact]
