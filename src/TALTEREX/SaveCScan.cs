@@ -247,15 +247,14 @@ namespace TALTEREX
 
 
                                 ptrValue = (float)Utilities.DisplayMesurment((decimal)ptrValue, true, false);
-                                // In backwards order a zero value leaves its cell empty. When the
-                                // first cell of a row is zero, the row label is not written
-                                // either.
+                                // In backwards order a zero value leaves its cell empty. The row
+                                // label is written whatever the first cell holds.
                                 if (count == 0)
                                 {
+                                    file.Write(Utilities.DisplayMesurment((decimal)CSV_YLoop * (decimal)Common.CScan_VerticalIncrement, false, false).ToString(DataTypeCSV));
+                                    file.Write(Comma);
                                     if (ptrValue != 0)
                                     {
-                                        file.Write(Utilities.DisplayMesurment((decimal)CSV_YLoop * (decimal)Common.CScan_VerticalIncrement, false, false).ToString(DataTypeCSV));
-                                        file.Write(Comma);
                                         file.Write(ptrValue);
                                     }
                                 }
@@ -598,12 +597,12 @@ namespace TALTEREX
                     }
 
                 }
-                catch (Exception)
+                catch (Exception ex)
                 {   
- 
+                    MessageBox.Show(ex.ToString());
                 }
                 // The progress form is closed even when the save threw, because the outer catch
-                // swallows the exception.
+                // shows the error and carries on.
                 ShowProgressForm.Close();
                 ShowProgressForm.Dispose();
 
@@ -2207,7 +2206,7 @@ namespace TALTEREX
                 {
                     if (Program.ParentForm != null)
                     {
-                        if (Program.ParentForm.ChildForm_CScanSettings_Form != null)
+                        if (Program.ParentForm.ChildForm_CScanForm != null)
                         {
                             // The DirectX reset suppression is lifted here, before the scroll,
                             // grid and drawing resets, so that those resets can rebuild the

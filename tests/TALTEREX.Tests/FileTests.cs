@@ -224,6 +224,13 @@ namespace TALTEREX.Tests
                 Assert.True(App.WithFileDialog(null, Handler(main.ChildForm_CScanForm, "button16_Click")));
                 Assert.Empty(Directory.GetFiles(dir));
 
+                // A companion file that cannot be written (here, on a full disk) is reported, not passed over.
+                Common.SaveAScanData_TempFile = Path.Combine(NewFolder("bad-work"), "AScanData.tmp");
+                WriteAScanFile(Common.SaveAScanData_TempFile, 1);
+                System.Diagnostics.Process.Start("ln", "-s /dev/full " + Path.Combine(dir, "full.AScan")).WaitForExit();
+                Assert.True(App.WithFileDialog(Path.Combine(dir, "full.CScan"), Handler(main.ChildForm_CScanForm, "button16_Click")));
+                Assert.Contains("IOException", TakeMessagesSince(messages).Single());
+
                 // A companion file whose scan is gone: the scan is looked for under the same name.
                 File.WriteAllText(Path.Combine(dir, "gone.details"), "");
                 Assert.True(App.WithFileDialog(Path.Combine(dir, "gone.details"), Handler(main.ChildForm_CScanForm, "button5_Click")));
@@ -282,8 +289,8 @@ namespace TALTEREX.Tests
                 // Forwards: the highest row first.
                 Assert.Equal(head.Concat(new[] { "2.000,10,10.5,11", "1.000,5,5.5,6", "0.000,0,0.5,1" }),
                     File.ReadAllLines(Path.Combine(dir, "forwards.csv")));
-                // Backwards: the lowest row first, and a zero leaves its cell (and a row's label) empty.
-                Assert.Equal(head.Concat(new[] { ",0.5,1", "1.000,5,5.5,6", "2.000,10,10.5,11" }),
+                // Backwards: the lowest row first, and a zero leaves its cell empty.
+                Assert.Equal(head.Concat(new[] { "0.000,,0.5,1", "1.000,5,5.5,6", "2.000,10,10.5,11" }),
                     File.ReadAllLines(Path.Combine(dir, "backwards.csv")));
             }
         }
@@ -313,6 +320,13 @@ namespace TALTEREX.Tests
                 Assert.Equal(size("AScan"), size("CScanAndAScan (AScan)"));
                 var panel = (Control)typeof(ColourPanel).GetField("panel1", Any).GetValue(main.ChildForm_ColourForm.colourPanel1);
                 Assert.Equal(App.Run(() => panel.Size), size("ColourPalette"));
+
+                // An upper-case extension names the same format.
+                foreach (string shot in new[] { "CScanTexture", "AScan", "ColourPalette" })
+                {
+                    Assert.True(App.WithFileDialog(Path.Combine(shots, shot + ".JPG"), Handler(main, "screenShot" + shot + "ToolStripMenuItem_Click")), shot);
+                    Assert.Equal(new byte[] { 0xFF, 0xD8 }, File.ReadAllBytes(Path.Combine(shots, shot + ".JPG")).Take(2).ToArray());
+                }
             }
         }
 
