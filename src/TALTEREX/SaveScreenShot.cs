@@ -22,9 +22,8 @@ namespace TALTEREX
         String TempScreenshotFilename = "./temp_screenshot.bmp";
 
         /// <summary>
-        /// Saves the C-Scan texture, not the rendered screen. The extension match is case sensitive
-        /// and has no default, so a name such as "scan.JPG" or "scan.png" writes nothing and gives
-        /// no message.
+        /// Saves the C-Scan texture, not the rendered screen. The extension is lowercased and any
+        /// extension other than .jpg falls back to BMP.
         /// </summary>
         public void SaveTextureCScan()
         {
@@ -38,12 +37,15 @@ namespace TALTEREX
                     // same thing.
                     if (FNam != "" && FNam != "")
                     {
-                        switch (Path.GetExtension(FNam))
+                        switch (Path.GetExtension(FNam).ToLower())
                         {
                             case ".jpg":
                                 Program.ParentForm.ChildForm_CScanForm.drawCscan1.d3devCScan.TextureToBitmap(FNam, ImageFormat.Jpeg);
                                 break;
                             case ".bmp":
+                                Program.ParentForm.ChildForm_CScanForm.drawCscan1.d3devCScan.TextureToBitmap(FNam, ImageFormat.Bmp);
+                                break;
+                            default:
                                 Program.ParentForm.ChildForm_CScanForm.drawCscan1.d3devCScan.TextureToBitmap(FNam, ImageFormat.Bmp);
                                 break;
                         }
@@ -59,7 +61,7 @@ namespace TALTEREX
 
         /// <summary>
         /// Saves the colour palette panel through the form's ScreenToBitmap with a System.Drawing
-        /// format. The extension match is case sensitive and has no default.
+        /// format. The extension is lowercased and any extension other than .jpg falls back to BMP.
         /// </summary>
         public void SaveScreenShotColourPalette()
         {
@@ -71,12 +73,15 @@ namespace TALTEREX
 
                     if (FNam != "" && FNam != "")
                     {
-                        switch (Path.GetExtension(FNam))
+                        switch (Path.GetExtension(FNam).ToLower())
                         {
                             case ".jpg":
                                 Program.ParentForm.ChildForm_ColourForm.colourPanel1.ScreenToBitmap(FNam, ImageFormat.Jpeg);
                                 break;
                             case ".bmp":
+                                Program.ParentForm.ChildForm_ColourForm.colourPanel1.ScreenToBitmap(FNam, ImageFormat.Bmp);
+                                break;
+                            default:
                                 Program.ParentForm.ChildForm_ColourForm.colourPanel1.ScreenToBitmap(FNam, ImageFormat.Bmp);
                                 break;
                         }
@@ -181,8 +186,8 @@ namespace TALTEREX
                     if (Program.ParentForm.ChildForm_AScanForm != null)
                     {
                         // The A-Scan is captured even if the dialog was cancelled. Image.FromFile
-                        // keeps the temp file locked while the image is alive, and in this method
-                        // it is never disposed.
+                        // keeps the temp file locked while the image is alive, so it is disposed
+                        // once the save is done or cancelled.
                         Program.ParentForm.ChildForm_AScanForm.DrawAscan1.d3device.TextureToBitmap(this.TempScreenshotFilename, Microsoft.DirectX.Direct3D.ImageFileFormat.Bmp);
                         Image AScan_Image = Image.FromFile(this.TempScreenshotFilename);
 
@@ -237,6 +242,7 @@ namespace TALTEREX
                                     break;
                             }
                         }
+                        AScan_Image.Dispose();
                     }
                     else
                         MessageBox.Show("A-Scan not visible", Common.ApplicationName + ": Save error", MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
@@ -251,8 +257,8 @@ namespace TALTEREX
 
         /// <summary>
         /// The A-Scan is captured through the temp BMP file and then re-encoded to the chosen
-        /// format with System.Drawing. The extension match is case sensitive, and anything other
-        /// than a lowercase .jpg is saved as BMP.
+        /// format with System.Drawing. The extension is lowercased, and anything other than .jpg
+        /// is saved as BMP.
         /// </summary>
         public void SaveScreenShotAScan()
         {
@@ -260,33 +266,39 @@ namespace TALTEREX
             {
                 if (Program.ParentForm.ChildForm_AScanForm != null)
                 {
-                    // The capture happens before the dialog, so on cancel the image is left
-                    // undisposed and the temp file stays locked on disk.
+                    // The capture happens before the dialog. On cancel or a failed save the image
+                    // is still disposed, so the temp file is not left locked.
                     Program.ParentForm.ChildForm_AScanForm.DrawAscan1.d3device.TextureToBitmap(this.TempScreenshotFilename, Microsoft.DirectX.Direct3D.ImageFileFormat.Bmp);
 
                     Image AScan_Image = Image.FromFile(this.TempScreenshotFilename);
-
-                    string FNam = SaveFileDialogBoxShow(Common.ImageFilenameFilter, Common.DefaultDirectory_ScanResults);
-
-                    if (FNam != "" && FNam != "")
+                    try
                     {
-                        switch (Path.GetExtension(FNam))
-                        {
-                            case ".jpg":
-                                AScan_Image.Save(FNam, ImageFormat.Jpeg);
-                                break;
-                            case ".bmp":
-                                AScan_Image.Save(FNam, ImageFormat.Bmp);
-                                break;
-                            default:
-                                AScan_Image.Save(FNam, ImageFormat.Bmp);
-                                break;
-                        }
+                        string FNam = SaveFileDialogBoxShow(Common.ImageFilenameFilter, Common.DefaultDirectory_ScanResults);
 
-                        // The image must be disposed before the delete, because Image.FromFile
-                        // holds the file open and File.Delete would fail on the locked file.
+                        if (FNam != "" && FNam != "")
+                        {
+                            switch (Path.GetExtension(FNam).ToLower())
+                            {
+                                case ".jpg":
+                                    AScan_Image.Save(FNam, ImageFormat.Jpeg);
+                                    break;
+                                case ".bmp":
+                                    AScan_Image.Save(FNam, ImageFormat.Bmp);
+                                    break;
+                                default:
+                                    AScan_Image.Save(FNam, ImageFormat.Bmp);
+                                    break;
+                            }
+
+                            // The image must be disposed before the delete, because Image.FromFile
+                            // holds the file open and File.Delete would fail on the locked file.
+                            AScan_Image.Dispose();
+                            File.Delete(this.TempScreenshotFilename);
+                        }
+                    }
+                    finally
+                    {
                         AScan_Image.Dispose();
-                        File.Delete(this.TempScreenshotFilename);
                     }
                 }
                 else
