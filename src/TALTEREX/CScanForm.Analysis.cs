@@ -20,8 +20,8 @@ namespace TALTEREX
         /// <summary>
         /// Prepares a fresh scan. It pauses capture, A-Scan and analysis, offers calibration when
         /// none is found, creates the scan configuration, resets display state and then resumes the
-        /// paused work. On the rejected paths it re-enables tableLayoutPanel4 and returns with the
-        /// pause flags still set.
+        /// paused work. On the rejected paths it re-enables tableLayoutPanel4, resumes the paused
+        /// work and returns.
         /// </summary>
         public void NewScan(bool UseResetDataMessageBox)
         {
@@ -81,8 +81,8 @@ namespace TALTEREX
                 // No calibration found
                 if (Common.SOLRITRA_Available == true && Common.DisengageSensors == false && (Common.LengthOfScanHeadScanable != Common.ScanHeadLength.ScanHead_NOTFOUND) && (CalFileFound == false))
                 {
-                    // Answering No abandons the new scan. The panel is re-enabled and the pause
-                    // flags are left set.
+                    // Answering No abandons the new scan. The panel is re-enabled and the paused
+                    // work resumes.
                     if (MessageBox.Show("No Calibration.  Do you want to Calibrate now?", Common.ApplicationName + ": Calibration", MessageBoxButtons.YesNo, MessageBoxIcon.Exclamation) == DialogResult.Yes)
                     {
                         PerformCalibration();
@@ -94,6 +94,10 @@ namespace TALTEREX
                     else
                     {
                         tableLayoutPanel4.Enabled = true;
+                        Common.Pause_Capture = false;
+                        Common.NewScanSetupFlag = false;
+                        Common.Pause_Analyse = false;
+                        Common.Pause_AScan = false;
                         System.Windows.Forms.Application.DoEvents();
                         return;
                     }
@@ -110,6 +114,10 @@ namespace TALTEREX
                 if (CreateNewScan(true) == false)
                 {
                     tableLayoutPanel4.Enabled = true;
+                    Common.Pause_Capture = false;
+                    Common.NewScanSetupFlag = false;
+                    Common.Pause_Analyse = false;
+                    Common.Pause_AScan = false;
                     return;
                 }
             }
@@ -118,6 +126,10 @@ namespace TALTEREX
                 if (CreateNewScan(true) == false)
                 {
                     tableLayoutPanel4.Enabled = true;
+                    Common.Pause_Capture = false;
+                    Common.NewScanSetupFlag = false;
+                    Common.Pause_Analyse = false;
+                    Common.Pause_AScan = false;
                     return;
                 }
             }
@@ -129,6 +141,10 @@ namespace TALTEREX
                     if (CreateNewScan(true) == false)
                     {
                         tableLayoutPanel4.Enabled = true;
+                        Common.Pause_Capture = false;
+                        Common.NewScanSetupFlag = false;
+                        Common.Pause_Analyse = false;
+                        Common.Pause_AScan = false;
                         return;
                     }
                 }
@@ -442,13 +458,12 @@ namespace TALTEREX
             // Converts a C-Scan position into an index in the raster buffer. X is divided by the
             // save interval and Y by the vertical increment to get column and row. For example,
             // with CScan_SaveEveryPosition = 2, CScan_VerticalIncrement = 1 and CScanLinearWidth =
-            // 100, Pt = (10, 1) gives column 5, row 1 and index 1*100 + 5 = 105.
+            // 100, Pt = (10, 2) gives column 5, row 2 and index 2*100 + 5 = 205.
             PointF CalculatedPt = new PointF(Pt.X / (float)Common.CScan_SaveEveryPosition, Pt.Y / (float)Common.CScan_VerticalIncrement);
 
-            // The test uses the raw Pt.Y, not the scaled row. IEEERemainder rounds the quotient to
-            // the nearest even integer, so the result lies in [-1, 1]. For example, Pt.Y = 1 gives
-            // 1, while Pt.Y = 3 gives 3 - 2*2 = -1 and takes the reversed branch.
-            if (Math.IEEERemainder(Pt.Y, 2) < 0)
+            // The test uses the raw Pt.Y, not the scaled row. IEEERemainder gives 1 or -1 for an
+            // odd row and 0 for an even one, so every odd row takes the reversed branch.
+            if (Math.IEEERemainder(Pt.Y, 2) != 0)
             {
                 // Reversed row: the column is counted from the right-hand end. With the numbers
                 // above and Pt = (10, 3), this gives 3*100 + (100 - 5) - 1 = 394. The int cast

@@ -326,6 +326,13 @@ namespace TALTEREX.Tests
             Assert.True(App.Run(() => ((Control)Field(cscan, "button10")).Enabled && ((Control)Field(cscan, "button17")).Enabled));
             Assert.All(SOLRITRA.AnalyseData.cScanBuffer[0], cell => Assert.Equal(0f, cell));
             Assert.Null(Dialog());
+
+            // Declining to clear the scan for a new one leaves the live A-scan running too.
+            App.Answer = m => m.StartsWith("A new scan will clear") ? DialogResult.No : DialogResult.Yes;
+            try { App.Run(() => cscan.button10_Click(null, EventArgs.Empty)); }
+            finally { App.Answer = null; }
+            long captures = Common.NumberOfCapturesTotal;
+            Assert.True(WaitFor(() => Common.NumberOfCapturesTotal > captures + 5, 5000), "the live A-scan stayed paused");
         }
 
         [Fact]
