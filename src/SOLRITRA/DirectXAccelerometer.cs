@@ -417,8 +417,8 @@ namespace SOLRITRA
         }
 
         /// <summary>
-        /// CheckCooperativeLevel throws DeviceLostException while the device cannot yet be reset,
-        /// and only then is everything rebuilt.
+        /// While the device cannot yet be reset nothing is done; once CheckCooperativeLevel
+        /// reports that it can be reset, everything is rebuilt.
         /// </summary>
         public void d3dDevice_DeviceLost(object sender, EventArgs e)
         {
@@ -427,14 +427,18 @@ namespace SOLRITRA
                 return;
             }
 
-            // Device is lost and cannot be reset yet
+            // Device is lost; it is rebuilt only once it can be reset
             try
             {
                 // Test the cooperative mode to see if it's okay
                 // to reset yet
-                d3dDevice.CheckCooperativeLevel();
+                int cooperativeResult;
+                if (!d3dDevice.CheckCooperativeLevel(out cooperativeResult) && cooperativeResult == (int)ResultCode.DeviceNotReset)
+                {
+                    throw new DeviceNotResetException();
+                }
             }
-            catch (DeviceLostException)
+            catch (DeviceNotResetException)
             {
                 try
                 {
@@ -1472,8 +1476,8 @@ namespace SOLRITRA
 
                 // Top-layer reads start at the top layer's span within the shared vertex array.
                 // The row stride 2w − 1 matches the layout written by GenerateSurfaceVerticies.
-                yOffset_BottomSurface = (y_loop) * ((2 * width_of_scan) - 1)+(TALTEREX.Common.CurrentCScanLayer_3D_Bottom*StreamLengthOfVertsPerLayer);
-                yOffset_TopSurface = (y_loop) * ((2 * width_of_scan) - 1)+(TALTEREX.Common.CurrentCScanLayer_3D_Top*StreamLengthOfVertsPerLayer);
+                yOffset_BottomSurface = (y_loop) * ((2 * width_of_scan) - 1);
+                yOffset_TopSurface = (y_loop) * ((2 * width_of_scan) - 1)+StreamLengthOfVertsPerLayer;
 
                 y_loop = 0;
                 for (y_loop = 0; y_loop < height_of_scan; y_loop++)
@@ -1485,9 +1489,10 @@ namespace SOLRITRA
 
                         #region Surface
 
-                        // Only the bottom offset is recomputed per row. The top offset stays at
-                        // the value set before the loop.
+                        // Both offsets are recomputed per row; the top layer's span starts
+                        // after the bottom layer's.
                         yOffset_BottomSurface = (y_loop) * ((2 * width_of_scan) - 1);
+                        yOffset_TopSurface = yOffset_BottomSurface + StreamLengthOfVertsPerLayer;
 
 
                         if (AnalyseData.cScanBuffer[0] != null)
@@ -1654,8 +1659,8 @@ namespace SOLRITRA
                     y_loop = (int)(0+1);
                 }
 
-                yOffset_BottomSurface = (int)(((y_loop - 1)) * ((2 * width_of_scan) - 1) + (TALTEREX.Common.CurrentCScanLayer_3D_Bottom * StreamLengthOfVertsPerLayer));
-                yOffset_TopSurface = (int)(((y_loop - 1)) * ((2 * width_of_scan) - 1) + (TALTEREX.Common.CurrentCScanLayer_3D_Top * StreamLengthOfVertsPerLayer));
+                yOffset_BottomSurface = (int)(((y_loop - 1)) * ((2 * width_of_scan) - 1));
+                yOffset_TopSurface = (int)(((y_loop - 1)) * ((2 * width_of_scan) - 1) + StreamLengthOfVertsPerLayer);
 
                 #region Surface
 
@@ -3400,7 +3405,6 @@ namespace SOLRITRA
                 // used.
                 for (int loop = 0; loop < SOLRITRAMtrls.Length; loop++)
                 {
-                    SOLRITRAMtrls[loop] = new Material();
                     d3dDevice.Material = SOLRITRAMtrls[loop];
                     // Textures are only set when the file listed any. A material with no texture
                     // name leaves a null slot, which unbinds stage 0 for that subset.

@@ -704,8 +704,8 @@ namespace SOLRITRA
 
                             amp = GetAScan(tempRainbowAxis_Y_pt, true, BScan_Direction.Vertical);
 
-                            // If a fetch returns nothing, the row pointer is not advanced, so the
-                            // next position draws over the same row.
+                            // The row pointer is advanced whether or not the fetch returns
+                            // anything, so each position keeps its own row.
                             if (amp > 0)
                             {
                                 tempAmplitude = 0;
@@ -752,8 +752,8 @@ namespace SOLRITRA
 
                                     }
                                 }
-                                ptrData_Shader -= pitchFloatOffset;
                             }
+                            ptrData_Shader -= pitchFloatOffset;
 
                         }
                     }
@@ -782,10 +782,11 @@ namespace SOLRITRA
 
                         amp = GetAScan(tempRainbowAxis_Y_pt, true, BScan_Direction.Vertical);
 
-                        // A failed fetch skips the row-pointer step and leaves the row unchanged.
-                        // The next position draws over it.
+                        // A failed fetch leaves the row unchanged, and the next position goes
+                        // on to the next row.
                         if (amp <= 0)
                         {
+                            ptrData_Shader -= pitchFloatOffset;
                             continue;
                         }
 
@@ -848,8 +849,8 @@ namespace SOLRITRA
                             DataReadDirection DataDirection;
                             RasterPosition = CScanPositionRasterForAScanFromPoint(tempRainbowAxis_Y_pt, out DataDirection, BScan_Direction.Vertical);
 
-                            // Here the cleared row is not followed by a pointer step, so the next
-                            // position writes over it.
+                            // The cleared row is followed by a pointer step, as in the other
+                            // direction.
                             if (RasterPosition > cScanBufferLength)
                             {
                                 for (tex_loop_x = 0; tex_loop_x < width; tex_loop_x++)
@@ -857,6 +858,7 @@ namespace SOLRITRA
                                     ptrData_Shader[tex_loop_x] = 0;
                                 }
 
+                                ptrData_Shader += pitchFloatOffset;
                                 continue;
                             }
 
@@ -909,10 +911,9 @@ namespace SOLRITRA
                                     }
 
                                 }
-                                // The pointer steps down only after a drawn row, so in this
-                                // direction fetch failures and cleared rows do not use up rows.
-                                ptrData_Shader += pitchFloatOffset;
                             }
+                            // The pointer steps down after every position, drawn or not.
+                            ptrData_Shader += pitchFloatOffset;
                         }
                     }
                 }
@@ -931,6 +932,7 @@ namespace SOLRITRA
                             {
                                 ptrData_Shader[tex_loop_x] = 0;
                             }
+                            ptrData_Shader += pitchFloatOffset;
                             continue;
                         }
 
@@ -938,6 +940,7 @@ namespace SOLRITRA
 
                         if (amp <= 0)
                         {
+                            ptrData_Shader += pitchFloatOffset;
                             continue;
                         }
 

@@ -65,8 +65,8 @@ namespace SOLRITRA
                     // In the forward direction the batch read starts one save step past the
                     // rainbow X position.
                     pt.X = Common.Rainbow_PositionInMM.X + ((float)Common.CScan_SaveEveryPosition);
-                    // tex_loop_y still holds whatever value the last loop left behind, so this Y
-                    // depends on the previous call.
+                    // The batch starts at the surface's first row.
+                    this.tex_loop_y = 0;
                     pt.Y = (int)(((float)SurfaceRectangleNumber * textureHeight * Common.CScan_VerticalIncrement) + (tex_loop_y * Common.CScan_VerticalIncrement));
                     // The last two arguments are a start index of SurfaceRectangleNumber times the
                     // squared count of saved positions across the width, and that count itself.
@@ -229,6 +229,7 @@ namespace SOLRITRA
                 // The non-forward direction uses the rainbow X position without the save-step
                 // offset.
                 pt.X = Common.Rainbow_PositionInMM.X;
+                this.tex_loop_y = 0;
                 pt.Y = (int)(((float)SurfaceRectangleNumber * textureHeight * Common.CScan_VerticalIncrement) + (tex_loop_y * Common.CScan_VerticalIncrement));
                 // The raster position is stored here but this branch never reads it.
                 this.RasterPosition = this.CScanPositionRasterForAScanFromPoint(pt, out DataReadDirection readDirection, BScan_Direction.Vertical);

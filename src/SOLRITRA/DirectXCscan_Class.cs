@@ -573,8 +573,8 @@ namespace SOLRITRA
                     
                 }
 
-                // Minor 1 mm ticks are drawn only in metric mode. Each one stops at the end marker
-                // and is not drawn past it.
+                // Minor 1 mm ticks are drawn only in metric mode. They stop at the end of the scale
+                // and are not drawn past it.
                 if (Metric == TALTEREX.Common.Measurment.Millimeters) 
                 {
                     //1 mm markings
@@ -593,9 +593,9 @@ namespace SOLRITRA
                                 lineVectors[1].X =  (float)(OutlineRectangle.Width - 1) + (float)OutlineRectangle.X;
                                 lineVectors[1].Y = (float)(gap + StartOfMarkings) + OutlineRectangle.Y - (float)gapOffsetX;
 
-                                // Minor ticks go no further than the end-marker Y, less the
-                                // half-cell offset.
-                                if (lineVectors[0].Y < topDemarcYvalue - (float)gapOffsetX )
+                                // Minor ticks run down from the end marker at the top and go no
+                                // further than the bottom, less the half-cell offset.
+                                if (lineVectors[0].Y > (float)OutlineRectangle.Bottom - (float)gapOffsetX)
                                     break;
                             }
                             else 
