@@ -18,6 +18,18 @@ namespace TALTEREX
         #region C-Scan tool strip events and functions  ==========================================================================================================
 
         /// <summary>
+        /// Lets capture, analysis and the A-Scan run again after NewScan paused them, and clears
+        /// the setup flag.
+        /// </summary>
+        private void ResumeAfterNewScanSetup()
+        {
+            Common.Pause_Capture = false;
+            Common.NewScanSetupFlag = false;
+            Common.Pause_Analyse = false;
+            Common.Pause_AScan = false;
+        }
+
+        /// <summary>
         /// Prepares a fresh scan. It pauses capture, A-Scan and analysis, offers calibration when
         /// none is found, creates the scan configuration, resets display state and then resumes the
         /// paused work. On the rejected paths it re-enables tableLayoutPanel4, resumes the paused
@@ -94,10 +106,7 @@ namespace TALTEREX
                     else
                     {
                         tableLayoutPanel4.Enabled = true;
-                        Common.Pause_Capture = false;
-                        Common.NewScanSetupFlag = false;
-                        Common.Pause_Analyse = false;
-                        Common.Pause_AScan = false;
+                        ResumeAfterNewScanSetup();
                         System.Windows.Forms.Application.DoEvents();
                         return;
                     }
@@ -114,10 +123,7 @@ namespace TALTEREX
                 if (CreateNewScan(true) == false)
                 {
                     tableLayoutPanel4.Enabled = true;
-                    Common.Pause_Capture = false;
-                    Common.NewScanSetupFlag = false;
-                    Common.Pause_Analyse = false;
-                    Common.Pause_AScan = false;
+                    ResumeAfterNewScanSetup();
                     return;
                 }
             }
@@ -126,10 +132,7 @@ namespace TALTEREX
                 if (CreateNewScan(true) == false)
                 {
                     tableLayoutPanel4.Enabled = true;
-                    Common.Pause_Capture = false;
-                    Common.NewScanSetupFlag = false;
-                    Common.Pause_Analyse = false;
-                    Common.Pause_AScan = false;
+                    ResumeAfterNewScanSetup();
                     return;
                 }
             }
@@ -141,10 +144,7 @@ namespace TALTEREX
                     if (CreateNewScan(true) == false)
                     {
                         tableLayoutPanel4.Enabled = true;
-                        Common.Pause_Capture = false;
-                        Common.NewScanSetupFlag = false;
-                        Common.Pause_Analyse = false;
-                        Common.Pause_AScan = false;
+                        ResumeAfterNewScanSetup();
                         return;
                     }
                 }
@@ -183,10 +183,7 @@ namespace TALTEREX
             }
             // Resume happens only after all the reset work above is done. Capture, analysis and
             // A-Scan restart together.
-            Common.Pause_Capture = false;
-            Common.NewScanSetupFlag = false;
-            Common.Pause_Analyse = false;
-            Common.Pause_AScan = false;
+            ResumeAfterNewScanSetup();
             if (Tempflag == true)
             {
                 Common.Pause_AScan = false;
