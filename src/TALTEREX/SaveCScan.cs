@@ -174,12 +174,12 @@ namespace TALTEREX
             // Save X increment and Y increment
             file.Write("X inc:");
             file.Write(Comma);
-            file.Write((float)Utilities.DisplayMesurment((decimal)Common.CScan_SaveEveryPosition,true,false));
+            file.Write(((float)Utilities.DisplayMesurment((decimal)Common.CScan_SaveEveryPosition,true,false)).ToString(CultureInfo.InvariantCulture));
             file.Write(Common.CrLf);
 
             file.Write("Y inc:");
             file.Write(Comma);
-            file.Write((float)Utilities.DisplayMesurment((decimal)Common.CScan_VerticalIncrement, true, false));
+            file.Write(((float)Utilities.DisplayMesurment((decimal)Common.CScan_VerticalIncrement, true, false)).ToString(CultureInfo.InvariantCulture));
             file.Write(Common.CrLf);
 
             file.Write("Units:");
@@ -251,11 +251,11 @@ namespace TALTEREX
                                 // label is written whatever the first cell holds.
                                 if (count == 0)
                                 {
-                                    file.Write(Utilities.DisplayMesurment((decimal)CSV_YLoop * (decimal)Common.CScan_VerticalIncrement, false, false).ToString(DataTypeCSV));
+                                    file.Write(Utilities.DisplayMesurment((decimal)CSV_YLoop * (decimal)Common.CScan_VerticalIncrement, false, false).ToString(DataTypeCSV, CultureInfo.InvariantCulture));
                                     file.Write(Comma);
                                     if (ptrValue != 0)
                                     {
-                                        file.Write(ptrValue);
+                                        file.Write(ptrValue.ToString(CultureInfo.InvariantCulture));
                                     }
                                 }
                                 else
@@ -263,7 +263,7 @@ namespace TALTEREX
                                     file.Write(Comma);
                                     if (ptrValue != 0)
                                     {
-                                        file.Write(ptrValue);
+                                        file.Write(ptrValue.ToString(CultureInfo.InvariantCulture));
                                     }
                                 }
                             }
@@ -313,14 +313,14 @@ namespace TALTEREX
                                 ptrValue = (float)Utilities.DisplayMesurment((decimal)ptrValue, true, false);
                                 if (count == 0)
                                 {
-                                    file.Write(Utilities.DisplayMesurment((decimal)CSV_YLoop * (decimal)Common.CScan_VerticalIncrement, false, false).ToString(DataTypeCSV));
+                                    file.Write(Utilities.DisplayMesurment((decimal)CSV_YLoop * (decimal)Common.CScan_VerticalIncrement, false, false).ToString(DataTypeCSV, CultureInfo.InvariantCulture));
                                     file.Write(Comma);
-                                    file.Write(ptrValue);
+                                    file.Write(ptrValue.ToString(CultureInfo.InvariantCulture));
                                 }
                                 else
                                 {
                                     file.Write(Comma);
-                                    file.Write(ptrValue);
+                                    file.Write(ptrValue.ToString(CultureInfo.InvariantCulture));
                                 }
                             }
                             count++;
@@ -370,8 +370,8 @@ namespace TALTEREX
                 if (count == 0)
                 {
                     // The first value on each line uses the default float format, and the later
-                    // values use three decimals in the invariant culture.
-                    file.Write(ptrValue);
+                    // values use three decimals, both in the invariant culture.
+                    file.Write(ptrValue.ToString(CultureInfo.InvariantCulture));
                 }
                 else
                 {

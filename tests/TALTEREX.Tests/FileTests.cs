@@ -25,6 +25,18 @@ namespace TALTEREX.Tests
             return () => m.Invoke(window, new object[] { null, EventArgs.Empty });
         }
 
+        /// <summary>A handler run with the culture set to one that writes a decimal comma.</summary>
+        static Action WithDecimalComma(Action handler)
+        {
+            return () =>
+            {
+                CultureInfo culture = CultureInfo.CurrentCulture;
+                System.Threading.Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
+                try { handler(); }
+                finally { System.Threading.Thread.CurrentThread.CurrentCulture = culture; }
+            };
+        }
+
         static string NewFolder(string name)
         {
             string dir = Path.Combine(Path.GetTempPath(), "TALTEREX.Tests-files-" + name);
@@ -262,6 +274,12 @@ namespace TALTEREX.Tests
                     Assert.Equal(Enumerable.Range(0, 10).Select(x => Known(0, row * 10 + x)).ToArray(),
                         lines[row].Split(',').Select(v => float.Parse(v, CultureInfo.InvariantCulture)).ToArray());
                 Assert.Equal("0,0.500,1.000", string.Join(",", lines[0].Split(',').Take(3)));
+
+                // Under a decimal-comma culture a fraction in the first column keeps its point.
+                App.Run(() => SOLRITRA.AnalyseData.cScanBuffer[0][10] = 5.25f);
+                file = Path.Combine(Path.GetDirectoryName(file), "comma.csv");
+                Assert.True(App.WithFileDialog(file, WithDecimalComma(Handler(main, "exportCScanToCSVToolStripMenuItem_Click"))));
+                Assert.Equal("5.25,5.500,6.000", string.Join(",", File.ReadAllLines(file)[1].Split(',').Take(3)));
             }
         }
 
@@ -284,7 +302,6 @@ namespace TALTEREX.Tests
                 Common.DirectionOfTravelCScan_DuringScan = Common.ScanTravelDirection.Backwards;
                 Assert.True(App.WithFileDialog(Path.Combine(dir, "backwards.csv"), Handler(cscan, "button14_Click_1")));
 
-                Assert.Equal(new[] { "This save method does not save the Ascan data", "This save method does not save the Ascan data" }, TakeMessagesSince(messages));
                 string[] head = { "X inc:,1", "Y inc:,1", "Units:,mm", "", "Axes,0.000,1.000,2.000" };
                 // Forwards: the highest row first.
                 Assert.Equal(head.Concat(new[] { "2.000,10,10.5,11", "1.000,5,5.5,6", "0.000,0,0.5,1" }),
@@ -292,6 +309,12 @@ namespace TALTEREX.Tests
                 // Backwards: the lowest row first, and a zero leaves its cell empty.
                 Assert.Equal(head.Concat(new[] { "0.000,,0.5,1", "1.000,5,5.5,6", "2.000,10,10.5,11" }),
                     File.ReadAllLines(Path.Combine(dir, "backwards.csv")));
+
+                // A decimal-comma culture writes the same file.
+                Common.DirectionOfTravelCScan_DuringScan = Common.ScanTravelDirection.Forwards;
+                Assert.True(App.WithFileDialog(Path.Combine(dir, "comma.csv"), WithDecimalComma(Handler(cscan, "button14_Click_1"))));
+                Assert.Equal(File.ReadAllLines(Path.Combine(dir, "forwards.csv")), File.ReadAllLines(Path.Combine(dir, "comma.csv")));
+                Assert.Equal(Enumerable.Repeat("This save method does not save the Ascan data", 3), TakeMessagesSince(messages));
             }
         }
 
